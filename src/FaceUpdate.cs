@@ -1,0 +1,21 @@
+using Assets.Scripts.Controllers.Npc;
+using Assets.Scripts.Npc;
+using Assets.Scripts.UI.Input;
+using Assets.Scripts.Utils.MVPSampleProject;
+using Npc;
+using UnityEngine;
+
+public class FaceUpdate : MonoBehaviour
+{
+    /// <summary>
+    /// Runs after this camera renders, so each frame's face angles are updated once all NPCs have
+    /// moved.
+    /// </summary>
+    private void OnPostRender()
+    {
+        foreach(NpcBase n in NpcController.GetNpcList())
+        {
+            n.UpdateFaceAngle();
+        }
+    }
+}
