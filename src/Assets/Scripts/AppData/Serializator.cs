@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
-using Assets.Scripts.Extensions;
 using UnityEngine;
 
 namespace Assets.Scripts.AppData

@@ -1,5 +1,4 @@
 using Assets.Scripts.Cutscene.Controllers;
-using Assets.Scripts.Npc;
 using System;
 using System.Collections.Generic;
 using Holoville.HOTween;

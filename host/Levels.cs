@@ -1,0 +1,43 @@
+using Assets.Scripts.Cutscene;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// The engine's part of each level: the objects that the game's code finds by name, with their
+	/// components and children.
+	/// </summary>
+	public static class Levels
+	{
+		public const string Cutscene = "Cutscene";
+
+		public static void Register()
+		{
+			PlayerLoop.RegisterLevel(Cutscene, BuildCutscene);
+		}
+
+		private static GameObject Create(string name, Transform parent = null)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			return go;
+		}
+
+		/// <summary>
+		/// The cutscene scene; EnterPointCutscene.Cutscene names the cutscene that plays.
+		/// </summary>
+		private static void BuildCutscene()
+		{
+			var enterPoint = Create("EnterPoint");
+			enterPoint.AddComponent<EnterPointCutscene>();
+			enterPoint.AddComponent<CutsceneController>();
+			Create("AssetRootCutscene");
+			Create("CameraZoom").AddComponent<tk2dCamera>();
+			var cinematicCamera = Create("CameraCinematic");
+			cinematicCamera.AddComponent<tk2dCamera>();
+			var cinematic = Create("Cinematic", cinematicCamera.transform);
+			Create("Progress", cinematic.transform).AddComponent<tk2dClippedSprite>();
+			Create("Logo").AddComponent<tk2dSprite>();
+		}
+	}
+}

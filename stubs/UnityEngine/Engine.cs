@@ -1,0 +1,506 @@
+// Stand-in for the game engine's services: time, log, application, screen, input, system info, assets and attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float timeScale = 1f;
+		public static float fixedDeltaTime = 0.02f;
+		public static float time { get; private set; }
+		public static int frameCount { get; private set; }
+
+		/// <summary>
+		/// Every frame lasts one fixed step, scaled by timeScale.
+		/// </summary>
+		public static float deltaTime
+		{
+			get { return fixedDeltaTime * timeScale; }
+		}
+
+		internal static void Advance()
+		{
+			time += deltaTime;
+			frameCount++;
+		}
+
+		internal static void Reset()
+		{
+			time = 0f;
+			frameCount = 0;
+			timeScale = 1f;
+			fixedDeltaTime = 0.02f;
+		}
+	}
+
+	public enum LogType
+	{
+		Error,
+		Assert,
+		Warning,
+		Log,
+		Exception
+	}
+
+	public static class Debug
+	{
+		public static void Log(object message)
+		{
+			Write(message, LogType.Log);
+		}
+
+		public static void LogWarning(object message)
+		{
+			Write(message, LogType.Warning);
+		}
+
+		public static void LogError(object message)
+		{
+			Write(message, LogType.Error);
+		}
+
+		public static void LogException(Exception exception)
+		{
+			Application.Report(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? string.Empty, LogType.Exception);
+		}
+
+		private static void Write(object message, LogType type)
+		{
+			Application.Report(message == null ? "Null" : message.ToString(), string.Empty, type);
+		}
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		LinuxPlayer = 13
+	}
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		private static readonly List<LogCallback> Callbacks = new List<LogCallback>();
+
+		public static string loadedLevelName { get; internal set; }
+
+		public static bool isEditor
+		{
+			get { return false; }
+		}
+
+		public static RuntimePlatform platform
+		{
+			get
+			{
+				if (OperatingSystem.IsWindows()) return RuntimePlatform.WindowsPlayer;
+				return OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+			}
+		}
+
+		/// <summary>
+		/// Taken from GAME_DATA_PATH, or a folder under the system temp folder.
+		/// </summary>
+		public static string persistentDataPath
+		{
+			get
+			{
+				var path = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+				if (string.IsNullOrEmpty(path)) path = Path.Combine(Path.GetTempPath(), "game-data");
+				Directory.CreateDirectory(path);
+				return path;
+			}
+		}
+
+		public static void RegisterLogCallback(LogCallback handler)
+		{
+			Callbacks.Clear();
+			if (handler != null) Callbacks.Add(handler);
+		}
+
+		internal static void Report(string condition, string stackTrace, LogType type)
+		{
+			Console.WriteLine(type == LogType.Log ? condition : type + ": " + condition);
+			foreach (var callback in Callbacks.ToArray()) callback(condition, stackTrace, type);
+		}
+
+		/// <summary>
+		/// The level is loaded at the end of the current frame.
+		/// </summary>
+		public static void LoadLevel(string name)
+		{
+			PlayerLoop.RequestLevel(name);
+		}
+	}
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public static class Screen
+	{
+		public static int width = 640;
+		public static int height = 480;
+		public static bool fullScreen;
+		public static int sleepTimeout = SleepTimeout.SystemSetting;
+
+		public static void SetResolution(int w, int h, bool full)
+		{
+			width = w;
+			height = h;
+			fullScreen = full;
+		}
+	}
+
+	public static class Cursor
+	{
+		public static bool visible = true;
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceUniqueIdentifier
+		{
+			get { return Environment.MachineName; }
+		}
+
+		public static string operatingSystem
+		{
+			get { return Environment.OSVersion.ToString(); }
+		}
+
+		/// <summary>
+		/// In megabytes.
+		/// </summary>
+		public static int systemMemorySize
+		{
+			get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); }
+		}
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Escape = 27,
+		D = 100,
+		I = 105,
+		Q = 113,
+		Mouse0 = 323
+	}
+
+	/// <summary>
+	/// Key state comes from the start or a test through SetKey; a change shows in the next frame.
+	/// </summary>
+	public static class Input
+	{
+		private static readonly HashSet<KeyCode> Requested = new HashSet<KeyCode>();
+		private static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>();
+		private static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>();
+		private static readonly HashSet<KeyCode> Up = new HashSet<KeyCode>();
+
+		public static void SetKey(KeyCode key, bool pressed)
+		{
+			if (pressed) Requested.Add(key);
+			else Requested.Remove(key);
+		}
+
+		internal static void BeginFrame()
+		{
+			Down.Clear();
+			Up.Clear();
+			Down.UnionWith(Requested.Except(Held));
+			Up.UnionWith(Held.Except(Requested));
+			Held.Clear();
+			Held.UnionWith(Requested);
+		}
+
+		internal static void Reset()
+		{
+			Requested.Clear();
+			Held.Clear();
+			Down.Clear();
+			Up.Clear();
+		}
+
+		public static bool anyKey
+		{
+			get { return Held.Count > 0; }
+		}
+
+		public static bool GetKey(KeyCode key)
+		{
+			return Held.Contains(key);
+		}
+
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return Down.Contains(key);
+		}
+
+		public static bool GetKeyUp(KeyCode key)
+		{
+			return Up.Contains(key);
+		}
+
+		public static bool GetMouseButton(int button)
+		{
+			return Held.Contains(KeyCode.Mouse0 + button);
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
+		public byte[] bytes { get; internal set; }
+	}
+
+	/// <summary>
+	/// Loads from the Resources folder beside the program. A prefab is a text placeholder: each
+	/// line "Root/Child: Type, Type" names an object of the hierarchy and its components.
+	/// </summary>
+	public static class Resources
+	{
+		private static readonly string[] TextExtensions = { ".txt", ".xml", ".json", ".bytes", ".csv" };
+		private static readonly Dictionary<string, Object> Loaded = new Dictionary<string, Object>();
+
+		private static string Root
+		{
+			get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
+		}
+
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return Load(path, typeof(T)) as T;
+		}
+
+		public static Object Load(string path, Type type)
+		{
+			var file = Path.Combine(Root, path);
+			Object asset;
+			if (Loaded.TryGetValue(file, out asset) && type.IsInstanceOfType(asset)) return asset;
+			asset = null;
+			if (type.IsAssignableFrom(typeof(GameObject)) && File.Exists(file + ".prefab"))
+				asset = LoadPrefab(file + ".prefab");
+			else if (type.IsAssignableFrom(typeof(TextAsset)))
+			{
+				var text = TextExtensions.Select(e => file + e).FirstOrDefault(File.Exists);
+				if (text != null)
+					asset = new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(text), bytes = File.ReadAllBytes(text) };
+			}
+			if (asset != null) Loaded[file] = asset;
+			return asset;
+		}
+
+		private static GameObject LoadPrefab(string file)
+		{
+			GameObject root = null;
+			PlayerLoop.BuildingAsset = true;
+			try
+			{
+				foreach (var raw in File.ReadAllLines(file))
+				{
+					var line = raw.Trim();
+					if (line.Length == 0 || line.StartsWith("#")) continue;
+					var colon = line.IndexOf(':');
+					var path = (colon < 0 ? line : line.Substring(0, colon)).Trim().Split('/');
+					if (root == null) root = new GameObject(path[0]);
+					var go = root;
+					foreach (var part in path.Skip(1))
+					{
+						var child = go.transform.Find(part);
+						if (child == null)
+						{
+							child = new GameObject(part).transform;
+							child.SetParent(go.transform, false);
+						}
+						go = child.gameObject;
+					}
+					if (colon < 0) continue;
+					foreach (var typeName in line.Substring(colon + 1).Split(',').Select(t => t.Trim()).Where(t => t.Length > 0))
+						go.AddComponent(FindType(typeName));
+				}
+			}
+			finally
+			{
+				PlayerLoop.BuildingAsset = false;
+			}
+			return root;
+		}
+
+		private static Type FindType(string name)
+		{
+			var type = LoadedType(name);
+			if (type != null) return type;
+			// A game type that nothing has used yet lives in an assembly not loaded yet.
+			foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+			{
+				try { System.Reflection.Assembly.LoadFrom(file); }
+				catch (BadImageFormatException) { }
+			}
+			type = LoadedType(name);
+			if (type == null) throw new TypeLoadException("Prefab component type not found: " + name);
+			return type;
+		}
+
+		private static Type LoadedType(string name)
+		{
+			return AppDomain.CurrentDomain.GetAssemblies()
+				.SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+				.FirstOrDefault(t => t.FullName == name || t.Name == name);
+		}
+	}
+
+	/// <summary>
+	/// Reads a local file (a path or a file:// address); there is no network, so any other address
+	/// answers with an error.
+	/// </summary>
+	public class WWW : CustomYieldInstruction
+	{
+		public string text { get; private set; }
+		public byte[] bytes { get; private set; }
+		public string error { get; private set; }
+		public string url { get; private set; }
+		private readonly int _readyFrame;
+
+		public WWW(string url)
+		{
+			this.url = url;
+			_readyFrame = Time.frameCount + 1;
+			var path = url.StartsWith("file://") ? new Uri(url).LocalPath : url;
+			if (url.Contains("://") && !url.StartsWith("file://"))
+				error = "Cannot connect to destination host";
+			else if (!File.Exists(path))
+				error = "Couldn't open file " + path;
+			else
+			{
+				bytes = File.ReadAllBytes(path);
+				text = File.ReadAllText(path);
+			}
+		}
+
+		public bool isDone
+		{
+			get { return Time.frameCount >= _readyFrame; }
+		}
+
+		public override bool keepWaiting
+		{
+			get { return !isDone; }
+		}
+	}
+
+	public class Shader : Object
+	{
+		/// <summary>
+		/// No shaders exist without a renderer.
+		/// </summary>
+		public static Shader Find(string name)
+		{
+			return null;
+		}
+	}
+
+	public class Material : Object
+	{
+		public Shader shader;
+		public Color color = Color.white;
+	}
+
+	public class Renderer : Component
+	{
+		public Material material = new Material();
+		public bool enabled = true;
+
+		internal override Component CloneFor(GameObject owner)
+		{
+			var copy = (Renderer)base.CloneFor(owner);
+			copy.material = new Material { shader = material.shader, color = material.color };
+			return copy;
+		}
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	/// <summary>
+	/// Editor drawing; nothing is drawn.
+	/// </summary>
+	public static class Gizmos
+	{
+		public static Color color;
+
+		public static void DrawLine(Vector3 from, Vector3 to)
+		{
+		}
+	}
+
+	public class AudioClip : Object
+	{
+	}
+
+	/// <summary>
+	/// Keeps what is set on it and whether it plays; no sound is made.
+	/// </summary>
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public bool loop;
+		public float volume = 1f;
+		public bool isPlaying { get; private set; }
+
+		public void Play()
+		{
+			isPlaying = true;
+		}
+
+		public void Pause()
+		{
+			isPlaying = false;
+		}
+
+		public void Stop()
+		{
+			isPlaying = false;
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0;
+		public Type m_Type1;
+
+		public RequireComponent(Type requiredComponent)
+		{
+			m_Type0 = requiredComponent;
+		}
+
+		public RequireComponent(Type requiredComponent, Type requiredComponent2)
+		{
+			m_Type0 = requiredComponent;
+			m_Type1 = requiredComponent2;
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class DisallowMultipleComponent : Attribute
+	{
+	}
+}

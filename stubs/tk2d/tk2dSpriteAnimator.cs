@@ -1,0 +1,140 @@
+// Stand-in for the tk2d 2D sprite renderer's animator: plays a clip's frames at its rate on the sprite beside it.
+using System;
+using UnityEngine;
+
+public class tk2dSpriteAnimationFrame
+{
+	public tk2dSpriteCollectionData spriteCollection;
+	public int spriteId;
+}
+
+public class tk2dSpriteAnimationClip
+{
+	public enum WrapMode
+	{
+		Loop,
+		Once
+	}
+
+	public string name = string.Empty;
+	public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
+	public float fps = 30f;
+	public WrapMode wrapMode = WrapMode.Loop;
+}
+
+/// <summary>
+/// A library of clips, found by name.
+/// </summary>
+public class tk2dSpriteAnimation : MonoBehaviour
+{
+	public tk2dSpriteAnimationClip[] clips = new tk2dSpriteAnimationClip[0];
+
+	public tk2dSpriteAnimationClip GetClipByName(string clipName)
+	{
+		return Array.Find(clips, c => c != null && c.name == clipName);
+	}
+}
+
+/// <summary>
+/// Plays a clip of its Library: a Once clip stops on its last frame and then calls
+/// AnimationCompleted; a Loop clip plays until stopped. Without a clip nothing plays.
+/// </summary>
+public class tk2dSpriteAnimator : MonoBehaviour
+{
+	public tk2dSpriteAnimation Library;
+	public int DefaultClipId;
+	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
+
+	private float _time;
+
+	public tk2dSpriteAnimationClip CurrentClip { get; private set; }
+
+	public int CurrentFrame { get; private set; }
+
+	public bool Playing { get; private set; }
+
+	/// <summary>
+	/// Frames per second of the playing clip; Play sets it from the clip.
+	/// </summary>
+	public float ClipFps { get; set; }
+
+	public tk2dBaseSprite Sprite
+	{
+		get { return GetComponent<tk2dBaseSprite>(); }
+	}
+
+	public tk2dSpriteAnimationClip DefaultClip
+	{
+		get { return Library != null && DefaultClipId >= 0 && DefaultClipId < Library.clips.Length ? Library.clips[DefaultClipId] : null; }
+	}
+
+	public tk2dSpriteAnimationClip GetClipByName(string clipName)
+	{
+		return Library != null ? Library.GetClipByName(clipName) : null;
+	}
+
+	/// <summary>
+	/// Plays the current clip again from its start, or the default clip when none has played.
+	/// </summary>
+	public void Play()
+	{
+		Play(CurrentClip ?? DefaultClip);
+	}
+
+	public void Play(string clipName)
+	{
+		Play(GetClipByName(clipName));
+	}
+
+	public void Play(tk2dSpriteAnimationClip clip)
+	{
+		if (clip == null) return;
+		CurrentClip = clip;
+		ClipFps = clip.fps;
+		_time = 0f;
+		Playing = true;
+		ShowFrame(0);
+	}
+
+	public void Stop()
+	{
+		Playing = false;
+	}
+
+	public bool IsPlaying(string clipName)
+	{
+		return Playing && CurrentClip != null && CurrentClip.name == clipName;
+	}
+
+	private void Update()
+	{
+		var clip = CurrentClip;
+		if (!Playing || clip == null || ClipFps <= 0f) return;
+		_time += Time.deltaTime;
+		var frame = (int)(_time * ClipFps);
+		var count = Math.Max(1, clip.frames.Length);
+		if (clip.wrapMode == tk2dSpriteAnimationClip.WrapMode.Loop)
+		{
+			ShowFrame(frame % count);
+			return;
+		}
+		if (frame < count)
+		{
+			ShowFrame(frame);
+			return;
+		}
+		ShowFrame(count - 1);
+		Playing = false;
+		if (AnimationCompleted != null) AnimationCompleted(this, clip);
+	}
+
+	private void ShowFrame(int frame)
+	{
+		CurrentFrame = frame;
+		var frames = CurrentClip.frames;
+		var data = frame < frames.Length ? frames[frame] : null;
+		var sprite = Sprite;
+		if (data != null && data.spriteCollection != null && sprite != null)
+			sprite.SetSprite(data.spriteCollection, data.spriteId);
+	}
+}
