@@ -1,8 +1,5 @@
 using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.Npc;
-using Assets.Scripts.UI.Input;
-using Assets.Scripts.Utils.MVPSampleProject;
-using Npc;
 using UnityEngine;
 
 public class FaceUpdate : MonoBehaviour

@@ -1,19 +1,13 @@
 using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.Core.GameObjectManager;
 using Assets.Scripts.Core.ParticlesSystem;
-using Assets.Scripts.Controllers.AuxiliaryObjects;
-using Assets.Scripts.Controllers.Level;
-using Assets.Scripts.Controllers.LevelDesignTools;
 using Assets.Scripts.Controllers.Audio;
 using Holoville.HOTween;
 using Assets.Scripts.Utilites.Debug;
-using Assets.Scripts.Controllers.Floaters;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
-using Assets.Scripts.Controllers.Bomb;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Engine;
-using Assets.Scripts.View;
 
 /// <summary>
 /// Holds one NPC's scene components and its per-instance effect objects. Init must run after Clip

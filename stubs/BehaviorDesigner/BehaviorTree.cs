@@ -131,6 +131,11 @@ namespace BehaviorDesigner.Runtime
 			return name != null && _variables.TryGetValue(name, out variable) ? variable : null;
 		}
 
+		public List<SharedVariable> GetAllVariables()
+		{
+			return new List<SharedVariable>(_variables.Values);
+		}
+
 		public void SetVariable(string name, SharedVariable item)
 		{
 			item.Name = name;

@@ -62,6 +62,18 @@ namespace UnityEngine
 			Write(message, LogType.Error);
 		}
 
+		public static void LogError(object message, Object context)
+		{
+			Write(message, LogType.Error);
+		}
+
+		/// <summary>
+		/// Editor drawing; nothing is drawn.
+		/// </summary>
+		public static void DrawLine(Vector3 start, Vector3 end, Color color)
+		{
+		}
+
 		public static void LogException(Exception exception)
 		{
 			Application.Report(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? string.Empty, LogType.Exception);
@@ -187,10 +199,25 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0,
+		Tab = 9,
 		Escape = 27,
+		Space = 32,
+		A = 97,
 		D = 100,
+		E = 101,
+		F = 102,
 		I = 105,
 		Q = 113,
+		R = 114,
+		S = 115,
+		W = 119,
+		X = 120,
+		UpArrow = 273,
+		DownArrow = 274,
+		RightArrow = 275,
+		LeftArrow = 276,
+		RightShift = 303,
+		LeftShift = 304,
 		Mouse0 = 323
 	}
 
@@ -422,6 +449,14 @@ namespace UnityEngine
 		public Material material = new Material();
 		public bool enabled = true;
 
+		/// <summary>
+		/// The world box of the unit mesh drawn under its transform.
+		/// </summary>
+		public Bounds bounds
+		{
+			get { return Bounds.Around(transform, Vector3.zero, Vector3.one); }
+		}
+
 		internal override Component CloneFor(GameObject owner)
 		{
 			var copy = (Renderer)base.CloneFor(owner);
@@ -458,6 +493,8 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1f;
+		public float minDistance = 1f;
+		public float maxDistance = 500f;
 		public bool isPlaying { get; private set; }
 
 		public void Play()

@@ -121,6 +121,11 @@ namespace UnityEngine
 			return FindGameObjectsWithTag(tag).FirstOrDefault();
 		}
 
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			return FindWithTag(tag);
+		}
+
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return PlayerLoop.Objects.Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
@@ -339,10 +344,29 @@ namespace UnityEngine
 			return GameObjectRef.GetComponentInParent<T>();
 		}
 
+		/// <summary>
+		/// Copies the component's fields; each copy gets its own lists, arrays and dictionaries,
+		/// as the engine's serialization gives it.
+		/// </summary>
 		internal virtual Component CloneFor(GameObject owner)
 		{
 			var copy = (Component)MemberwiseClone();
 			copy.GameObjectRef = owner;
+			for (var type = GetType(); type != typeof(Component); type = type.BaseType)
+			{
+				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					var value = field.GetValue(copy);
+					if (value is Array)
+						field.SetValue(copy, ((Array)value).Clone());
+					else if (value != null && value.GetType().IsGenericType && value.GetType().Namespace == "System.Collections.Generic")
+					{
+						var ctor = value.GetType().GetConstructors().FirstOrDefault(c => c.GetParameters().Length == 1
+							&& c.GetParameters()[0].ParameterType.IsInterface && c.GetParameters()[0].ParameterType.IsInstanceOfType(value));
+						if (ctor != null) field.SetValue(copy, ctor.Invoke(new[] { value }));
+					}
+				}
+			}
 			return copy;
 		}
 	}

@@ -34,6 +34,7 @@ namespace UnityEngine
 
 		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
+		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
@@ -291,6 +292,8 @@ namespace UnityEngine
 		public float yMin { get { return y; } }
 		public float xMax { get { return x + width; } }
 		public float yMax { get { return y + height; } }
+		public Vector2 min { get { return new Vector2(xMin, yMin); } }
+		public Vector2 max { get { return new Vector2(xMax, yMax); } }
 
 		public bool Contains(Vector2 point)
 		{
@@ -354,10 +357,21 @@ namespace UnityEngine
 	public static class Random
 	{
 		private static System.Random _random = new System.Random();
+		private static int _seed;
 
 		public static void InitState(int seed)
 		{
+			_seed = seed;
 			_random = new System.Random(seed);
+		}
+
+		/// <summary>
+		/// Setting it starts the sequence of that seed, as InitState does.
+		/// </summary>
+		public static int seed
+		{
+			get { return _seed; }
+			set { InitState(value); }
 		}
 
 		public static float value

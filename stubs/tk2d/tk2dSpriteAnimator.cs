@@ -6,6 +6,10 @@ public class tk2dSpriteAnimationFrame
 {
 	public tk2dSpriteCollectionData spriteCollection;
 	public int spriteId;
+	/// <summary>
+	/// Showing this frame calls the animator's AnimationEventTriggered.
+	/// </summary>
+	public bool triggerEvent;
 }
 
 public class tk2dSpriteAnimationClip
@@ -37,15 +41,18 @@ public class tk2dSpriteAnimation : MonoBehaviour
 
 /// <summary>
 /// Plays a clip of its Library: a Once clip stops on its last frame and then calls
-/// AnimationCompleted; a Loop clip plays until stopped. Without a clip nothing plays.
+/// AnimationCompleted; a Loop clip plays until stopped. Without a clip nothing plays. Each time a
+/// frame marked triggerEvent comes up, AnimationEventTriggered is called with its index.
 /// </summary>
 public class tk2dSpriteAnimator : MonoBehaviour
 {
 	public tk2dSpriteAnimation Library;
 	public int DefaultClipId;
 	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
+	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip, int> AnimationEventTriggered;
 
 	private float _time;
+	private int _passed;
 
 	public tk2dSpriteAnimationClip CurrentClip { get; private set; }
 
@@ -89,16 +96,43 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	public void Play(tk2dSpriteAnimationClip clip)
 	{
 		if (clip == null) return;
+		PlayFrom(clip, 0);
+	}
+
+	/// <summary>
+	/// Plays the current clip, or the default clip when none has played, from the frame given.
+	/// </summary>
+	public void PlayFromFrame(int frame)
+	{
+		var clip = CurrentClip ?? DefaultClip;
+		if (clip != null) PlayFrom(clip, frame);
+	}
+
+	private void PlayFrom(tk2dSpriteAnimationClip clip, int frame)
+	{
 		CurrentClip = clip;
 		ClipFps = clip.fps;
-		_time = 0f;
+		frame = Math.Max(0, Math.Min(frame, clip.frames.Length - 1));
+		_time = ClipFps > 0f ? frame / ClipFps : 0f;
+		_passed = frame;
 		Playing = true;
-		ShowFrame(0);
+		ShowFrame(frame);
+		Trigger(clip, frame);
 	}
 
 	public void Stop()
 	{
 		Playing = false;
+	}
+
+	/// <summary>
+	/// Stops and shows the clip's first frame.
+	/// </summary>
+	public void StopAndResetFrame()
+	{
+		Playing = false;
+		_time = 0f;
+		if (CurrentClip != null) ShowFrame(0);
 	}
 
 	public bool IsPlaying(string clipName)
@@ -113,17 +147,18 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		_time += Time.deltaTime;
 		var frame = (int)(_time * ClipFps);
 		var count = Math.Max(1, clip.frames.Length);
-		if (clip.wrapMode == tk2dSpriteAnimationClip.WrapMode.Loop)
+		var loop = clip.wrapMode == tk2dSpriteAnimationClip.WrapMode.Loop;
+		if (!loop) frame = Math.Min(frame, count);
+		var run = _passed;
+		ShowFrame(loop ? frame % count : Math.Min(frame, count - 1));
+		// Every frame passed since the last update fires its event, also one skipped over.
+		for (var f = run + 1; f <= frame && f < (loop ? int.MaxValue : count); f++)
 		{
-			ShowFrame(frame % count);
-			return;
+			_passed = f;
+			Trigger(clip, f % count);
+			if (CurrentClip != clip || !Playing || _passed != f) return;
 		}
-		if (frame < count)
-		{
-			ShowFrame(frame);
-			return;
-		}
-		ShowFrame(count - 1);
+		if (loop || frame < count) return;
 		Playing = false;
 		if (AnimationCompleted != null) AnimationCompleted(this, clip);
 	}
@@ -136,5 +171,11 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		var sprite = Sprite;
 		if (data != null && data.spriteCollection != null && sprite != null)
 			sprite.SetSprite(data.spriteCollection, data.spriteId);
+	}
+
+	private void Trigger(tk2dSpriteAnimationClip clip, int frame)
+	{
+		if (frame < clip.frames.Length && clip.frames[frame] != null && clip.frames[frame].triggerEvent && AnimationEventTriggered != null)
+			AnimationEventTriggered(this, clip, frame);
 	}
 }

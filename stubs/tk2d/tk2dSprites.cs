@@ -48,6 +48,15 @@ public class tk2dBaseSprite : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Mirrored: a negative x scale.
+	/// </summary>
+	public bool FlipX
+	{
+		get { return _scale.x < 0f; }
+		set { _scale.x = value ? -Mathf.Abs(_scale.x) : Mathf.Abs(_scale.x); }
+	}
+
+	/// <summary>
 	/// The shown sprite of the collection, or null without one.
 	/// </summary>
 	public tk2dSpriteDefinition CurrentSprite
@@ -148,5 +157,19 @@ public class tk2dCamera : MonoBehaviour
 	{
 		get { return _zoomFactor; }
 		set { _zoomFactor = value; }
+	}
+
+	/// <summary>
+	/// The world area the camera shows, relative to its position: the screen at one unit a pixel,
+	/// divided by the zoom.
+	/// </summary>
+	public Rect ScreenExtents
+	{
+		get
+		{
+			var w = Screen.width / _zoomFactor;
+			var h = Screen.height / _zoomFactor;
+			return new Rect(-w / 2f, -h / 2f, w, h);
+		}
 	}
 }

@@ -9,14 +9,26 @@ namespace Assets.Scripts
     public class TimerCustom
     {
         private int _count;
+        private int _total;
         private Action _onComplete;
+        private Action _onTick;
         private bool _nullAfterComplete;
         private bool _completed;
 
         public void InitTimer(int count, Action onComplete, bool nullAfterComplete)
         {
+            InitTimer(count, onComplete, null, nullAfterComplete);
+        }
+
+        /// <summary>
+        /// onTick runs on every step, the last one included, before onComplete.
+        /// </summary>
+        public void InitTimer(int count, Action onComplete, Action onTick, bool nullAfterComplete)
+        {
             _count = count;
+            _total = count;
             _onComplete = onComplete;
+            _onTick = onTick;
             _nullAfterComplete = nullAfterComplete;
             _completed = false;
         }
@@ -31,6 +43,8 @@ namespace Assets.Scripts
                 return;
 
             _count--;
+            if (_onTick != null)
+                _onTick.Invoke();
             if (_count > 0)
                 return;
 
@@ -40,6 +54,25 @@ namespace Assets.Scripts
                 _onComplete = null;
             if (onComplete != null)
                 onComplete.Invoke();
+        }
+
+        /// <summary>
+        /// The part of the count that has passed, from 0 to 1; 1 once the timer has completed.
+        /// </summary>
+        public float GetTimerPercent()
+        {
+            if (_completed || _total <= 0)
+                return 1f;
+            return (float)(_total - _count) / _total;
+        }
+
+        /// <summary>
+        /// Drops the completion callback if it is the given one, so the timer runs out without it.
+        /// </summary>
+        public void RemoveCustomAction(Action action)
+        {
+            if (_onComplete == action)
+                _onComplete = null;
         }
     }
 }

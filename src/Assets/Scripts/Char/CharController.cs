@@ -1,24 +1,9 @@
 using UnityEngine;
 using InControl;
-using Assets.Scripts.Animators;
-using Assets.Scripts.Characters.Data;
-using Assets.Scripts.Controllers.Characters;
-using Assets.Scripts.Controllers.Collectable;
-using Assets.Scripts.Controllers.Effects.Weapon;
 using Assets.Scripts.Controllers.Game;
-using Assets.Scripts.Controllers.Gui;
-using Assets.Scripts.Controllers.Items;
-using Assets.Scripts.Controllers.Interactable;
-using Assets.Scripts.Controllers.Physics;
-using Assets.Scripts.Controllers.Tasks;
-using Assets.Scripts.Entity;
-using Assets.Scripts.Helpers;
-using Assets.Scripts.NPC;
-using Assets.Scripts.NPC.Health;
-using Assets.Scripts.NPC.Stamina;
 using Assets.Scripts.Npc;
-using Assets.Scripts.Scenario;
 using Assets.Scripts.Controllers.Engine;
+using Assets.Scripts.Controllers.Npc;
 
 namespace Assets.Scripts.Char
 {

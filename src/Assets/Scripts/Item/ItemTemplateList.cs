@@ -1,7 +1,7 @@
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.Core.Localization;
-using Assets.Scripts.SceneObjects.UObjectBase;
+using Assets.Scripts.SceneObjects;
 using Assets.Scripts.Weapons;
 using UnityEngine;
 

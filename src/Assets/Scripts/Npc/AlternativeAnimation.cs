@@ -3,7 +3,6 @@ using Assets.Scripts.Npc;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.Equipment;
 
 namespace Assets.Scripts.Npc
 {

@@ -16,7 +16,6 @@ using Assets.Scripts.Core.FrameManager;
 using Assets.Scripts.Core.GameObjectManager;
 using Assets.Scripts.Core.Localization;
 using Assets.Scripts.Item;
-using Assets.Scripts.Npc.NpcBehaviors.Core;
 using Assets.Scripts.SceneObjects;
 using Assets.Scripts.Utilites.Debug;
 using Assets.Scripts.Utilites.Math;

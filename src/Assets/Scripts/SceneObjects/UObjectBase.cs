@@ -845,7 +845,7 @@ namespace Assets.Scripts.SceneObjects
 		/// call reaching _limitUse. The required item is consumed from every player's inventory,
 		/// not only the user's.
 		/// </summary>
-		public virtual void Use(NpcBase userNpc)
+		public virtual void Use(NpcBase userNpc = null)
 		{
 			UserNpc = userNpc;
 			_limitCurr++;

@@ -36,6 +36,10 @@ namespace Assets.Scripts.Controllers.Audio
         public string[] M_AFTERPARTY = { "Audio/Music/Afterparty", "Afterparty" };
         public string[] M_SCARY_SHADOWS = { "Audio/Music/ScaryShadows", "ScaryShadows" };
         public string[] M_TELE_BYTES = { "Audio/Music/TeleBytes", "TeleBytes" };
+        public string[] M_BACK_IN_FASHION = { "Audio/Music/BackInFashion", "BackInFashion" };
+        public string[] M_HEX_FILES = { "Audio/Music/HexFiles", "HexFiles" };
+        public string[] M_KICK_ASS = { "Audio/Music/KickAss", "KickAss" };
+        public string[] M_PSYCHO = { "Audio/Music/Psycho", "Psycho" };
 
         // Ambients
         public string[] A_RAIN = { "Audio/Ambients/amb_rain", "amb_rain" };
@@ -57,6 +61,23 @@ namespace Assets.Scripts.Controllers.Audio
         public string[] S_CLOCK_SIGNAL = { "Audio/Sound/clock_signal", "clock_signal" };
         public string[] S_LOUD_DOOR = { "Audio/Sound/loud_door", "loud_door" };
         public string[] S_CAR_STREET = { "Audio/Sound/car_street", "car_street" };
+        public string[] S_CAR_DOOR_ENGINE_START = { "Audio/Sound/car_door_engine_start", "car_door_engine_start" };
+        public string[] S_NPCHIT = { "Audio/Sound/npc_hit", "npc_hit" };
+        public string[] S_PHONE = { "Audio/Sound/phone", "phone" };
+        public string[] S_MACHINE_GUN = { "Audio/Sound/machine_gun", "machine_gun" };
+        public string[] S_TAKE_BODY = { "Audio/Sound/take_body", "take_body" };
+        public string[] S_PUT_BODY = { "Audio/Sound/put_body", "put_body" };
+        public string[] S_WALK_WATER = { "Audio/Sound/walk_water", "walk_water" };
+        public string[] S_MAN_SCREAM_2 = { "Audio/Sound/man_scream_2", "man_scream_2" };
+        public string[] S_MAN_SCREAM_11 = { "Audio/Sound/man_scream_11", "man_scream_11" };
+        public string[] S_MAN_SCREAM_15 = { "Audio/Sound/man_scream_15", "man_scream_15" };
+        public string[] S_WOMAN_SCREAM_1 = { "Audio/Sound/woman_scream_1", "woman_scream_1" };
+        public string[] S_WOMAN_SCREAM_3 = { "Audio/Sound/woman_scream_3", "woman_scream_3" };
+        public string[] S_WOMAN_SCREAM_5 = { "Audio/Sound/woman_scream_5", "woman_scream_5" };
+        public string[] S_BURNING_MAN = { "Audio/Sound/burning_man", "burning_man" };
+        public string[] S_BURNING_WOMAN = { "Audio/Sound/burning_woman", "burning_woman" };
+        public string[] S_MAN_FALL = { "Audio/Sound/man_fall", "man_fall" };
+        public string[] S_WOMAN_FALL = { "Audio/Sound/woman_fall", "woman_fall" };
 
         /// <summary>
         /// Volume change per fixed frame of a fade: a full fade takes 50 frames, 1 s at 0.02 s.
@@ -90,18 +111,31 @@ namespace Assets.Scripts.Controllers.Audio
         }
 
         /// <summary>
-        /// Starts the sound from its beginning on the channel. With fadeIn its volume rises from 0
-        /// to full; otherwise it plays at full volume. A set without a clip name plays nothing.
+        /// The object that holds the sound objects; a sound placed under a scene object is moved
+        /// back here before that object is destroyed, so it plays on.
         /// </summary>
-        public void PlayAudio(string[] set, ChannelTypeE channel, bool loop, bool fadeIn)
+        public static GameObject GetAudioContainer()
         {
-            if (string.IsNullOrEmpty(set[1]))
+            return Instance.gameObject;
+        }
+
+        /// <summary>
+        /// Starts the sound from its beginning on the channel. With fadeIn its volume rises from 0
+        /// to full; otherwise it plays at full volume. With keepPlaying a sound of that clip name
+        /// that is already playing goes on as it is. A set without a clip name plays nothing.
+        /// </summary>
+        public void PlayAudio(string[] set, ChannelTypeE channel = ChannelTypeE.Effects, bool loop = false,
+            bool fadeIn = false, bool keepPlaying = false)
+        {
+            if (set.Length < 2 || string.IsNullOrEmpty(set[1]))
             {
                 Debug.LogWarning("No sound to play");
                 return;
             }
 
             var source = GetSource(set[1]);
+            if (keepPlaying && source != null && source.isPlaying)
+                return;
             if (source == null)
             {
                 var go = new GameObject(set[1]);
@@ -119,6 +153,25 @@ namespace Assets.Scripts.Controllers.Audio
 
             if (fadeIn)
                 StartFade(source, 1f, FadeStep, false);
+        }
+
+        /// <summary>
+        /// Places the sound at position: heard in full within minDistance of the listener and
+        /// fading out to silence at maxDistance. With a parent the sound object moves with it. A
+        /// sound that has not been played, or a set without a clip name, is left alone.
+        /// </summary>
+        public void SetSoundProps(string[] set, Vector3 position, float maxDistance = 100f, float minDistance = 50f,
+            GameObject parent = null)
+        {
+            var source = GetSource(set.Length < 2 ? null : set[1]);
+            if (source == null)
+                return;
+
+            source.maxDistance = maxDistance;
+            source.minDistance = minDistance;
+            if (parent != null)
+                source.transform.SetParent(parent.transform, true);
+            source.transform.position = position;
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace Assets.Scripts.Controllers.InputButton
     /// Chooses the button signs shown to the player: the keyboard's keys, or the buttons of the
     /// InControl pad in use.
     /// </summary>
-    public class InputButtonSignController
+    public partial class InputButtonSignController
     {
         private static InputButtonSignController _instance;
 

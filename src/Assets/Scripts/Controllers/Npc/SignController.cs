@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Controllers.InputButton;
 using Assets.Scripts.Controllers.Npc;
-using Assets.Scripts.Core.Animator;
-using Assets.Scripts.Core.Debug;
 using Assets.Scripts.Core.GameObjectManager;
 using Assets.Scripts.Core.ParticlesSystem;
 using Assets.Scripts.Npc;

@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Assets.Scripts.Core.Debug;
-using Assets.Scripts.Core.Serializm;
-using Assets.Scripts.UI._2dGui;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Npc;
 using UnityEngine;
-using Assets.Scripts.UI.Map;
 
 namespace Assets.Scripts.Controllers.Npc
 {

@@ -1,5 +1,4 @@
 using Assets.Scripts.Npc;
-using Assets.Scripts.UI._2D;
 using Assets.Scripts.Workshop;
 using Assets.Scripts.Workshop.LevelManagement;
 using BehaviorDesigner.Runtime;

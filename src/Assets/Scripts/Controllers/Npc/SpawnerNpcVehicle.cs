@@ -2,7 +2,6 @@ using Assets.Scripts.Controllers.UObjects;
 using Assets.Scripts.SceneObjects;
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.UI;
 
 namespace Assets.Scripts.Controllers.Npc
 {

@@ -63,9 +63,10 @@ namespace Assets.Scripts.Core.Effects
         /// <summary>
         /// Waits delay fixed frames, then moves the alpha from where it stands to target in equal
         /// steps over frames fixed frames and runs OnFadeOut. It never completes within this call.
-        /// A new FadeOut replaces the one under way.
+        /// A new FadeOut replaces the one under way. By default the fade takes 50 fixed frames, 1 s
+        /// at 0.02 s, and starts at once.
         /// </summary>
-        public void FadeOut(float target, int frames, int delay)
+        public void FadeOut(float target, int frames = 50, int delay = 0)
         {
             _target = target;
             _frames = frames;

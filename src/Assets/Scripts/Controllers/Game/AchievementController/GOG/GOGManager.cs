@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Controllers.Engine;
-using Assets.Scripts.Controllers.Game.AchievementController.Socials;
 using UnityEngine;
 
 namespace Assets.Scripts.Controllers.Game.AchievementController.GOG {

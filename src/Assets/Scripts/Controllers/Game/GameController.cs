@@ -1,0 +1,365 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Controllers.Npc;
+using Assets.Scripts.Controllers.UObjects;
+using Assets.Scripts.Core.Effects;
+using Assets.Scripts.Core.GameObjectManager;
+using Assets.Scripts.Item;
+using Assets.Scripts.Npc;
+using Assets.Scripts.SceneObjects;
+using UnityEngine;
+
+namespace Assets.Scripts.Controllers.Game
+{
+    /// <summary>
+    /// The hub of a gameplay level: the containers of its NPCs, scene objects and HUD, the round's
+    /// state (won, lost, score, kills, the player the police are after, the bodies they have to
+    /// investigate) and the switches that allow the players to act. The level start adds it to an
+    /// object, which makes it Instance, and then calls Init.
+    /// </summary>
+    public class GameController : MonoBehaviour
+    {
+        public enum GameTypeE
+        {
+            SinglePlayer = 0,
+            LocalCoop,
+            Multiplayer,
+            // Another name for a game with one player, as the input code calls it.
+            Single = SinglePlayer,
+        }
+
+        public enum ShowMessageE
+        {
+            Dead,
+            Busted,
+            Score,
+        }
+
+        /// <summary>
+        /// The local player is player 1, the one who also plays with the keyboard.
+        /// </summary>
+        private const int LocalPlayerId = 1;
+
+        /// <summary>
+        /// Fixed frames that the red flash takes to fade out.
+        /// </summary>
+        private const int RedFlashFrames = 25;
+
+        private static readonly TwitchPhraseController TwitchPhrases = new TwitchPhraseController();
+
+        /// <summary>
+        /// Items that all players share (keys, money, ...); the inventory screen shows them after
+        /// the items of the players it follows.
+        /// </summary>
+        private static readonly List<ItemTemplate> CommonNpcItems = new List<ItemTemplate>();
+
+        public static GameController Instance { get; private set; }
+
+        public GameTypeE GameType = GameTypeE.SinglePlayer;
+        public bool IsWorkshop;
+        public bool IsWorkshopPlayMode;
+
+        public bool PlayerCanControll = true;
+        public bool PlayerCanAttack = true;
+        public bool PlayerCanUse = true;
+        /// <summary>
+        /// Skips the players' control for one frame; the player's logic clears it.
+        /// </summary>
+        public bool IgnoreControllCheck;
+        public bool IsWinGameWithCheat;
+
+        /// <summary>
+        /// The one the police are going to arrest; null when nobody is wanted.
+        /// </summary>
+        public NpcBase PoliceArrestNpc;
+        public UObjectBase invisibleItemSpawner;
+
+        /// <summary>
+        /// Sends the players' input to the other clients; null unless a multiplayer room is joined.
+        /// </summary>
+        public PhotonView messenger;
+        public TwitchPointCoinController twitchPointCoinController = new TwitchPointCoinController();
+
+        public GameObject NpcContainer;
+        public GameObject UObjectsContainer;
+        public GameObject GuiContainer;
+        public ScoreGui MainScreenScore;
+
+        private readonly List<NpcBase> _investigationBodyList = new List<NpcBase>();
+        private ScreenInventory _screenInventory;
+        private StatusBarController _statusBarController;
+        private tk2dCamera _mainCamera;
+        private GameObject _redFlash;
+        private Alpha _redFlashAlpha;
+        private GameObject _lightsOverlay;
+        private NpcVehicleBaseAi _ambulance;
+        private int _currentGameSeed;
+        private int _score;
+        private int _killed;
+
+        public int GetScore()
+        {
+            return _score;
+        }
+
+        public int GetKilled()
+        {
+            return _killed;
+        }
+
+        public bool IsWinGame { get; private set; }
+        public bool IsLoosedGame { get; private set; }
+
+        /// <summary>
+        /// The game is paused while its time stands still.
+        /// </summary>
+        public bool Paused
+        {
+            get { return Time.timeScale == 0f; }
+        }
+
+        public static int GetPlayerId()
+        {
+            return LocalPlayerId;
+        }
+
+        public static TwitchPhraseController GetTwitchPhraseController()
+        {
+            return TwitchPhrases;
+        }
+
+        public static List<ItemTemplate> GetCommonNpcItemsList()
+        {
+            return CommonNpcItems;
+        }
+
+        private void Awake()
+        {
+            Instance = this;
+        }
+
+        private void OnDestroy()
+        {
+            if (Instance == this)
+                Instance = null;
+        }
+
+        /// <summary>
+        /// Finds the level's containers (AssetRoot/Level/NpcContainer and
+        /// AssetRoot/Level/UObjectsContainer), the HUD under "GuiContainer" and the camera tagged
+        /// "MainCamera", and draws the seed that the spawners share for this round.
+        /// </summary>
+        public void Init()
+        {
+            var level = GOManager.GetChildByName(GameObject.Find("AssetRoot"), "Level");
+            NpcContainer = GOManager.GetChildByName(level, "NpcContainer");
+            UObjectsContainer = GOManager.GetChildByName(level, "UObjectsContainer");
+            GuiContainer = GameObject.Find("GuiContainer");
+            _redFlash = GOManager.GetChildByName(GuiContainer, "RedFlash");
+            _lightsOverlay = GOManager.GetChildByName(GuiContainer, "LightsOverlay");
+
+            var camera = GameObject.FindWithTag("MainCamera");
+            _mainCamera = camera != null ? camera.GetComponent<tk2dCamera>() : null;
+
+            CommonNpcItems.Clear();
+            _currentGameSeed = Random.Range(1, int.MaxValue);
+
+            _screenInventory = gameObject.AddComponent<ScreenInventory>();
+            _screenInventory.Init();
+            _statusBarController = gameObject.AddComponent<StatusBarController>();
+            MainScreenScore = GOManager.GetChildByName(GuiContainer, "MainScreenScore").AddComponent<ScoreGui>();
+            MainScreenScore.Init();
+        }
+
+        public ScreenInventory GetScreenInventory()
+        {
+            return _screenInventory;
+        }
+
+        public StatusBarController GetStatusBarConroller()
+        {
+            return _statusBarController;
+        }
+
+        public tk2dCamera GetMainCamera()
+        {
+            return _mainCamera;
+        }
+
+        public int GetCurrentGameSeed()
+        {
+            return _currentGameSeed;
+        }
+
+        /// <summary>
+        /// Marks the round as won; a round already won or lost stays as it is.
+        /// </summary>
+        public void WinGame()
+        {
+            if (IsWinGame || IsLoosedGame)
+                return;
+
+            IsWinGame = true;
+            Debug.Log("GameController: level won, score " + _score + ", killed " + _killed);
+        }
+
+        /// <summary>
+        /// Shows the end-of-round message. Dead and Busted lose the round, unless it is already won.
+        /// </summary>
+        public void ShowMessage(ShowMessageE type)
+        {
+            if (type != ShowMessageE.Score && !IsWinGame)
+                IsLoosedGame = true;
+
+            Debug.Log("GameController: " + type + ", score " + _score + ", killed " + _killed);
+        }
+
+        public void NotifyKillNpc(NpcBase victim)
+        {
+            _killed++;
+        }
+
+        /// <summary>
+        /// Points for getting away from the police, shown over npc or, without one, over the local
+        /// player.
+        /// </summary>
+        public void AddScoreEscape(int score, string text, NpcBase npc = null)
+        {
+            AddScore(score, text, npc, false);
+        }
+
+        /// <summary>
+        /// Points for a kill by a trap, shown over the one who set it.
+        /// </summary>
+        public void AddScoreTraps(int score, string text, NpcBase userNpc)
+        {
+            AddScore(score, text, userNpc, false);
+        }
+
+        public void AddComboScore(int score, string text)
+        {
+            AddScore(score, text, null, true);
+        }
+
+        private void AddScore(int score, string text, NpcBase npc, bool combo)
+        {
+            _score += score;
+
+            var shownOn = npc ?? NpcController.GetPlayer(GetPlayerId());
+            if (shownOn == null)
+                return;
+
+            if (combo)
+                shownOn.ShowComboPoints(score, text);
+            else
+                shownOn.ShowPoints(score, text);
+        }
+
+        /// <summary>
+        /// Flashes the "RedFlash" sprite of the HUD, when it has one, and fades it out.
+        /// </summary>
+        public void ActivateRedFlash()
+        {
+            if (_redFlash == null)
+                return;
+
+            if (_redFlashAlpha != null)
+                _redFlashAlpha.Destruct();
+
+            _redFlash.SetActive(true);
+            var alpha = new Alpha(_redFlash);
+            alpha.SetAlpha(1f);
+            alpha.OnFadeOut = () => GOManager.SetActive(_redFlash, false);
+            alpha.FadeOut(0f, RedFlashFrames, 0);
+            _redFlashAlpha = alpha;
+        }
+
+        /// <summary>
+        /// Shows the police lights over the screen ("LightsOverlay" of the HUD, when it has one).
+        /// </summary>
+        public void ShowLightsOverlay()
+        {
+            GOManager.SetActive(_lightsOverlay, true);
+        }
+
+        public void SetPoliceArrestNpc(NpcBase npc)
+        {
+            PoliceArrestNpc = npc;
+        }
+
+        /// <summary>
+        /// Nobody is wanted any more: the one who was is freed of the handcuffs.
+        /// </summary>
+        public void NullPoliceArrestNpc()
+        {
+            if (PoliceArrestNpc != null)
+                PoliceArrestNpc.StatusData.IsHandcuffs = false;
+
+            PoliceArrestNpc = null;
+        }
+
+        /// <summary>
+        /// Every living bystander turns to the one the police are arresting.
+        /// </summary>
+        public void PointEveryoneToKiller()
+        {
+            if (PoliceArrestNpc == null)
+                return;
+
+            foreach (var npc in NpcController.GetNpcList())
+            {
+                if (npc == PoliceArrestNpc || npc.BaseAiComp == null || npc.StatusData.IsPlayer ||
+                    npc.StatusData.IsCop || npc.StatusData.IsDead || npc.StatusData.IsArrested)
+                    continue;
+
+                npc.BaseAiComp.PointToTarget(PoliceArrestNpc);
+            }
+        }
+
+        /// <summary>
+        /// The bodies that the police still have to look at; the police take bodies out of it.
+        /// </summary>
+        public List<NpcBase> GetInvestigationBodyList()
+        {
+            return _investigationBodyList;
+        }
+
+        public void AddInvestigationBody(NpcBase body)
+        {
+            if (body != null && !_investigationBodyList.Contains(body))
+                _investigationBodyList.Add(body);
+        }
+
+        /// <summary>
+        /// Rebuilds the list from the level: every body reported to the police and not yet covered,
+        /// and no other.
+        /// </summary>
+        public void ReSearchInvestigationList()
+        {
+            _investigationBodyList.RemoveAll(e => !IsToInvestigate(e));
+            foreach (var npc in NpcController.GetNpcList().Where(IsToInvestigate))
+                AddInvestigationBody(npc);
+        }
+
+        private static bool IsToInvestigate(NpcBase npc)
+        {
+            return NpcStatusDataController.CompareToStatus(npc, NpcStatusDataController.StatusE.ReportedButNotCovered);
+        }
+
+        /// <summary>
+        /// Sends an ambulance with doctors for the bodies, unless the one sent before is still out
+        /// or doctors are in the level; it drives off when its doctors are gone.
+        /// </summary>
+        public void CheckAmbulance()
+        {
+            if ((_ambulance != null && !_ambulance.IsWaiting) || NpcController.GetNpcList().Any(e => e.StatusData.IsDoctor))
+                return;
+
+            var doctors = new List<NpcAiController.NpcAiTypeE> { NpcAiController.NpcAiTypeE.Doctor };
+            _ambulance = NpcVehicleController.Instance.DriveInNpcVehicleSub(
+                NpcVehicleBaseAi.VehicleAiSubTypeE.Ambulance, doctors, string.Empty);
+            if (_ambulance != null)
+                _ambulance.SetDriveOutCondition(NpcVehicleBaseAi.DriveOutConditionE.OnAllSpawnedNpcNull, 0);
+        }
+    }
+}

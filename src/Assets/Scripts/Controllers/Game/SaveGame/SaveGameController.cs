@@ -1,0 +1,79 @@
+using System.IO;
+using System.Runtime.Serialization;
+using UnityEngine;
+
+namespace Assets.Scripts.Controllers.Game.SaveGame
+{
+    /// <summary>
+    /// The player's save game, kept in an XML file under the persistent data path. The save data is
+    /// [Serializable] with private fields and no parameterless constructors, so it is written field
+    /// by field, and read back without running its constructor (which saves).
+    /// </summary>
+    public class SaveGameController
+    {
+        private const string FileName = "savegame.xml";
+        private const string CopyFileName = "savegame_copy.xml";
+
+        private static readonly SaveGameController _instance = new SaveGameController();
+
+        private readonly DataContractSerializer _serializer = new DataContractSerializer(typeof(SaveGameData));
+        private SaveGameData _saveGameData;
+
+        public static SaveGameController Instance
+        {
+            get { return _instance; }
+        }
+
+        private static string SavePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, FileName); }
+        }
+
+        /// <summary>
+        /// Read from the file on first use; null while the player has no save game.
+        /// </summary>
+        public SaveGameData GetSaveGameData()
+        {
+            if (_saveGameData == null && File.Exists(SavePath))
+            {
+                using (var stream = File.OpenRead(SavePath))
+                {
+                    _saveGameData = (SaveGameData)_serializer.ReadObject(stream);
+                }
+            }
+            return _saveGameData;
+        }
+
+        public bool SaveGameDataExists()
+        {
+            return GetSaveGameData() != null;
+        }
+
+        /// <summary>
+        /// Writes the save game held to the file. Nothing is held while a save game is being read or
+        /// created, so the saves its own code makes then write nothing.
+        /// </summary>
+        public void Save()
+        {
+            if (_saveGameData == null)
+            {
+                return;
+            }
+            using (var stream = File.Create(SavePath))
+            {
+                _serializer.WriteObject(stream, _saveGameData);
+            }
+        }
+
+        /// <summary>
+        /// Keeps a copy of the save file as it is, before an update rewrites it.
+        /// </summary>
+        public void CreateCopy()
+        {
+            if (File.Exists(SavePath))
+            {
+                File.Copy(SavePath, Path.Combine(Application.persistentDataPath, CopyFileName), true);
+            }
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System.Linq;
+using Assets.Scripts.Controllers.Game;
+using Assets.Scripts.Npc;
+
+namespace Assets.Scripts.Controllers.Npc
+{
+    /// <summary>
+    /// The master's side of a multiplayer game: mirrors what one NPC does to the other players'
+    /// copies of it through the game's messenger, each call naming the NPC by its npcId. Outside a
+    /// room, or on a slave, nothing is sent.
+    /// </summary>
+    public class NpcSlaveController
+    {
+        private NpcBase _npc;
+
+        public void Init(NpcBase npc)
+        {
+            _npc = npc;
+        }
+
+        /// <summary>
+        /// Sends the states that show in the signs over the NPC. NeedUpdate is left set: the signs
+        /// clear it when they redraw.
+        /// </summary>
+        public void SendStatusDataToSlave()
+        {
+            var s = _npc.StatusData;
+            Send("ReceiveStatusData", s.IsDead, s.IsStuned, s.IsDrunkSleep, s.IsArrested, s.IsHandcuffs,
+                s.IsCallingCops, s.IsAlerted, s.SuspVal);
+        }
+
+        public void LaunchAnimation(int animation)
+        {
+            Send("LaunchAnimation", animation);
+        }
+
+        /// <summary>
+        /// A target of 0 means none.
+        /// </summary>
+        public void SelectTarget(TargetMono target)
+        {
+            Send("SelectTarget", target != null ? target.targetMonoId : 0);
+        }
+
+        public void ShowVisionRayToTarget(int targetNpcId)
+        {
+            Send("ShowVisionRayToTarget", targetNpcId);
+        }
+
+        private void Send(string method, params object[] args)
+        {
+            if (!PhotonNetwork.connectedAndReady || PhotonNetwork.room == null || !PhotonNetwork.isMasterClient)
+            {
+                return;
+            }
+
+            var messenger = GameController.Instance.messenger;
+            if (messenger != null)
+            {
+                messenger.RPC(method, PhotonTargets.Others, new object[] { _npc.npcId }.Concat(args).ToArray());
+            }
+        }
+    }
+}

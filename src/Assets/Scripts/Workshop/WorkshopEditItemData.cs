@@ -1,0 +1,16 @@
+namespace Assets.Scripts.Workshop
+{
+    /// <summary>
+    /// What the level editor sets on an item it places.
+    /// </summary>
+    public class WorkshopEditItemData
+    {
+        /// <summary>
+        /// What an NPC does once it has walked all of its tracks.
+        /// </summary>
+        public enum OnCompleteTracksE
+        {
+            Default
+        }
+    }
+}
