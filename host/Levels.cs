@@ -10,10 +10,21 @@ namespace Host
 	public static class Levels
 	{
 		public const string Cutscene = "Cutscene";
+		public const string Level = "Level";
 
 		public static void Register()
 		{
 			PlayerLoop.RegisterLevel(Cutscene, BuildCutscene);
+			PlayerLoop.RegisterLevel(Level, () => BuildScene("Levels/Level"));
+		}
+
+		/// <summary>
+		/// Each child of the scene asset becomes a root object of the level.
+		/// </summary>
+		private static void BuildScene(string path)
+		{
+			foreach (Transform root in Resources.Load<GameObject>(path).transform)
+				Object.Instantiate(root.gameObject).name = root.name;
 		}
 
 		private static GameObject Create(string name, Transform parent = null)

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -329,9 +331,19 @@ namespace UnityEngine
 			return asset;
 		}
 
+		/// <summary>
+		/// A line "path: Type {json}" also sets the component's fields, as the engine's serialized
+		/// data does; "path: GameObject {json}" sets the object's layer, tag or activeSelf. In the
+		/// json a string "@Some/Path" names another resource, and "#Child/Path" an object of the same
+		/// prefab declared on an earlier line.
+		/// </summary>
+		[ThreadStatic] private static GameObject _root;
+
 		private static GameObject LoadPrefab(string file)
 		{
 			GameObject root = null;
+			var outer = _root;
+			var building = PlayerLoop.BuildingAsset;
 			PlayerLoop.BuildingAsset = true;
 			try
 			{
@@ -341,7 +353,7 @@ namespace UnityEngine
 					if (line.Length == 0 || line.StartsWith("#")) continue;
 					var colon = line.IndexOf(':');
 					var path = (colon < 0 ? line : line.Substring(0, colon)).Trim().Split('/');
-					if (root == null) root = new GameObject(path[0]);
+					if (root == null) root = _root = new GameObject(path[0]);
 					var go = root;
 					foreach (var part in path.Skip(1))
 					{
@@ -354,15 +366,100 @@ namespace UnityEngine
 						go = child.gameObject;
 					}
 					if (colon < 0) continue;
-					foreach (var typeName in line.Substring(colon + 1).Split(',').Select(t => t.Trim()).Where(t => t.Length > 0))
+					var spec = line.Substring(colon + 1);
+					var brace = spec.IndexOf('{');
+					if (brace >= 0)
+					{
+						var typeName = spec.Substring(0, brace).Trim();
+						var data = JsonDocument.Parse(spec.Substring(brace)).RootElement;
+						if (typeName == "GameObject")
+						{
+							JsonElement value;
+							if (data.TryGetProperty("layer", out value)) go.layer = value.GetInt32();
+							if (data.TryGetProperty("tag", out value)) go.tag = value.GetString();
+							if (data.TryGetProperty("activeSelf", out value)) go.SetActive(value.GetBoolean());
+							continue;
+						}
+						var type = FindType(typeName);
+						Populate(go.GetComponent(type) ?? go.AddComponent(type), data);
+						continue;
+					}
+					foreach (var typeName in spec.Split(',').Select(t => t.Trim()).Where(t => t.Length > 0))
 						go.AddComponent(FindType(typeName));
 				}
 			}
 			finally
 			{
-				PlayerLoop.BuildingAsset = false;
+				PlayerLoop.BuildingAsset = building;
+				_root = outer;
 			}
 			return root;
+		}
+
+		private static void Populate(object target, JsonElement data)
+		{
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			foreach (var property in data.EnumerateObject())
+			{
+				var field = target.GetType().GetField(property.Name, flags);
+				if (field != null)
+				{
+					field.SetValue(target, Convert(property.Value, field.FieldType));
+					continue;
+				}
+				var prop = target.GetType().GetProperty(property.Name, flags);
+				if (prop == null) throw new MissingMemberException(target.GetType().Name, property.Name);
+				prop.SetValue(target, Convert(property.Value, prop.PropertyType));
+			}
+		}
+
+		private static object Convert(JsonElement value, Type type)
+		{
+			if (value.ValueKind == JsonValueKind.Null) return null;
+			if (value.ValueKind == JsonValueKind.String)
+			{
+				var text = value.GetString();
+				if (typeof(Object).IsAssignableFrom(type) && text.StartsWith("#"))
+				{
+					// An object of the same prefab, declared on an earlier line.
+					var found = _root.transform.Find(text.Substring(1));
+					if (found == null) throw new ArgumentException("Prefab object not found: " + text);
+					return typeof(Component).IsAssignableFrom(type) ? (object)found.GetComponent(type) : found.gameObject;
+				}
+				if (typeof(Object).IsAssignableFrom(type) && text.StartsWith("@"))
+				{
+					if (!typeof(Component).IsAssignableFrom(type)) return Load(text.Substring(1), type);
+					var owner = Load<GameObject>(text.Substring(1));
+					return owner == null ? null : owner.GetComponent(type);
+				}
+				if (type.IsEnum) return Enum.Parse(type, text);
+				return text;
+			}
+			if (type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Color) || type == typeof(Rect))
+			{
+				var n = value.EnumerateArray().Select(e => e.GetSingle()).ToArray();
+				if (type == typeof(Vector2)) return new Vector2(n[0], n[1]);
+				if (type == typeof(Vector3)) return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
+				if (type == typeof(Color)) return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
+				return new Rect(n[0], n[1], n[2], n[3]);
+			}
+			if (value.ValueKind == JsonValueKind.Array)
+			{
+				var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+				var items = value.EnumerateArray().Select(e => Convert(e, element)).ToList();
+				var array = Array.CreateInstance(element, items.Count);
+				for (var i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+				return type.IsArray ? array : Activator.CreateInstance(type, array);
+			}
+			if (value.ValueKind == JsonValueKind.Object)
+			{
+				var made = Activator.CreateInstance(type, true);
+				Populate(made, value);
+				return made;
+			}
+			if (type == typeof(bool)) return value.GetBoolean();
+			if (type.IsEnum) return Enum.ToObject(type, value.GetInt32());
+			return System.Convert.ChangeType(value.GetDouble(), type);
 		}
 
 		private static Type FindType(string name)

@@ -243,9 +243,15 @@ namespace UnityEngine
 				{
 					foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						var value = field.GetValue(comp) as Object;
+						var value = field.GetValue(comp);
 						Object mapped;
-						if (!ReferenceEquals(value, null) && map.TryGetValue(value, out mapped))
+						var list = value as IList;
+						if (list != null)
+						{
+							for (var i = 0; i < list.Count; i++)
+								if (list[i] is Object && map.TryGetValue((Object)list[i], out mapped)) list[i] = mapped;
+						}
+						else if (value is Object && map.TryGetValue((Object)value, out mapped))
 							field.SetValue(comp, mapped);
 					}
 				}

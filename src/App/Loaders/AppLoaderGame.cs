@@ -1,0 +1,49 @@
+using Assets.Scripts.Controllers.Game;
+using Assets.Scripts.Controllers.Game.AchievementController;
+using Assets.Scripts.Controllers.Npc;
+using Assets.Scripts.Controllers.UObjects;
+using Assets.Scripts.Item;
+using UnityEngine;
+using DisplayManager = Assets.Scripts.Core.DisplayManager.DisplayController;
+using GOManager = Assets.Scripts.Core.GameObjectManager.GOManager;
+using InputButtonSignController = Assets.Scripts.Controllers.InputButton.InputButtonSignController;
+using AlignerController = Assets.Scripts.Core.AlignManager.AlignerController;
+using FrameCreator = Assets.Scripts.Core.FrameManager.FrameCreator;
+
+namespace App.Loaders
+{
+    /// <summary>
+    /// Boots a gameplay level: the same subsystems as the cutscene scene, then the level's
+    /// controllers, and finally the spawners.
+    /// </summary>
+    public static class AppLoaderGame
+    {
+        public static bool Init()
+        {
+            // Requires an object named "EnterPoint" with an EnterPointGame component.
+            var enterPoint = GameObject.Find("EnterPoint").GetComponent<EnterPointGame>();
+            DisplayManager.Init(enterPoint.Override, (int)enterPoint.ScreenOverride.x, (int)enterPoint.ScreenOverride.y, 1f);
+            FrameCreator.Init();
+            InputButtonSignController.Instance.Init();
+            GOManager.Init();
+            AlignerController.Init();
+            AlignerController.UpdateEditorScene();
+            Cursor.visible = false;
+
+            // The controllers live on the enter point; the NPC templates come with their farm.
+            enterPoint.gameObject.AddComponent<GameController>().Init();
+            GOManager.LoadFromResources("Stuff/NpcCompsFarm", enterPoint.gameObject);
+            NpcController.Init();
+            BehaviourFarm.Init();
+            ItemTemplateList.Instance.Create();
+            AreaManager.Init();
+            UObjectsController.Init();
+            AchievementController.Instance.Init();
+
+            // Runs last so the spawners find every controller ready.
+            SpawnerController.Init();
+            SpawnerController.Instance.LaunchAllAutoSpawn();
+            return true;
+        }
+    }
+}

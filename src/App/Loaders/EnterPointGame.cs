@@ -1,0 +1,19 @@
+namespace App.Loaders
+{
+    using UnityEngine;
+
+    /// <summary>
+    /// The start of a gameplay level, as EnterPointCutscene is of the cutscene scene.
+    /// </summary>
+    public class EnterPointGame : MonoBehaviour
+    {
+        public Vector2 ScreenOverride = new Vector2(640, 480);
+        public bool Override = true;
+
+        void Awake()
+        {
+            Time.timeScale = 1f;
+            AppLoaderGame.Init();
+        }
+    }
+}
