@@ -3,7 +3,6 @@ using Assets.Runtime.Variables;
 using Assets.Scripts.Npc;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using Pathfinding;
 using UnityEngine;
 
 /// <summary>

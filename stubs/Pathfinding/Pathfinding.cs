@@ -11,8 +11,8 @@ public class Seeker : MonoBehaviour
 
 /// <summary>
 /// Moves its object in a straight line on x and y (z stays) to the target of the last SearchPath,
-/// at Speed units a second; on arrival it stops and calls OnPathCompleteAction. A chased target
-/// is followed where it moves.
+/// at Speed units a second, turned about z toward where it goes; on arrival it stops and calls
+/// OnPathCompleteAction. A chased target is followed where it moves.
 /// </summary>
 [RequireComponent(typeof(Seeker))]
 public class AIPath : MonoBehaviour
@@ -66,6 +66,7 @@ public class AIPath : MonoBehaviour
 		var position = transform.position;
 		var toGo = new Vector2(_destination.x - position.x, _destination.y - position.y);
 		var step = Speed * Time.deltaTime;
+		if (toGo.sqrMagnitude > 0f) transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(toGo.y, toGo.x) * Mathf.Rad2Deg);
 		if (toGo.magnitude > step)
 		{
 			var move = toGo.normalized * step;

@@ -477,11 +477,15 @@ namespace UnityEngine
 			return type;
 		}
 
+		/// <summary>
+		/// A prefab line names a component, so a type of the same name that is not one (say, a test
+		/// runner's own Transform) is passed over.
+		/// </summary>
 		private static Type LoadedType(string name)
 		{
 			return AppDomain.CurrentDomain.GetAssemblies()
 				.SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-				.FirstOrDefault(t => t.FullName == name || t.Name == name);
+				.FirstOrDefault(t => (t.FullName == name || t.Name == name) && typeof(Component).IsAssignableFrom(t));
 		}
 	}
 
@@ -563,6 +567,14 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer
+	{
+	}
+
+	/// <summary>
+	/// Draws nothing; each frame after LateUpdate an enabled camera "renders", and the scripts on its
+	/// object then get OnPostRender, as in the engine.
+	/// </summary>
+	public class Camera : Behaviour
 	{
 	}
 

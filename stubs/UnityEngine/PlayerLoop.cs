@@ -9,7 +9,8 @@ namespace UnityEngine
 	/// <summary>
 	/// Holds the scene and runs frames: Awake/OnEnable when a behaviour becomes active (deferred
 	/// until a level's builder has finished), Start before its first frame, then each frame
-	/// FixedUpdate, Update, coroutines and LateUpdate with a fixed delta time.
+	/// FixedUpdate, Update, coroutines and LateUpdate with a fixed delta time, then OnPostRender on
+	/// the objects of the enabled cameras.
 	/// </summary>
 	public static class PlayerLoop
 	{
@@ -18,7 +19,7 @@ namespace UnityEngine
 		private static readonly List<MonoBehaviour> Deferred = new List<MonoBehaviour>();
 		private static readonly List<KeyValuePair<float, Action>> Scheduled = new List<KeyValuePair<float, Action>>();
 		private static readonly Dictionary<Type, MethodInfo[]> Methods = new Dictionary<Type, MethodInfo[]>();
-		private static readonly string[] Names = { "Awake", "OnEnable", "Start", "FixedUpdate", "Update", "LateUpdate", "OnDisable", "OnDestroy" };
+		private static readonly string[] Names = { "Awake", "OnEnable", "Start", "FixedUpdate", "Update", "LateUpdate", "OnDisable", "OnDestroy", "OnPostRender" };
 		private static bool _loading;
 		private static string _pendingLevel;
 		internal static bool BuildingAsset;
@@ -194,6 +195,11 @@ namespace UnityEngine
 				due.Value();
 			}
 			foreach (var mb in Live()) if (mb.isActiveAndEnabled && mb.Started) Call(mb, 5);
+			foreach (var mb in Live())
+			{
+				var camera = mb.GetComponent<Camera>();
+				if (camera != null && camera.enabled && mb.isActiveAndEnabled && mb.Started) Call(mb, 8);
+			}
 			Time.Advance();
 			if (_pendingLevel != null) LoadLevel(_pendingLevel);
 		}

@@ -81,7 +81,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Plays the current clip again from its start, or the default clip when none has played.
+	/// Plays the current clip, or the default clip when none has played.
 	/// </summary>
 	public void Play()
 	{
@@ -93,9 +93,12 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		Play(GetClipByName(clipName));
 	}
 
+	/// <summary>
+	/// A clip that is already playing goes on from where it is.
+	/// </summary>
 	public void Play(tk2dSpriteAnimationClip clip)
 	{
-		if (clip == null) return;
+		if (clip == null || clip == CurrentClip && Playing) return;
 		PlayFrom(clip, 0);
 	}
 

@@ -1,5 +1,6 @@
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.AchievementController;
+using Assets.Scripts.Controllers.Game.TriggerController;
 using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.Controllers.UObjects;
 using Assets.Scripts.Item;
@@ -38,6 +39,7 @@ namespace App.Loaders
             ItemTemplateList.Instance.Create();
             AreaManager.Init();
             UObjectsController.Init();
+            TriggerController.Instance.Init();
             AchievementController.Instance.Init();
 
             // Runs last so the spawners find every controller ready.

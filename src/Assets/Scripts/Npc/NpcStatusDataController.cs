@@ -52,7 +52,8 @@ namespace Assets.Scripts.Npc
                 case StatusE.IsPlayerAndAlive:
                     return s.IsPlayer && !s.IsDead;
                 case StatusE.IsCarriedByPlayer:
-                    return s.CarryingNpc != null && s.CarryingNpc.StatusData.IsPlayer;
+                    // Asked only about waking up, which a dead body never does.
+                    return !s.IsDead && s.CarryingNpc != null && s.CarryingNpc.StatusData.IsPlayer;
                 case StatusE.CanBeKilled:
                     return !s.IsDead && s.IsKillable && !s.IsImmuneToDamage && !s.IsArrested;
                 case StatusE.CanBeStunned:

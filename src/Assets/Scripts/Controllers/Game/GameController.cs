@@ -241,7 +241,7 @@ namespace Assets.Scripts.Controllers.Game
             AddScore(score, text, null, true);
         }
 
-        private void AddScore(int score, string text, NpcBase npc, bool combo)
+        public void AddScore(int score, string text, NpcBase npc, bool combo = false)
         {
             _score += score;
 

@@ -571,6 +571,23 @@ namespace Assets.Scripts.Controllers.Npc
         }
 
         /// <summary>
+        /// Puts the NPC on its next node at once instead of walking there (its depth z stays); with
+        /// no node it stays where it is.
+        /// </summary>
+        public static void TeleportNpc(NpcBaseAi npcAi)
+        {
+            if (npcAi == null || npcAi.Npc == null || npcAi.Npc.GetDynamicTarget() == null)
+            {
+                return;
+            }
+
+            var npc = npcAi.Npc;
+            var node = npc.GetDynamicTarget().transform.position;
+            npc.GetNpcCompsData().AiPathScript.ReleasePathData();
+            npc.SetPostion(new Vector3(node.x, node.y, npc.GetPostion().z));
+        }
+
+        /// <summary>
         /// Sends the NPC to a free level target picked at random, to run the target's tree there;
         /// with none free it stays.
         /// </summary>

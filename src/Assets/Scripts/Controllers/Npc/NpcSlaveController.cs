@@ -1,6 +1,7 @@
 using System.Linq;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Npc;
+using UnityEngine;
 
 namespace Assets.Scripts.Controllers.Npc
 {
@@ -47,7 +48,39 @@ namespace Assets.Scripts.Controllers.Npc
             Send("ShowVisionRayToTarget", targetNpcId);
         }
 
+        public void SendCallCopAct()
+        {
+            Send("CallCopAct");
+        }
+
+        public void SendPickBodyAct(int bodyNpcId)
+        {
+            Send("PickBodyAct", bodyNpcId);
+        }
+
+        /// <summary>
+        /// direction is "right" or "left".
+        /// </summary>
+        public void FlipBody(string direction)
+        {
+            Send("FlipBody", direction);
+        }
+
+        /// <summary>
+        /// The slave applies the shift to the NPC npcId as shiftName says (a sign shift, a sign
+        /// reset or a raycast-centre shift).
+        /// </summary>
+        public void SendShiftObjectCenter(int npcId, string shiftName, Vector3 shift)
+        {
+            SendFor(npcId, "ShiftObjectCenter", shiftName, shift);
+        }
+
         private void Send(string method, params object[] args)
+        {
+            SendFor(_npc.npcId, method, args);
+        }
+
+        private void SendFor(int npcId, string method, params object[] args)
         {
             if (!PhotonNetwork.connectedAndReady || PhotonNetwork.room == null || !PhotonNetwork.isMasterClient)
             {
@@ -57,7 +90,7 @@ namespace Assets.Scripts.Controllers.Npc
             var messenger = GameController.Instance.messenger;
             if (messenger != null)
             {
-                messenger.RPC(method, PhotonTargets.Others, new object[] { _npc.npcId }.Concat(args).ToArray());
+                messenger.RPC(method, PhotonTargets.Others, new object[] { npcId }.Concat(args).ToArray());
             }
         }
     }

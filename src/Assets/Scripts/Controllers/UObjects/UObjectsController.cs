@@ -124,6 +124,23 @@ namespace Assets.Scripts.Controllers.UObjects
             return GetLiveList().FirstOrDefault(e => e.aiType == aiType);
         }
 
+        /// <summary>
+        /// Every object of that type.
+        /// </summary>
+        public static List<UObjectBase> GetUObjListFromListByType(UObjectBase.ObjectAiTypeE aiType)
+        {
+            return GetLiveList().Where(e => e.aiType == aiType).ToList();
+        }
+
+        /// <summary>
+        /// The teleports still to lock, in the order they were added: the list itself, so a caller
+        /// that locks one removes it here.
+        /// </summary>
+        public static List<UObjectBase> GetTeleportsToLockList()
+        {
+            return TeleportsToLockList;
+        }
+
         public static void AddTeleportToLockList(UObjectBase uObj)
         {
             if (!TeleportsToLockList.Contains(uObj))
@@ -280,6 +297,8 @@ namespace Assets.Scripts.Controllers.UObjects
                     return typeof(UobjBlockTable);
                 case UObjectBase.ObjectAiTypeE.HighscrapperRoofLift:
                     return typeof(UObjHighScrapperRoofLift);
+                case UObjectBase.ObjectAiTypeE.Conveyer:
+                    return typeof(UObjConveyerAi);
                 default:
                     return typeof(UObjectBase);
             }

@@ -33,6 +33,16 @@ namespace Assets.Scripts.Controllers.Game.TriggerController
         }
 
         /// <summary>
+        /// Called by the level start: the listeners and the pending actions of the level before are
+        /// dropped, so a level played again sets its triggers going anew.
+        /// </summary>
+        public void Init()
+        {
+            _listeners.Clear();
+            _delayedActions.Clear();
+        }
+
+        /// <summary>
         /// A listener equal to one already made (same name, type and value) is not added again, so a
         /// listener fires once however often it is created.
         /// delay is in fixed frames; 0 runs the action as soon as the count is reached.

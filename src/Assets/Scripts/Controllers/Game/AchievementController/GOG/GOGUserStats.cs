@@ -179,9 +179,9 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
                 if (ach.Key.ToString().Equals(v))
                 {
                     completed = ach.Value.completed;
-                    // The return value always equals the out parameter. An unknown name yields
-                    // false for both.
-                    return completed;
+                    // True for a record that exists, locked or not; an unknown name yields false
+                    // for both.
+                    return true;
                 }
             }
 
