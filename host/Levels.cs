@@ -11,11 +11,13 @@ namespace Host
 	{
 		public const string Cutscene = "Cutscene";
 		public const string Level = "Level";
+		public const string MainMenu = "MainMenu";
 
 		public static void Register()
 		{
 			PlayerLoop.RegisterLevel(Cutscene, BuildCutscene);
 			PlayerLoop.RegisterLevel(Level, () => BuildScene("Levels/Level"));
+			PlayerLoop.RegisterLevel(MainMenu, () => BuildScene("Levels/MainMenu"));
 		}
 
 		/// <summary>

@@ -11,16 +11,16 @@ namespace Host
 	/// The start: loads the level named on the command line and steps frames until it ends or the
 	/// frame limit passes.
 	///   Cutscene NAME [--frames N] [--press FRAME]   (the press is the Escape key)
-	///   Level [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog]
+	///   Level|MainMenu [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog]
 	/// </summary>
 	public static class Program
 	{
 		public static int Main(string[] args)
 		{
 			var level = args.Length > 0 ? args[0] : string.Empty;
-			if (level != Levels.Cutscene && level != Levels.Level || level == Levels.Cutscene && args.Length < 2)
+			if (level != Levels.Cutscene && level != Levels.Level && level != Levels.MainMenu || level == Levels.Cutscene && args.Length < 2)
 			{
-				Console.Error.WriteLine("usage: Cutscene <name> [--frames N] [--press FRAME] | Level [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog]");
+				Console.Error.WriteLine("usage: Cutscene <name> [--frames N] [--press FRAME] | Level|MainMenu [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog]");
 				return 2;
 			}
 			var frames = 5000;

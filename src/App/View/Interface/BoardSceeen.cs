@@ -5,7 +5,6 @@ using UnityEngine;
 using Assets.Scripts.Core.GameObjectManager;
 using Assets.Scripts.Controllers.Game.SaveGame;
 using Assets.Scripts.Controllers.Game;
-using Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.Localization;
 using Assets.Scripts.Core.SpriteManager;
 using App.View.Screens;
@@ -13,7 +12,6 @@ using Holoville.HOTween;
 using Assets.Scripts.Core.FrameManager;
 using Assets.Scripts.View.Menu;
 using Assets.Scripts.View;
-using Assets.Scripts.View.Windows;
 namespace App.View.Interface
 {
     public class BoardSceeen : ScreenComponent
@@ -109,12 +107,37 @@ namespace App.View.Interface
             InitFlyers();
         }
 
+        /// <summary>
+        /// A flyer for each child "Flyer1" to "Flyer14" of the flyers container that the board has.
+        /// </summary>
         public void InitFlyers()
         {
+            if (this.initFlyers)
+                return;
+
+            this.initFlyers = true;
+            for (int num = 1; num < MAX_LEVEL_COUN; num++)
+            {
+                GameObject go = GOManager.GetChildByName(this.FlyersContainer, "Flyer" + num);
+                if (go != null)
+                    this.flyerList.Add(new FlyerOnBoard(num, go));
+            }
+            UpdateFlyers();
         }
 
+        /// <summary>
+        /// Each flyer shows its Enabled side when the save game has its level open, else its
+        /// Disabled side.
+        /// </summary>
         public void UpdateFlyers()
         {
+            SaveGameData save = SaveGameController.Instance.GetSaveGameData();
+            foreach (FlyerOnBoard flyer in this.flyerList)
+            {
+                bool open = save.IsLevelOpen(flyer.levelNumber);
+                GOManager.SetActive(flyer.enabled, open);
+                GOManager.SetActive(flyer.disabled, !open);
+            }
         }
 
         /// <summary>
@@ -132,6 +155,17 @@ namespace App.View.Interface
 
         protected override void DestructChilds()
         {
+            this.boardItemsMenu.Destruct();
+            this.boardLevelsMenu.Destruct();
+            this.boardDLC2Menu.Destruct();
+            this.boardWorkshopMenu.Destruct();
+            this.infoSignController.Destruct();
+            this.flyerList.Clear();
+            this.pins.Clear();
+            this.pinsClipped.Clear();
+            this.pinsDlc2.Clear();
+            this.pinsClippedDLC2.Clear();
+            this.initFlyers = false;
         }
 
 

@@ -116,6 +116,7 @@ namespace Assets.Scripts.Controllers.Game
         public bool Paused
         {
             get { return Time.timeScale == 0f; }
+            set { Time.timeScale = value ? 0f : 1f; }
         }
 
         public static int GetPlayerId()

@@ -1,3 +1,4 @@
+using App.View.Screens;
 using InControl;
 using UnityEngine;
 
@@ -13,6 +14,16 @@ namespace Assets.Scripts.Controllers.Game
         public static MenuInputManager Instance
         {
             get { return _instance ?? (_instance = new MenuInputManager()); }
+        }
+
+        /// <summary>
+        /// The menu that menu input goes to; null while none takes it.
+        /// </summary>
+        public ScreenComponent MenuContext { get; private set; }
+
+        public void SetMenuContext(ScreenComponent context)
+        {
+            MenuContext = context;
         }
 
         /// <summary>
