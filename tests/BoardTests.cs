@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
 using App.View.Gui;
+using App.View.Interface;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.SaveGame;
 using Assets.Scripts.View.Menu;
@@ -29,6 +30,7 @@ public class BoardTests : IDisposable
 	{
 		PlayerLoop.Reset();
 		ForgetSave();
+		BoardSceeen.currentContent = BoardSceeen.BoardScreenContentE.MainContent;
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", _oldDataPath);
 		Directory.Delete(_dataPath, true);
 	}
@@ -36,6 +38,26 @@ public class BoardTests : IDisposable
 	private static void ForgetSave()
 	{
 		typeof(SaveGameController).GetField("_saveGameData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(SaveGameController.Instance, null);
+	}
+
+	private void WriteSave(SaveGameData save)
+	{
+		using (var stream = File.Create(Path.Combine(_dataPath, "savegame.xml")))
+			new DataContractSerializer(typeof(SaveGameData)).WriteObject(stream, save);
+	}
+
+	private static GameObject StartMainMenu()
+	{
+		PlayerLoop.Reset();
+		Host.Levels.Register();
+		PlayerLoop.LoadLevel(Host.Levels.MainMenu);
+		PlayerLoop.Step();
+		return GameObject.Find("BoardScreen");
+	}
+
+	private static bool Active(GameObject board, string path)
+	{
+		return board.transform.Find(path).gameObject.activeSelf;
 	}
 
 	private static string Text(GameObject board, string path)
@@ -51,21 +73,15 @@ public class BoardTests : IDisposable
 		for (var level = 1; level <= 3; level++) save.CompleteLevel(level);
 		save.GetCurrentLevelData().Score = 1234;
 		save.GetCurrentLevelData().Time = 216000;
-		using (var stream = File.Create(Path.Combine(_dataPath, "savegame.xml")))
-			new DataContractSerializer(typeof(SaveGameData)).WriteObject(stream, save);
+		WriteSave(save);
 
-		PlayerLoop.Reset();
-		Host.Levels.Register();
-		PlayerLoop.LoadLevel(Host.Levels.MainMenu);
-		PlayerLoop.Step();
-
-		var board = GameObject.Find("BoardScreen");
+		var board = StartMainMenu();
 		Assert.True(board.activeSelf);
-		Assert.True(board.transform.Find("FlyersContainer/Flyer3/Enabled").gameObject.activeSelf);
-		Assert.False(board.transform.Find("FlyersContainer/Flyer4/Enabled").gameObject.activeSelf);
-		Assert.True(board.transform.Find("FlyersContainer/Flyer4/Disabled").gameObject.activeSelf);
-		Assert.True(board.transform.Find("PinsContainer/Pin3").gameObject.activeSelf);
-		Assert.False(board.transform.Find("PinsContainer/Pin4").gameObject.activeSelf);
+		Assert.True(Active(board, "FlyersContainer/Flyer3/Enabled"));
+		Assert.False(Active(board, "FlyersContainer/Flyer4/Enabled"));
+		Assert.True(Active(board, "FlyersContainer/Flyer4/Disabled"));
+		Assert.True(Active(board, "PinsContainer/Pin3"));
+		Assert.False(Active(board, "PinsContainer/Pin4"));
 		var trail = board.transform.Find("PinsContainer/Pin3clipped").GetComponent<tk2dClippedSprite>();
 		Assert.Equal(0f, trail.ClipRect.width);
 		Assert.Equal("1234", Text(board, "ScoreContainer/ScoreTextContainer/Value"));
@@ -76,11 +92,11 @@ public class BoardTests : IDisposable
 		Assert.Equal(1f, trail.ClipRect.width);
 
 		GamePauseScrn.Board.SelectItemsMenu();
-		Assert.True(board.transform.Find("ItemsContainer").gameObject.activeSelf);
+		Assert.True(Active(board, "ItemsContainer"));
 		Assert.IsType<BoardItemsMenu>(MenuInputManager.Instance.MenuContext);
 		var items = GameObject.Find("BoardItemsMenu");
-		Assert.True(items.transform.Find("SkinCommon/Selected").gameObject.activeSelf);
-		Assert.True(items.transform.Find("SkinNinja/Disabled").gameObject.activeSelf);
+		Assert.True(Active(items, "SkinCommon/Selected"));
+		Assert.True(Active(items, "SkinNinja/Disabled"));
 
 		GameController.Instance.Paused = true;
 		GamePauseScrn.Board.Continue();
@@ -93,5 +109,33 @@ public class BoardTests : IDisposable
 		Assert.True(board == null);
 		Assert.True(items == null);
 		Assert.Null(GameObject.Find("BoardWorkshopMenu"));
+	}
+
+	[Fact]
+	public void TheFirstStartWritesANewSaveWhoseBoardShowsOnlyTheFirstPin()
+	{
+		var board = StartMainMenu();
+
+		Assert.True(File.Exists(Path.Combine(_dataPath, "savegame.xml")));
+		Assert.True(Active(board, "PinsContainer/Pin1"));
+		Assert.False(Active(board, "PinsContainer/Pin2"));
+		Assert.False(Active(board, "FlyersContainer/Flyer1/Enabled"));
+	}
+
+	[Fact]
+	public void TheSecondAddOnsBoardCountsItsPinsFromLevel22()
+	{
+		var save = new SaveGameData();
+		save.CurrentLevelNum = 25;
+		WriteSave(save);
+		BoardSceeen.currentContent = BoardSceeen.BoardScreenContentE.DLC2;
+
+		var board = StartMainMenu();
+
+		Assert.False(Active(board, "PinsContainer"));
+		Assert.True(Active(board, "PinsContainer-DLC2/Pin3"));
+		Assert.False(Active(board, "PinsContainer-DLC2/Pin4"));
+		Assert.True(GameObject.Find("BoardDLC2Menu").activeSelf);
+		Assert.Null(GameObject.Find("BoardLevelsMenu"));
 	}
 }
