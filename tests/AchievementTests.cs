@@ -28,6 +28,7 @@ public class AchievementTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
 		GameAnalyticsController.Events.Clear();
+		EndSession();
 	}
 
 	public void Dispose()

@@ -1,5 +1,6 @@
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.AchievementController;
+using Assets.Scripts.Controllers.Game.SaveGame;
 using Assets.Scripts.Controllers.Game.TriggerController;
 using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.Controllers.UObjects;
@@ -30,6 +31,9 @@ namespace App.Loaders
             AlignerController.Init();
             AlignerController.UpdateEditorScene();
             Cursor.visible = false;
+
+            // The player's progress, which the level's controllers read: from its file, or a new game.
+            SaveGameController.Instance.Init();
 
             // The controllers live on the enter point; the NPC templates come with their farm.
             enterPoint.gameObject.AddComponent<GameController>().Init();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Controllers.Game.SaveGame;
 using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.Controllers.UObjects;
 using Assets.Scripts.Core.Effects;
@@ -96,6 +97,7 @@ namespace Assets.Scripts.Controllers.Game
         private int _currentGameSeed;
         private int _score;
         private int _killed;
+        private float _startTime;
 
         public int GetScore()
         {
@@ -163,6 +165,7 @@ namespace Assets.Scripts.Controllers.Game
 
             CommonNpcItems.Clear();
             _currentGameSeed = Random.Range(1, int.MaxValue);
+            _startTime = Time.time;
 
             _screenInventory = gameObject.AddComponent<ScreenInventory>();
             _screenInventory.Init();
@@ -192,7 +195,9 @@ namespace Assets.Scripts.Controllers.Game
         }
 
         /// <summary>
-        /// Marks the round as won; a round already won or lost stays as it is.
+        /// Marks the round as won; a round already won or lost stays as it is. The save game
+        /// completes its current level, with the round's score, its time in seconds and the
+        /// players' characters, and is written.
         /// </summary>
         public void WinGame()
         {
@@ -201,6 +206,18 @@ namespace Assets.Scripts.Controllers.Game
 
             IsWinGame = true;
             Debug.Log("GameController: level won, score " + _score + ", killed " + _killed);
+
+            var save = SaveGameController.Instance.GetSaveGameData();
+            var level = save.GetCurrentLevelData();
+            if (level != null)
+            {
+                level.Score = _score;
+                level.Time = (int)(Time.time - _startTime);
+                foreach (var player in NpcController.GetAllPlayersList())
+                    level.AddCompletedCharacter(player.StatusData.PlayerType);
+            }
+            save.CompleteCurrentLevel();
+            SaveGameController.Instance.Save();
         }
 
         /// <summary>

@@ -7,7 +7,8 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
     /// <summary>
     /// The player's save game, kept in an XML file under the persistent data path. The save data is
     /// [Serializable] with private fields and no parameterless constructors, so it is written field
-    /// by field, and read back without running its constructor (which saves).
+    /// by field, and read back without running its constructor (which saves). XmlSerializer (the
+    /// Serializator of the app data) sees only public read/write members and cannot build them.
     /// </summary>
     public class SaveGameController
     {
@@ -18,6 +19,7 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
 
         private readonly DataContractSerializer _serializer = new DataContractSerializer(typeof(SaveGameData));
         private SaveGameData _saveGameData;
+        private bool _copyCreated;
 
         public static SaveGameController Instance
         {
@@ -30,18 +32,42 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
         }
 
         /// <summary>
-        /// Read from the file on first use; null while the player has no save game.
+        /// Read from the file on first use; null while the player has no save game. A save of an
+        /// older version is brought up to the current one (and saved); a save stamped by another
+        /// build is reported as needing a rewrite.
         /// </summary>
         public SaveGameData GetSaveGameData()
         {
             if (_saveGameData == null && File.Exists(SavePath))
             {
+                SaveGameData saveGameData;
                 using (var stream = File.OpenRead(SavePath))
                 {
-                    _saveGameData = (SaveGameData)_serializer.ReadObject(stream);
+                    saveGameData = (SaveGameData)_serializer.ReadObject(stream);
+                }
+                // Held before the update, so that the saves it makes write it.
+                _saveGameData = saveGameData;
+                _copyCreated = false;
+                saveGameData.CheckForUpdates();
+                if (saveGameData.NeedRewriteSavegameAndLoosAllProgress())
+                {
+                    Debug.LogWarning("SaveGameController: " + SavePath + " was written by another build and needs a rewrite");
                 }
             }
             return _saveGameData;
+        }
+
+        /// <summary>
+        /// At the level start: the save game on file, or a new game, saved at once, when there is
+        /// none.
+        /// </summary>
+        public void Init()
+        {
+            if (GetSaveGameData() == null)
+            {
+                _saveGameData = new SaveGameData();
+                Save();
+            }
         }
 
         public bool SaveGameDataExists()
@@ -66,13 +92,16 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
         }
 
         /// <summary>
-        /// Keeps a copy of the save file as it is, before an update rewrites it.
+        /// Keeps a copy of the save file as it was read, before an update rewrites it. The update
+        /// calls this again on each of its steps, after its own saves; only the first call after
+        /// the read copies.
         /// </summary>
         public void CreateCopy()
         {
-            if (File.Exists(SavePath))
+            if (!_copyCreated && File.Exists(SavePath))
             {
                 File.Copy(SavePath, Path.Combine(Application.persistentDataPath, CopyFileName), true);
+                _copyCreated = true;
             }
         }
     }
