@@ -11,7 +11,7 @@ namespace Host
 	/// The start: loads the level named on the command line and steps frames until it ends or the
 	/// frame limit passes.
 	///   Cutscene NAME [--frames N] [--press FRAME]   (the press is the Escape key)
-	///   Level [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog]
+	///   Level [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog] [--workshop]
 	/// </summary>
 	public static class Program
 	{
@@ -20,7 +20,7 @@ namespace Host
 			var level = args.Length > 0 ? args[0] : string.Empty;
 			if (level != Levels.Cutscene && level != Levels.Level || level == Levels.Cutscene && args.Length < 2)
 			{
-				Console.Error.WriteLine("usage: Cutscene <name> [--frames N] [--press FRAME] | Level [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog]");
+				Console.Error.WriteLine("usage: Cutscene <name> [--frames N] [--press FRAME] | Level [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog] [--workshop]");
 				return 2;
 			}
 			var frames = 5000;
@@ -31,6 +31,7 @@ namespace Host
 				if (args[i] == "--frames") frames = int.Parse(args[++i]);
 				else if (args[i] == "--press") press = int.Parse(args[++i]);
 				else if (args[i] == "--gog") GameOptionsController.Instance.IsGOG = true;
+				else if (args[i] == "--workshop") App.Loaders.EnterPointGame.IsWorkshop = true;
 				else if (args[i] == "--keys") keys = ParseKeys(args[++i]);
 			}
 			Levels.Register();

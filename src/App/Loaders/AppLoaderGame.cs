@@ -33,6 +33,7 @@ namespace App.Loaders
 
             // The controllers live on the enter point; the NPC templates come with their farm.
             enterPoint.gameObject.AddComponent<GameController>().Init();
+            GameController.Instance.IsWorkshop = EnterPointGame.IsWorkshop;
             GOManager.LoadFromResources("Stuff/NpcCompsFarm", enterPoint.gameObject);
             NpcController.Init();
             BehaviourFarm.Init();
@@ -45,6 +46,8 @@ namespace App.Loaders
             // Runs last so the spawners find every controller ready.
             SpawnerController.Init();
             SpawnerController.Instance.LaunchAllAutoSpawn();
+            if (GameController.Instance.IsWorkshop)
+                enterPoint.gameObject.AddComponent<Assets.Scripts.Workshop.WorkshopController>().Init();
             return true;
         }
     }

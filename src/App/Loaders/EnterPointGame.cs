@@ -10,6 +10,11 @@ namespace App.Loaders
         public Vector2 ScreenOverride = new Vector2(640, 480);
         public bool Override = true;
 
+        /// <summary>
+        /// Set by the start before the level loads: the level opens in the level editor.
+        /// </summary>
+        public static bool IsWorkshop;
+
         void Awake()
         {
             Time.timeScale = 1f;

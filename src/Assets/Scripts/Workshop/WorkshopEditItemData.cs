@@ -1,3 +1,5 @@
+using Assets.Scripts.Controllers.Npc;
+
 namespace Assets.Scripts.Workshop
 {
     /// <summary>
@@ -12,5 +14,12 @@ namespace Assets.Scripts.Workshop
         {
             Default
         }
+
+        public ScrollItemBase.ItemTypeE ItemType;
+
+        /// <summary>
+        /// The spawner of an NPC spawner item.
+        /// </summary>
+        public SpawnerNpc NpcSpawnerRef;
     }
 }

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Assets.Scripts.Workshop
+{
+    /// <summary>
+    /// A track that the level editor lists while it is drawn: its name and the nodes set so far.
+    /// </summary>
+    public class ScrollTrackBase
+    {
+        private readonly string _name;
+        private readonly List<Vector2> _nodes;
+
+        public ScrollTrackBase(string name, List<Vector2> nodes)
+        {
+            _name = name;
+            _nodes = nodes;
+        }
+
+        public string GetName()
+        {
+            return _name;
+        }
+
+        public List<Vector2> GetNodeDataList()
+        {
+            return _nodes;
+        }
+    }
+}
