@@ -91,12 +91,16 @@ public class WorkshopTests : IDisposable
 	[Fact]
 	public void SaveWindowShowsItsButtonAloneRefusesABlankNameAndSavesTheLevel()
 	{
+		// The level's spawners start afresh: the tracks of an earlier level are not saved with it.
+		StartWorkshop();
+		WorkshopController.GetItemsList().ForEach(e => e.GetData().NpcSpawnerRef.AddNewTrack(7));
 		StartWorkshop();
 		const string window = "SavePublishWindow";
 		var savePublish = (SavePublishWindow)WindowsController.GetWindow(WindowsController.WindowTidE.SavePublishWindow);
 		Assert.False(savePublish.IsShown);
 		WorkshopInputController.SetInputAccess(false, false);
-		TrackController.AddNewTrack(Track("Walk", WorkshopTrackData.TypeTrackE.Simple));
+		var walk = TrackController.AddNewTrack(Track("Walk", WorkshopTrackData.TypeTrackE.Simple));
+		WorkshopController.GetItemsList()[0].GetData().NpcSpawnerRef.AddNewTrack(walk);
 
 		savePublish.ShowWindow(null, SavePublishWindow.SavePublishType.SaveType);
 		Assert.True(savePublish.IsShown);
@@ -120,6 +124,8 @@ public class WorkshopTests : IDisposable
 		var saved = File.ReadAllText(file);
 		Assert.Contains("<description>Crash it</description>", saved);
 		Assert.Contains("<Name>Walk</Name>", saved);
+		Assert.Contains("<TrackIdList>\n        <int>" + walk + "</int>\n      </TrackIdList>", saved.Replace("\r", string.Empty));
+		Assert.DoesNotContain("<int>7</int>", saved);
 	}
 
 	[Fact]

@@ -371,7 +371,26 @@ namespace UnityEngine
 							&& c.GetParameters()[0].ParameterType.IsInterface && c.GetParameters()[0].ParameterType.IsInstanceOfType(value));
 						if (ctor != null) field.SetValue(copy, ctor.Invoke(new[] { value }));
 					}
+					else if (value != null && !(value is Object) && value.GetType().IsClass && value.GetType().IsSerializable
+						&& !value.GetType().Namespace.StartsWith("System"))
+						field.SetValue(copy, CopySerializable(value));
 				}
+			}
+			return copy;
+		}
+
+		/// <summary>
+		/// A copy of a serializable data object with its own lists, as the engine's serialization
+		/// gives each copied component its own.
+		/// </summary>
+		private static object CopySerializable(object value)
+		{
+			var copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+			foreach (var field in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				var list = field.GetValue(copy) as IList;
+				if (list != null && field.FieldType.IsGenericType)
+					field.SetValue(copy, Activator.CreateInstance(field.FieldType, list));
 			}
 			return copy;
 		}
