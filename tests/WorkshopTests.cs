@@ -15,9 +15,19 @@ using Xunit;
 [Collection("Engine")]
 public class WorkshopTests : IDisposable
 {
+	private readonly string _oldDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+	private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "workshop-tests-" + Guid.NewGuid().ToString("N"));
+
+	public WorkshopTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+	}
+
 	public void Dispose()
 	{
 		PlayerLoop.Reset();
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", _oldDataPath);
+		if (Directory.Exists(_dataPath)) Directory.Delete(_dataPath, true);
 	}
 
 	private static void StartWorkshop()
@@ -115,8 +125,7 @@ public class WorkshopTests : IDisposable
 		Assert.Equal("Party at Joe's", Part(window, "TitlePanel/TitleInput").GetComponent<UIInput>().value);
 
 		Part(window, "DescriptionPanel/DescriptionInput").GetComponent<UIInput>().value = "Crash it";
-		var file = Path.Combine(Application.persistentDataPath, "Workshop", "Party at Joe's.xml");
-		File.Delete(file);
+		var file = Path.Combine(_dataPath, "Workshop", "Party at Joe's.xml");
 		Click(window, "SaveButton");
 		Assert.False(savePublish.IsShown);
 		Assert.True(WorkshopInputController.IsMouseAccess && WorkshopInputController.IsKeyboardAccess);
