@@ -49,6 +49,11 @@ public class WorkshopTests : IDisposable
 		return GameObject.Find("UIRoot").transform.Find(window + "/Clip/DragContent/" + path).gameObject;
 	}
 
+	private static bool Shown(string window)
+	{
+		return GameObject.Find("UIRoot").transform.Find(window).gameObject.activeSelf;
+	}
+
 	private static void Click(string window, string button)
 	{
 		Part(window, button).GetComponent<UIButton>().OnClick();
@@ -107,13 +112,13 @@ public class WorkshopTests : IDisposable
 		StartWorkshop();
 		const string window = "SavePublishWindow";
 		var savePublish = (SavePublishWindow)WindowsController.GetWindow(WindowsController.WindowTidE.SavePublishWindow);
-		Assert.False(savePublish.IsShown);
+		Assert.False(Shown(window));
 		WorkshopInputController.SetInputAccess(false, false);
 		var walk = TrackController.AddNewTrack(Track("Walk", WorkshopTrackData.TypeTrackE.Simple));
 		WorkshopController.GetItemsList()[0].GetData().NpcSpawnerRef.AddNewTrack(walk);
 
 		savePublish.ShowWindow(null, SavePublishWindow.SavePublishType.SaveType);
-		Assert.True(savePublish.IsShown);
+		Assert.True(Shown(window));
 		Assert.True(Part(window, "SaveButton").activeSelf);
 		Assert.False(Part(window, "PublishButton").activeSelf || Part(window, "UpdateButton").activeSelf);
 		Assert.Equal("SAVE", Part(window, "Header").GetComponent<UILabel>().text);
@@ -121,13 +126,13 @@ public class WorkshopTests : IDisposable
 		Part(window, "TitlePanel/TitleInput").GetComponent<UIInput>().value = "  Party at Joe's ";
 		Part(window, "DescriptionPanel/DescriptionInput").GetComponent<UIInput>().value = "   ";
 		Click(window, "SaveButton");
-		Assert.True(savePublish.IsShown);
+		Assert.True(Shown(window));
 		Assert.Equal("Party at Joe's", Part(window, "TitlePanel/TitleInput").GetComponent<UIInput>().value);
 
 		Part(window, "DescriptionPanel/DescriptionInput").GetComponent<UIInput>().value = "Crash it";
 		var file = Path.Combine(_dataPath, "Workshop", "Party at Joe's.xml");
 		Click(window, "SaveButton");
-		Assert.False(savePublish.IsShown);
+		Assert.False(Shown(window));
 		Assert.True(WorkshopInputController.IsMouseAccess && WorkshopInputController.IsKeyboardAccess);
 		Assert.Equal(file, WorkshopFileController.GetLevelPath());
 		var saved = File.ReadAllText(file);
@@ -153,12 +158,12 @@ public class WorkshopTests : IDisposable
 		Click(window, "PublishButton");
 		Assert.True(Part(window, "LoadingWindow").activeSelf);
 		Click(window, "CancelButton");
-		Assert.True(savePublish.IsShown);
+		Assert.True(Shown(window));
 		Level.Steps(3);
 		Assert.True(Part(window, "LoadingWindow").activeSelf);
 		Level.Steps(10);
 		Assert.False(Part(window, "LoadingWindow").activeSelf);
-		Assert.False(savePublish.IsShown);
+		Assert.False(Shown(window));
 		var published = ugc.publishedFileId;
 		Assert.NotEqual(0UL, published);
 
@@ -170,7 +175,7 @@ public class WorkshopTests : IDisposable
 		Assert.True(Part(window, "LoadingWindow").activeSelf);
 		Assert.False(Part(window, "TitlePanel/TitleInput").GetComponent<Collider>().enabled);
 		Level.Steps(10);
-		Assert.False(savePublish.IsShown);
+		Assert.False(Shown(window));
 		Assert.Equal(published, ugc.publishedFileId);
 	}
 

@@ -23,11 +23,6 @@ namespace Assets.Scripts.Workshop.Windows
         /// </summary>
         public bool CanShowInPlayMode { get; protected set; }
 
-        public bool IsShown
-        {
-            get { return _panel.gameObject.activeSelf; }
-        }
-
         protected void Init(UIPanel panel, WindowsController.WindowTidE windowTid)
         {
             _panel = panel;
