@@ -43,6 +43,19 @@ namespace InControl
 		/// Stand-in only: set by the start or a test.
 		/// </summary>
 		public bool IsAttached;
+
+		/// <summary>
+		/// Any of the device's buttons is held.
+		/// </summary>
+		public bool AnyButton
+		{
+			get
+			{
+				return Action1.IsPressed || Action2.IsPressed || Action3.IsPressed || Action4.IsPressed ||
+					LeftTrigger.IsPressed || RightTrigger.IsPressed || RightBumper.IsPressed ||
+					DPadUp.IsPressed || DPadDown.IsPressed || DPadLeft.IsPressed || DPadRight.IsPressed;
+			}
+		}
 	}
 
 	/// <summary>

@@ -391,5 +391,18 @@ namespace UnityEngine
 		{
 			return min + (float)_random.NextDouble() * (max - min);
 		}
+
+		/// <summary>
+		/// A point inside the circle of radius 1, evenly spread over its area.
+		/// </summary>
+		public static Vector2 insideUnitCircle
+		{
+			get
+			{
+				var angle = (float)(_random.NextDouble() * 2.0 * System.Math.PI);
+				var radius = (float)System.Math.Sqrt(_random.NextDouble());
+				return new Vector2(radius * (float)System.Math.Cos(angle), radius * (float)System.Math.Sin(angle));
+			}
+		}
 	}
 }

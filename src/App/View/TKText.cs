@@ -7,11 +7,19 @@ namespace App.View
     /// </summary>
     public class TKText
     {
+        private readonly GameObject _container;
         private readonly tk2dTextMesh _textMesh;
 
-        public TKText(GameObject container)
+        /// <summary>
+        /// With show the label's object is shown at once; without it the object keeps its state, so a
+        /// text that waits to appear stays hidden.
+        /// </summary>
+        public TKText(GameObject container, bool show = true)
         {
+            _container = container;
             _textMesh = container.GetComponent<tk2dTextMesh>();
+            if (show)
+                container.SetActive(true);
         }
 
         /// <summary>
@@ -21,6 +29,16 @@ namespace App.View
         {
             _textMesh.text = text;
             _textMesh.Commit();
+        }
+
+        public void SetActive(bool active)
+        {
+            _container.SetActive(active);
+        }
+
+        public GameObject GetContainer()
+        {
+            return _container;
         }
     }
 }

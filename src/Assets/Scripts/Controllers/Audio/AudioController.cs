@@ -78,6 +78,12 @@ namespace Assets.Scripts.Controllers.Audio
         public string[] S_BURNING_WOMAN = { "Audio/Sound/burning_woman", "burning_woman" };
         public string[] S_MAN_FALL = { "Audio/Sound/man_fall", "man_fall" };
         public string[] S_WOMAN_FALL = { "Audio/Sound/woman_fall", "woman_fall" };
+        public string[] S_LETTERFALL = { "Audio/Sound/letterfall", "letterfall" };
+
+        /// <summary>
+        /// The loudness of the sound effects, 0..1, before the player's volume option.
+        /// </summary>
+        public float SoundVolume = 1f;
 
         /// <summary>
         /// Volume change per fixed frame of a fade: a full fade takes 50 frames, 1 s at 0.02 s.
@@ -172,6 +178,17 @@ namespace Assets.Scripts.Controllers.Audio
             if (parent != null)
                 source.transform.SetParent(parent.transform, true);
             source.transform.position = position;
+        }
+
+        /// <summary>
+        /// Plays the sound once at position with the given volume.
+        /// </summary>
+        public void PlayInstantAudio(string[] set, Vector3 position, float volume)
+        {
+            PlayAudio(set);
+            SetSoundProps(set, position);
+            if (set.Length >= 2)
+                SetAudioVolume(volume, set[1]);
         }
 
         /// <summary>

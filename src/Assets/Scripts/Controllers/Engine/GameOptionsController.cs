@@ -16,5 +16,15 @@ namespace Assets.Scripts.Controllers.Engine
         /// The edition sold on the GOG storefront: its achievements go to GOG instead of Steam.
         /// </summary>
         public bool IsGOG;
+
+        /// <summary>
+        /// The player's sound volume option, in percent.
+        /// </summary>
+        private int _soundVolume = 100;
+
+        public int GetSoundVolume()
+        {
+            return _soundVolume;
+        }
     }
 }

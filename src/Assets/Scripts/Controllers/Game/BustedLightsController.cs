@@ -5,7 +5,6 @@ using Assets.Scripts.Core.GameObjectManager;
 using Assets.Scripts.Core.SpriteManager;
 using Assets.Scripts.Core.TaskManager;
 using Assets.Scripts.Weapons;
-using Assets.Scripts.Weapons.Species;
 using Holoville.HOTween;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Assets.Scripts.Controllers.KeyFocus;
 using UnityEngine;
 
 namespace Assets.Scripts.Controllers.Game

@@ -1,6 +1,5 @@
 using Assets.Scripts.Core.GameObjectManager;
 using Assets.Scripts.Core.SpriteManager;
-using Assets.Scripts.Controllers.Sound;
 using UnityEngine;
 
 

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using App.Loaders;
+using Assets.Scripts.Controllers.Game.Combo;
 using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.Controllers.UObjects;
 using Assets.Scripts.Core.Effects;
@@ -84,6 +86,8 @@ namespace Assets.Scripts.Controllers.Game
         public GameObject UObjectsContainer;
         public GameObject GuiContainer;
         public ScoreGui MainScreenScore;
+        public GuiComboController guiComboController;
+        public ComboTableController ComboTableController;
 
         private readonly List<NpcBase> _investigationBodyList = new List<NpcBase>();
         private ScreenInventory _screenInventory;
@@ -167,8 +171,16 @@ namespace Assets.Scripts.Controllers.Game
             _screenInventory = gameObject.AddComponent<ScreenInventory>();
             _screenInventory.Init();
             _statusBarController = gameObject.AddComponent<StatusBarController>();
+            ScoreGui.ResetCounter();
             MainScreenScore = GOManager.GetChildByName(GuiContainer, "MainScreenScore").AddComponent<ScoreGui>();
             MainScreenScore.Init();
+
+            // The combos of the level before are dropped: their timers no longer run.
+            ComboController.Instance.Destruct();
+            guiComboController = gameObject.AddComponent<GuiComboController>();
+            guiComboController.Init();
+            ComboTableController = gameObject.AddComponent<ComboTableController>();
+            ComboTableController.Init(GuiContainer);
         }
 
         public ScreenInventory GetScreenInventory()
@@ -208,15 +220,45 @@ namespace Assets.Scripts.Controllers.Game
         /// </summary>
         public void ShowMessage(ShowMessageE type)
         {
-            if (type != ShowMessageE.Score && !IsWinGame)
+            if (type != ShowMessageE.Score && !IsWinGame && !IsLoosedGame)
+            {
                 IsLoosedGame = true;
+                ShowRoundOverlay(type);
+            }
 
             Debug.Log("GameController: " + type + ", score " + _score + ", killed " + _killed);
         }
 
+        /// <summary>
+        /// The end-of-round overlay ("Gui/WordsGui") over the HUD: the kills of all the NPCs of the
+        /// round; a press after it starts the level again.
+        /// </summary>
+        private void ShowRoundOverlay(ShowMessageE type)
+        {
+            var clip = GOManager.LoadFromResources("Gui/WordsGui", GuiContainer);
+            var wordsGuiManager = clip.AddComponent<WordsGuiManager>();
+            wordsGuiManager.PlayMessage(type, _killed, ScoreGui.GetTotalNpcCount());
+            wordsGuiManager.OnCompleteAndPressButton = () => Application.LoadLevel(Application.loadedLevelName);
+        }
+
+        /// <summary>
+        /// A kill by the player: it builds the kill combo and shows on the HUD.
+        /// </summary>
         public void NotifyKillNpc(NpcBase victim)
         {
             _killed++;
+            ComboController.Instance.UpdateCombo(ComboBase.ComboTypeE.SingleKill);
+            MainScreenScore.UpdateScore();
+        }
+
+        /// <summary>
+        /// Leaves the level for another scene; the main menu opens as action says.
+        /// </summary>
+        public void QuitLevel(AppLoaderMainMenu.AppLoaderAction action, string levelName)
+        {
+            ComboController.Instance.Destruct();
+            AppLoaderMainMenu.Action = action;
+            Application.LoadLevel(levelName);
         }
 
         /// <summary>
@@ -244,6 +286,7 @@ namespace Assets.Scripts.Controllers.Game
         public void AddScore(int score, string text, NpcBase npc, bool combo = false)
         {
             _score += score;
+            MainScreenScore.UpdateScore();
 
             var shownOn = npc ?? NpcController.GetPlayer(GetPlayerId());
             if (shownOn == null)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Core.FrameManager;
 using Assets.Scripts.Core.GameObjectManager;
 using Assets.Scripts.Controllers.Audio;
-using Assets.Scripts.Controllers.Animation;
 using Assets.Scripts.Controllers.Engine;
 using Holoville.HOTween;
 using UnityEngine;

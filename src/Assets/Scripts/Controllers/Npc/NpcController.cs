@@ -130,6 +130,7 @@ namespace Assets.Scripts.Controllers.Npc
             {
                 npc.ParamsData.SetAffectedOnCounter(true);
                 ChangeNpcCounter(1);
+                ScoreGui.IncreaseTotalNpcCountAndUpdateGui(1);
             }
 
             if (IsPolice(aiType))

@@ -28,6 +28,11 @@ namespace Assets.Scripts.Core.Effects
             _go = go;
         }
 
+        public void SetAlpha(double alpha)
+        {
+            SetAlpha((float)alpha);
+        }
+
         public void SetAlpha(float alpha)
         {
             if (_go == null)

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Core.FrameManager;
 using Assets.Scripts.Npc;
 using Assets.Scripts.Weapons;
-using Assets.Scripts.Weapons.ProjectileWeapon;
 using UnityEngine;
 using Assets.Scripts.Controllers.Game.AchievementController;
 using Assets.Scripts.Controllers.Game.AchievementController.GOG;

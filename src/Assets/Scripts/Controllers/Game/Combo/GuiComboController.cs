@@ -2,9 +2,6 @@ using System;
 using Assets.Scripts.Core.GameObjectManager;
 using Assets.Scripts.Core.Localization;
 using Assets.Scripts.Core.FrameManager;
-using Assets.Scripts.Model;
-using Assets.Scripts.Weapons.Bullet;
-using Assets.Scripts.Controllers.GameProcess;
 using App.View;
 using UnityEngine;
 
