@@ -149,6 +149,8 @@ namespace Assets.Scripts.Controllers.Npc
             if (isPlayer)
             {
                 _playersList.Add(npc);
+                // The inventory screen shows the players' items.
+                GameController.Instance.GetScreenInventory().AddTraceNpcItems(npc);
             }
 
             GetSpecList(aiType).Add(npc);
