@@ -238,7 +238,11 @@ namespace Assets.Scripts.Controllers.Game
             var clip = GOManager.LoadFromResources("Gui/WordsGui", GuiContainer);
             var wordsGuiManager = clip.AddComponent<WordsGuiManager>();
             wordsGuiManager.PlayMessage(type, _killed, ScoreGui.GetTotalNpcCount());
-            wordsGuiManager.OnCompleteAndPressButton = () => Application.LoadLevel(Application.loadedLevelName);
+            wordsGuiManager.OnCompleteAndPressButton = () =>
+            {
+                wordsGuiManager.Destruct();
+                Application.LoadLevel(Application.loadedLevelName);
+            };
         }
 
         /// <summary>
