@@ -65,6 +65,28 @@ public class HudComboTests : IDisposable
 		Level.Steps(50);
 		Assert.Equal(score + 24, GameController.Instance.GetScore());
 		Assert.Contains("+24 X2  multiple kill", PointsShown());
+
+		// The next streak starts again at 1X and shows the last one beside it.
+		Kill();
+		Assert.Equal("1X", Text("ComboMult/Score/ScoreText"));
+		Assert.Equal("2X", Text("ComboMult/PrevScore/ScoreText"));
+	}
+
+	/// <summary>
+	/// A mass-kill combo has its own window (2000 fixed frames) and 50 points a kill.
+	/// </summary>
+	[Fact]
+	public void AMassKillComboKeepsItsLongerWindowAndPoints()
+	{
+		Level.Start();
+		var score = GameController.Instance.GetScore();
+		ComboController.Instance.UpdateCombo(ComboBase.ComboTypeE.MultipleKill);
+		ComboController.Instance.UpdateCombo(ComboBase.ComboTypeE.MultipleKill);
+		Level.Steps(150);
+		Assert.Equal(score, GameController.Instance.GetScore());
+		ComboController.Instance.CompleteComboPrematurely(ComboBase.ComboTypeE.MultipleKill);
+		Assert.Equal(score + 100, GameController.Instance.GetScore());
+		Assert.Contains("+100 X2 mass kill", PointsShown());
 	}
 
 	/// <summary>
