@@ -130,6 +130,7 @@ namespace Assets.Scripts.Controllers.Npc
             {
                 npc.ParamsData.SetAffectedOnCounter(true);
                 ChangeNpcCounter(1);
+                ScoreGui.IncreaseTotalNpcCountAndUpdateGui(1);
             }
 
             if (IsPolice(aiType))
@@ -148,6 +149,8 @@ namespace Assets.Scripts.Controllers.Npc
             if (isPlayer)
             {
                 _playersList.Add(npc);
+                // The inventory screen shows the players' items.
+                GameController.Instance.GetScreenInventory().AddTraceNpcItems(npc);
             }
 
             GetSpecList(aiType).Add(npc);
