@@ -1,5 +1,6 @@
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.AchievementController;
+using Assets.Scripts.Controllers.Game.SaveGame;
 using Assets.Scripts.Controllers.Game.TriggerController;
 using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.Controllers.UObjects;
@@ -31,8 +32,12 @@ namespace App.Loaders
             AlignerController.UpdateEditorScene();
             Cursor.visible = false;
 
+            // The player's progress, which the level's controllers read: from its file, or a new game.
+            SaveGameController.Instance.Init();
+
             // The controllers live on the enter point; the NPC templates come with their farm.
             enterPoint.gameObject.AddComponent<GameController>().Init();
+            GameController.Instance.IsWorkshop = EnterPointGame.IsWorkshop;
             GOManager.LoadFromResources("Stuff/NpcCompsFarm", enterPoint.gameObject);
             NpcController.Init();
             BehaviourFarm.Init();
@@ -45,6 +50,8 @@ namespace App.Loaders
             // Runs last so the spawners find every controller ready.
             SpawnerController.Init();
             SpawnerController.Instance.LaunchAllAutoSpawn();
+            if (GameController.Instance.IsWorkshop)
+                enterPoint.gameObject.AddComponent<Assets.Scripts.Workshop.WorkshopController>().Init();
             return true;
         }
     }
