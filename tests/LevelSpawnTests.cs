@@ -58,7 +58,7 @@ public class LevelSpawnTests : IDisposable
 		PlayerLoop.Step();
 		Assert.Equal(AreaManager.Areas.House_Kitchen, guest.GetArea());
 
-		// 12 units at the walk's 1 unit a second.
+		// 12 units at the walk's 20 units a second.
 		var frames = new HashSet<int>();
 		var steps = 1;
 		for (; steps < 700 && !arrived; steps++)
@@ -67,7 +67,7 @@ public class LevelSpawnTests : IDisposable
 			frames.Add(guest.GetNpcCompsData().AnimatorComp.CurrentFrame);
 		}
 
-		Assert.InRange(steps, 600, 602);
+		Assert.InRange(steps, 30, 32);
 		Assert.Equal(new Vector2(-6, 20), (Vector2)guest.GetPostion());
 		Assert.True(guest.StatusData.IsFlipped);
 		Assert.Equal(0f, guest.Face.transform.eulerAngles.z);

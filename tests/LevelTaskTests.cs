@@ -232,7 +232,7 @@ public class LevelTaskTests : IDisposable
 		player.GetInventory().AddItem(ItemTemplate.ItemTidE.Bullet);
 		var conveyer = UObjectsController.CreateUObj(_guest.GetPostion() + new Vector3(0, 40, 0), null, "Conveyer",
 			UObjectBase.ObjectAiTypeE.Conveyer, ItemTemplate.ItemTidE.no, ItemTemplate.ItemTidE.no, null, true, 0f, null, null);
-		var node = _guest.GetPostion() + new Vector3(0, 2, 0);
+		var node = _guest.GetPostion() + new Vector3(40, 0, 0);
 		NpcController.SetNpcTarget(_guest, node);
 		_guest.SetCurrSpeed(NpcParamsData.SpeedE.Walk);
 
