@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using System.Text;
 
 namespace AlienFXManagedWrapper
 {
@@ -91,13 +90,5 @@ namespace AlienFXManagedWrapper
 		LFX_Result LFX_Reset();
 		LFX_Result LFX_Update();
 		LFX_Result LFX_Light(LFX_Position locationMask, uint lightCol);
-		LFX_Result LFX_UpdateDefault();
-		LFX_Result LFX_GetNumDevices(out uint numDevices);
-		LFX_Result LFX_GetDeviceDescription(uint devIndex, StringBuilder devDesc, int devDescSize, out LFX_DeviceType devType);
-		LFX_Result LFX_GetNumLights(uint devIndex, out uint numLights);
-		LFX_Result LFX_GetLightDescription(uint devIndex, uint lightIndex, StringBuilder lightDesc, int devDescSize);
-		LFX_Result LFX_GetLightLocation(uint devIndex, uint lightIndex, out LFX_Position lightLoc);
-		LFX_Result LFX_GetLightColor(uint devIndex, uint lightIndex, ref LFX_ColorStruct lightCol);
-		LFX_Result LFX_SetLightColor(uint devIndex, uint lightIndex, ref LFX_ColorStruct lightCol);
 	}
 }

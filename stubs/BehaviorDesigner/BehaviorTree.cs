@@ -136,12 +136,6 @@ namespace BehaviorDesigner.Runtime
 			return new List<SharedVariable>(_variables.Values);
 		}
 
-		public void SetVariable(string name, SharedVariable item)
-		{
-			item.Name = name;
-			_variables[name] = item;
-		}
-
 		public void SetVariableValue(string name, object value)
 		{
 			var variable = GetVariable(name);

@@ -44,11 +44,6 @@ namespace BehaviorDesigner.Runtime.Tasks
 			get { return Owner != null ? Owner.gameObject : null; }
 		}
 
-		public Transform transform
-		{
-			get { return Owner != null ? Owner.transform : null; }
-		}
-
 		public virtual void OnAwake()
 		{
 		}

@@ -158,11 +158,6 @@ namespace Holoville.HOTween
 			if (!IsKilled && !IsInSequence && !IsComplete) HOTween.Add(this);
 		}
 
-		public void Pause()
-		{
-			IsPaused = true;
-		}
-
 		public void Kill()
 		{
 			IsKilled = true;
@@ -178,8 +173,6 @@ namespace Holoville.HOTween
 		private readonly int _loops;
 		private readonly LoopType _loopType;
 		private readonly EaseType _ease;
-		private readonly TweenDelegate.TweenCallback _onStart;
-		private readonly TweenDelegate.TweenCallback _onUpdate;
 		private readonly TweenDelegate.TweenCallback _onComplete;
 		private bool _started;
 		private bool _completeFired;
@@ -194,8 +187,6 @@ namespace Holoville.HOTween
 			_loops = parms.LoopCount;
 			_loopType = parms.Loop;
 			_ease = parms.EaseKind;
-			_onStart = parms.StartCallback;
-			_onUpdate = parms.UpdateCallback;
 			_onComplete = parms.CompleteCallback;
 			foreach (var p in parms.Props)
 			{
@@ -230,7 +221,6 @@ namespace Holoville.HOTween
 			{
 				_started = true;
 				foreach (var p in _props) p.Begin();
-				if (_onStart != null) _onStart();
 			}
 			var time = Mathf.Max(0f, t - _delay);
 			var loops = Math.Max(1, _loops);
@@ -250,7 +240,6 @@ namespace Holoville.HOTween
 			if (_loopType == LoopType.Yoyo && loop % 2 == 1) fraction = 1f - fraction;
 			var eased = Ease.Evaluate(_ease, fraction);
 			foreach (var p in _props) p.Apply(eased, _loopType == LoopType.Incremental ? loop : 0);
-			if (_onUpdate != null) _onUpdate();
 			if (done && !_completeFired)
 			{
 				_completeFired = true;
@@ -310,11 +299,6 @@ namespace Holoville.HOTween
 			_duration += duration;
 		}
 
-		public void AppendCallback(TweenDelegate.TweenCallback callback)
-		{
-			Insert(_duration, new CallbackItem(callback));
-		}
-
 		internal override float FullDuration
 		{
 			get { return _loops < 0 ? float.PositiveInfinity : _duration * Math.Max(1, _loops); }
@@ -343,34 +327,6 @@ namespace Holoville.HOTween
 			foreach (var item in _items) item.Value.Rewind();
 			IsComplete = false;
 		}
-
-		private class CallbackItem : TweenComponent
-		{
-			private readonly TweenDelegate.TweenCallback _callback;
-			private bool _fired;
-
-			public CallbackItem(TweenDelegate.TweenCallback callback)
-			{
-				_callback = callback;
-			}
-
-			internal override float FullDuration
-			{
-				get { return 0f; }
-			}
-
-			internal override void Goto(float t)
-			{
-				if (_fired) return;
-				_fired = true;
-				if (_callback != null) _callback();
-			}
-
-			internal override void Rewind()
-			{
-				_fired = false;
-			}
-		}
 	}
 
 	/// <summary>
@@ -390,8 +346,6 @@ namespace Holoville.HOTween
 		internal float DelayTime;
 		internal int LoopCount = 1;
 		internal LoopType Loop;
-		internal TweenDelegate.TweenCallback StartCallback;
-		internal TweenDelegate.TweenCallback UpdateCallback;
 		internal TweenDelegate.TweenCallback CompleteCallback;
 
 		public TweenParms Prop(string propName, object endVal)
@@ -427,18 +381,6 @@ namespace Holoville.HOTween
 		{
 			LoopCount = loops;
 			Loop = loopType;
-			return this;
-		}
-
-		public TweenParms OnStart(TweenDelegate.TweenCallback callback)
-		{
-			StartCallback = callback;
-			return this;
-		}
-
-		public TweenParms OnUpdate(TweenDelegate.TweenCallback callback)
-		{
-			UpdateCallback = callback;
 			return this;
 		}
 

@@ -65,11 +65,6 @@ namespace UnityEngine
 			set { SetActive(value); }
 		}
 
-		public bool CompareTag(string value)
-		{
-			return tag == value;
-		}
-
 		public void SetActive(bool value)
 		{
 			if (_activeSelf == value) return;
@@ -139,8 +134,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var needed in new[] { req.m_Type0, req.m_Type1 })
-					if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			var comp = (Component)Activator.CreateInstance(type, true);
 			comp.GameObjectRef = this;
 			Components.Add(comp);
@@ -168,21 +162,6 @@ namespace UnityEngine
 			return Components.FirstOrDefault(c => type.IsInstanceOfType(c));
 		}
 
-		public Component GetComponent(string type)
-		{
-			return Components.FirstOrDefault(c => c.GetType().Name == type || c.GetType().FullName == type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return Components.OfType<T>().ToArray();
-		}
-
-		public T GetComponentInChildren<T>()
-		{
-			return GetComponentsInChildren<T>().FirstOrDefault();
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GetComponentsInChildren<T>(false);
@@ -202,16 +181,6 @@ namespace UnityEngine
 			found.AddRange(go.Components.OfType<T>());
 			foreach (var child in go.transform.Children)
 				Collect(child.gameObject, includeInactive, found);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (var t = transform; t != null; t = t.parent)
-			{
-				var c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
 		}
 
 		internal void DestroyHierarchy()
@@ -304,17 +273,6 @@ namespace UnityEngine
 			set { GameObjectRef.name = value; }
 		}
 
-		public string tag
-		{
-			get { return GameObjectRef.tag; }
-			set { GameObjectRef.tag = value; }
-		}
-
-		public bool CompareTag(string value)
-		{
-			return GameObjectRef.CompareTag(value);
-		}
-
 		public T GetComponent<T>()
 		{
 			return GameObjectRef.GetComponent<T>();
@@ -325,29 +283,9 @@ namespace UnityEngine
 			return GameObjectRef.GetComponent(type);
 		}
 
-		public T[] GetComponents<T>()
-		{
-			return GameObjectRef.GetComponents<T>();
-		}
-
-		public T GetComponentInChildren<T>()
-		{
-			return GameObjectRef.GetComponentInChildren<T>();
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GameObjectRef.GetComponentsInChildren<T>();
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
-		{
-			return GameObjectRef.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return GameObjectRef.GetComponentInParent<T>();
 		}
 
 		/// <summary>
@@ -444,28 +382,10 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine == null) return;
-			routine.Done = true;
-			Routines.Remove(routine);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var co in Routines.Where(r => r.Root == routine).ToList())
-				StopCoroutine(co);
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (var co in Routines) co.Done = true;
 			Routines.Clear();
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 
@@ -473,14 +393,12 @@ namespace UnityEngine
 	{
 		private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		private object _waitFor;
-		internal readonly IEnumerator Root;
 		internal readonly MonoBehaviour Owner;
 		internal bool Done;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Owner = owner;
-			Root = routine;
 			_stack.Push(routine);
 		}
 
@@ -488,8 +406,6 @@ namespace UnityEngine
 		{
 			var wait = _waitFor;
 			if (wait == null) return false;
-			var seconds = wait as WaitForSeconds;
-			if (seconds != null) return Time.time < seconds.Until;
 			var co = wait as Coroutine;
 			if (co != null) return !co.Done;
 			var custom = wait as CustomYieldInstruction;
@@ -520,8 +436,6 @@ namespace UnityEngine
 					_stack.Push(nested);
 					continue;
 				}
-				var seconds = current as WaitForSeconds;
-				if (seconds != null) seconds.Until = Time.time + seconds.Seconds;
 				_waitFor = current;
 				return;
 			}
@@ -531,25 +445,6 @@ namespace UnityEngine
 	}
 
 	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal readonly float Seconds;
-		internal float Until;
-
-		public WaitForSeconds(float seconds)
-		{
-			Seconds = seconds;
-		}
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
 	}
 

@@ -61,13 +61,6 @@ namespace UnityEngine
 			return _id;
 		}
 
-		public static void Destroy(Object obj, float delay)
-		{
-			if (obj == null) return;
-			if (delay <= 0f) { Destroy(obj); return; }
-			PlayerLoop.Schedule(delay, () => Destroy(obj));
-		}
-
 		public static void Destroy(Object obj)
 		{
 			if (obj == null) return;
@@ -76,11 +69,6 @@ namespace UnityEngine
 			var comp = obj as Component;
 			if (comp != null) { comp.gameObject.RemoveComponent(comp); return; }
 			obj.IsDestroyed = true;
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			Destroy(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object obj)
@@ -106,28 +94,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			var obj = Instantiate(original);
-			var go = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (go != null)
-			{
-				go.transform.position = position;
-				go.transform.rotation = rotation;
-			}
-			return obj;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault();
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			return FindObjectsOfType(type).FirstOrDefault();
-		}
-
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			var found = new List<Object>();
@@ -151,11 +117,6 @@ namespace UnityEngine
 		public static T CreateInstance<T>() where T : ScriptableObject, new()
 		{
 			return new T();
-		}
-
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			return (ScriptableObject)Activator.CreateInstance(type);
 		}
 	}
 }

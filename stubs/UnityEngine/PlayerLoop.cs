@@ -17,7 +17,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> Objects = new List<GameObject>();
 		private static readonly Dictionary<string, Action> Levels = new Dictionary<string, Action>();
 		private static readonly List<MonoBehaviour> Deferred = new List<MonoBehaviour>();
-		private static readonly List<KeyValuePair<float, Action>> Scheduled = new List<KeyValuePair<float, Action>>();
 		private static readonly Dictionary<Type, MethodInfo[]> Methods = new Dictionary<Type, MethodInfo[]>();
 		private static readonly string[] Names = { "Awake", "OnEnable", "Start", "FixedUpdate", "Update", "LateUpdate", "OnDisable", "OnDestroy", "OnPostRender" };
 		private static bool _loading;
@@ -75,16 +74,10 @@ namespace UnityEngine
 				go.DestroyHierarchy();
 			Objects.Clear();
 			Deferred.Clear();
-			Scheduled.Clear();
 			_pendingLevel = null;
 			Application.loadedLevelName = string.Empty;
 			Time.Reset();
 			Input.Reset();
-		}
-
-		internal static void Schedule(float delay, Action action)
-		{
-			Scheduled.Add(new KeyValuePair<float, Action>(Time.time + delay, action));
 		}
 
 		private static void Call(MonoBehaviour mb, int index)
@@ -189,11 +182,6 @@ namespace UnityEngine
 			foreach (var mb in Live())
 				foreach (var co in mb.Routines.ToList())
 					if (mb.isActiveAndEnabled) co.Step();
-			foreach (var due in Scheduled.Where(s => s.Key <= Time.time).ToList())
-			{
-				Scheduled.Remove(due);
-				due.Value();
-			}
 			foreach (var mb in Live()) if (mb.isActiveAndEnabled && mb.Started) Call(mb, 5);
 			foreach (var mb in Live())
 			{

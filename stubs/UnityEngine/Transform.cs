@@ -48,11 +48,6 @@ namespace UnityEngine
 			return Children.ToList().GetEnumerator();
 		}
 
-		public void SetParent(Transform newParent)
-		{
-			SetParent(newParent, true);
-		}
-
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			if (ReferenceEquals(newParent, _parent)) return;
@@ -117,11 +112,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.right; }
 		}
 
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			return position + rotation * Vector3.Scale(lossyScale, point);
@@ -132,11 +122,6 @@ namespace UnityEngine
 			var local = Quaternion.Inverse(rotation) * (point - position);
 			var s = lossyScale;
 			return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			position += rotation * translation;
 		}
 
 		public void Rotate(Vector3 eulers)
@@ -161,11 +146,6 @@ namespace UnityEngine
 				if (current == null) return null;
 			}
 			return current;
-		}
-
-		public Transform FindChild(string path)
-		{
-			return Find(path);
 		}
 
 		public bool IsChildOf(Transform other)

@@ -8,7 +8,6 @@ using UnityEngine;
 /// </summary>
 public class tk2dSpriteCollectionData : MonoBehaviour
 {
-	public string spriteCollectionName;
 	public List<tk2dSpriteDefinition> spriteDefinitions = new List<tk2dSpriteDefinition>();
 
 	public int GetSpriteIdByName(string name)
