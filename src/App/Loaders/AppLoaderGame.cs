@@ -20,17 +20,25 @@ namespace App.Loaders
     /// </summary>
     public static class AppLoaderGame
     {
-        public static bool Init()
+        /// <summary>
+        /// What every scene sets up first: display, frames, input signs, object manager, aligner.
+        /// </summary>
+        internal static void InitSubsystems(bool screenOverride, Vector2 screenSize)
         {
-            // Requires an object named "EnterPoint" with an EnterPointGame component.
-            var enterPoint = GameObject.Find("EnterPoint").GetComponent<EnterPointGame>();
-            DisplayManager.Init(enterPoint.Override, (int)enterPoint.ScreenOverride.x, (int)enterPoint.ScreenOverride.y, 1f);
+            DisplayManager.Init(screenOverride, (int)screenSize.x, (int)screenSize.y, 1f);
             FrameCreator.Init();
             InputButtonSignController.Instance.Init();
             GOManager.Init();
             AlignerController.Init();
             AlignerController.UpdateEditorScene();
             Cursor.visible = false;
+        }
+
+        public static bool Init()
+        {
+            // Requires an object named "EnterPoint" with an EnterPointGame component.
+            var enterPoint = GameObject.Find("EnterPoint").GetComponent<EnterPointGame>();
+            InitSubsystems(enterPoint.Override, enterPoint.ScreenOverride);
 
             // The player's progress, which the level's controllers read: from its file, or a new game.
             SaveGameController.Instance.Init();

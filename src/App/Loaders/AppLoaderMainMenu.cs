@@ -2,11 +2,6 @@ using App.View.Gui;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.SaveGame;
 using UnityEngine;
-using DisplayManager = Assets.Scripts.Core.DisplayManager.DisplayController;
-using GOManager = Assets.Scripts.Core.GameObjectManager.GOManager;
-using InputButtonSignController = Assets.Scripts.Controllers.InputButton.InputButtonSignController;
-using AlignerController = Assets.Scripts.Core.AlignManager.AlignerController;
-using FrameCreator = Assets.Scripts.Core.FrameManager.FrameCreator;
 
 namespace App.Loaders
 {
@@ -30,17 +25,10 @@ namespace App.Loaders
         {
             // Requires an object named "EnterPoint" with an EnterPointMainMenu component.
             var enterPoint = GameObject.Find("EnterPoint").GetComponent<EnterPointMainMenu>();
-            DisplayManager.Init(enterPoint.Override, (int)enterPoint.ScreenOverride.x, (int)enterPoint.ScreenOverride.y, 1f);
-            FrameCreator.Init();
-            InputButtonSignController.Instance.Init();
-            GOManager.Init();
-            AlignerController.Init();
-            AlignerController.UpdateEditorScene();
-            Cursor.visible = false;
+            AppLoaderGame.InitSubsystems(enterPoint.Override, enterPoint.ScreenOverride);
 
             enterPoint.gameObject.AddComponent<GameController>();
-            if (!SaveGameController.Instance.SaveGameDataExists())
-                SaveGameController.Instance.CreateSaveGameData();
+            SaveGameController.Instance.Init();
 
             GamePauseScrn.Init();
             if (Action == AppLoaderAction.OpenTitleMenu)

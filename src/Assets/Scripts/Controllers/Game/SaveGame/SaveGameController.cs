@@ -76,15 +76,6 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
         }
 
         /// <summary>
-        /// Starts a new save game, for a player who has none, and writes it.
-        /// </summary>
-        public void CreateSaveGameData()
-        {
-            _saveGameData = new SaveGameData();
-            Save();
-        }
-
-        /// <summary>
         /// Writes the save game held to the file. Nothing is held while a save game is being read or
         /// created, so the saves its own code makes then write nothing.
         /// </summary>
