@@ -11,7 +11,7 @@ using Xunit;
 public class CutsceneSceneTests
 {
 	[Fact]
-	public void BootsPlaysWithoutScreenplayAndSkipsToTheMainMenu()
+	public void BootsPlaysItsBlankScreenplayAndSkipsToTheMainMenu()
 	{
 		var log = new List<string>();
 		PlayerLoop.Reset();
@@ -25,7 +25,8 @@ public class CutsceneSceneTests
 		Assert.Equal(640, Screen.width);
 		Assert.NotNull(GameObject.Find("FrameCreator"));
 		Assert.NotNull(GameObject.Find("AssetRootCutscene/Cutscene").GetComponent<CutsceneComponent>());
-		Assert.Contains("Cutscene Cutscene hasn`t SceneBeh", log);
+		Assert.NotNull(GameObject.Find("AssetRootCutscene/Cutscene").GetComponent<BehaviorDesigner.Runtime.BehaviorTree>());
+		Assert.DoesNotContain("Cutscene Cutscene hasn`t SceneBeh", log);
 		var logo = GameObject.Find("Logo");
 		var progress = GameObject.Find("CameraCinematic/Cinematic/Progress").GetComponent<tk2dClippedSprite>();
 

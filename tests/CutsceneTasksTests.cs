@@ -22,11 +22,12 @@ public class CutsceneTasksTests : IDisposable
 	}
 
 	private readonly List<GameObject> _added = new List<GameObject>();
+	private readonly ExternalBehavior _blankScreenplay = Prefab.GetComponent<CutsceneComponent>().Screenplay;
 	private GameObject _cut;
 
 	public void Dispose()
 	{
-		Prefab.GetComponent<CutsceneComponent>().Screenplay = null;
+		Prefab.GetComponent<CutsceneComponent>().Screenplay = _blankScreenplay;
 		foreach (var go in _added) UnityEngine.Object.Destroy(go);
 		PlayerLoop.Reset();
 	}
@@ -119,6 +120,18 @@ public class CutsceneTasksTests : IDisposable
 	}
 
 	[Fact]
+	public void BackgroundChangedSimplyAfterAFadeIsSeen()
+	{
+		StartCutscene(new BackgroundCS { BgName = "street", ChangeEffect = CutsceneBgController.BgChangeEffects.Fade, InFrame = 5 },
+			new BackgroundCS { BgName = "alley", ChangeEffect = CutsceneBgController.BgChangeEffects.Simple });
+
+		RunScreenplay();
+
+		var front = Find("Scene/_BgFront").GetComponent<tk2dSprite>();
+		Assert.Equal(("alley", 1f), (front.CurrentSprite.name, front.color.a));
+	}
+
+	[Fact]
 	public void EmmiterPlaysTheNamedEmitter()
 	{
 		AddToPrefab("Emmiters", "Rain");
@@ -136,6 +149,19 @@ public class CutsceneTasksTests : IDisposable
 		AddToPrefab("Scene", "Photo", typeof(tk2dSprite));
 		StartCutscene(new ImageCS { ImageName = "Photo", ChangeEffect = CutsceneImageController.ImageShowEffects.FadeIn, InFrame = 5 });
 		Assert.False(Find("Scene/Photo").activeSelf);
+
+		RunScreenplay();
+
+		Assert.True(Find("Scene/Photo").activeSelf);
+		Assert.Equal(1f, Find("Scene/Photo").GetComponent<tk2dSprite>().color.a);
+	}
+
+	[Fact]
+	public void ImageFadedOutAndSwitchedOnAgainIsSeen()
+	{
+		AddToPrefab("Scene", "Photo", typeof(tk2dSprite));
+		StartCutscene(new ImageCS { ImageName = "Photo", ChangeEffect = CutsceneImageController.ImageShowEffects.FadeOut, InFrame = 5 },
+			new ImageCS { ImageName = "Photo", ChangeEffect = CutsceneImageController.ImageShowEffects.SimpleOn });
 
 		RunScreenplay();
 

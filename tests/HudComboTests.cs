@@ -132,8 +132,10 @@ public class HudComboTests : IDisposable
 		Level.Steps(10);
 		Assert.True(danger.gameObject.activeSelf && danger.Playing);
 
-		// The banner fades out after its clip (5 frames at 10 fps) and 110 fixed frames, and hides.
+		// The banner fades out after its clip (5 frames at 10 fps) and 110 fixed frames, and hides,
+		// at full alpha again for its next play.
 		Level.Steps(150);
 		Assert.False(banner.gameObject.activeSelf);
+		Assert.Equal(1f, banner.GetComponent<tk2dSprite>().color.a);
 	}
 }

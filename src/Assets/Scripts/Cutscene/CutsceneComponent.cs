@@ -35,11 +35,11 @@ namespace Assets.Scripts.Cutscene
             _sceneTree.Start();
         }
         /// <summary>
-        /// Without a screenplay StartBeh added no tree, and there is nothing to stop.
+        /// Requires StartBeh to have run with a screenplay; otherwise _sceneTree is null and this
+        /// throws.
         /// </summary>
         public void StopBeh()
         {
-            if (_sceneTree == null) return;
             _sceneTree.StartWhenEnabled = false;
             _sceneTree.ExternalBehavior = Screenplay;
             _sceneTree.PauseWhenDisabled = true;

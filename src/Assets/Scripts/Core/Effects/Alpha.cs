@@ -66,17 +66,20 @@ namespace Assets.Scripts.Core.Effects
         }
 
         /// <summary>
-        /// Waits delay fixed frames, then moves the alpha from where it stands to target in equal
+        /// Waits delay fixed frames, then moves the alpha from where it stands now to target in equal
         /// steps over frames fixed frames and runs OnFadeOut. It never completes within this call.
+        /// A fade that ends at alpha 0 leaves the object visible again, at the alpha it started
+        /// from, before OnFadeOut runs: the callers hide the object there and show it again later.
         /// A new FadeOut replaces the one under way. By default the fade takes 50 fixed frames, 1 s
         /// at 0.02 s, and starts at once.
         /// </summary>
         public void FadeOut(float target, int frames = 50, int delay = 0)
         {
+            _from = _go != null ? GetAlpha() : target;
             _target = target;
             _frames = frames;
             _delay = delay;
-            _step = -1;
+            _step = 0;
             FrameCreator.AddFixed(ProcessFade);
         }
 
@@ -88,17 +91,11 @@ namespace Assets.Scripts.Core.Effects
                 return;
             }
 
-            if (_step < 0)
-            {
-                _from = _go != null ? GetAlpha() : _target;
-                _step = 0;
-            }
-
             _step++;
             var done = _step >= _frames;
             // The object may be gone by now; the fade still runs out and reports.
             if (_go != null)
-                SetAlpha(done ? _target : Mathf.Lerp(_from, _target, (float)_step / _frames));
+                SetAlpha(!done ? Mathf.Lerp(_from, _target, (float)_step / _frames) : _target > 0f ? _target : _from);
             if (!done)
                 return;
 
