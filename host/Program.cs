@@ -25,6 +25,7 @@ namespace Host
 			}
 			var frames = 5000;
 			var press = -1;
+			var ui = string.Empty;
 			var keys = new List<Tuple<int, int, KeyCode>>();
 			for (var i = 1; i < args.Length; i++)
 			{
@@ -32,6 +33,7 @@ namespace Host
 				else if (args[i] == "--press") press = int.Parse(args[++i]);
 				else if (args[i] == "--gog") GameOptionsController.Instance.IsGOG = true;
 				else if (args[i] == "--workshop") App.Loaders.EnterPointGame.IsWorkshop = true;
+				else if (args[i] == "--ui") ui = args[++i];
 				else if (args[i] == "--keys") keys = ParseKeys(args[++i]);
 			}
 			Levels.Register();
@@ -51,6 +53,7 @@ namespace Host
 			{
 				foreach (var key in keys.Select(k => k.Item3).Distinct().ToList())
 					Input.SetKey(key, keys.Any(k => k.Item3 == key && k.Item1 <= frame && frame <= k.Item2));
+				InterfaceInput.Act(ui, frame);
 				PlayerLoop.Step();
 				if (Application.loadedLevelName != level)
 				{

@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using App.Loaders;
+using Assets.Scripts.AppData;
 using Assets.Scripts.Controllers.Game;
+using Assets.Scripts.Controllers.Npc;
+using Assets.Scripts.Npc;
 using Assets.Scripts.Workshop;
 using Assets.Scripts.Workshop.LevelManagement;
 using Assets.Scripts.Workshop.Windows;
@@ -111,14 +114,13 @@ public class WorkshopTests : IDisposable
 		WorkshopController.GetItemsList().ForEach(e => e.GetData().NpcSpawnerRef.AddNewTrack(7));
 		StartWorkshop();
 		const string window = "SavePublishWindow";
-		var savePublish = (SavePublishWindow)WindowsController.GetWindow(WindowsController.WindowTidE.SavePublishWindow);
 		Assert.False(Shown(window));
-		WorkshopInputController.SetInputAccess(false, false);
 		var walk = TrackController.AddNewTrack(Track("Walk", WorkshopTrackData.TypeTrackE.Simple));
 		WorkshopController.GetItemsList()[0].GetData().NpcSpawnerRef.AddNewTrack(walk);
 
-		savePublish.ShowWindow(null, SavePublishWindow.SavePublishType.SaveType);
-		Assert.True(Shown(window));
+		Click("MenuWindow", "SaveButton");
+		Assert.True(Shown(window) && !Shown("MenuWindow"));
+		Assert.False(WorkshopInputController.IsMouseAccess || WorkshopInputController.IsKeyboardAccess);
 		Assert.True(Part(window, "SaveButton").activeSelf);
 		Assert.False(Part(window, "PublishButton").activeSelf || Part(window, "UpdateButton").activeSelf);
 		Assert.Equal("SAVE", Part(window, "Header").GetComponent<UILabel>().text);
@@ -133,6 +135,7 @@ public class WorkshopTests : IDisposable
 		var file = Path.Combine(_dataPath, "Workshop", "Party at Joe's.xml");
 		Click(window, "SaveButton");
 		Assert.False(Shown(window));
+		Assert.True(Shown("MenuWindow"));
 		Assert.True(WorkshopInputController.IsMouseAccess && WorkshopInputController.IsKeyboardAccess);
 		Assert.Equal(file, WorkshopFileController.GetLevelPath());
 		var saved = File.ReadAllText(file);
@@ -143,16 +146,34 @@ public class WorkshopTests : IDisposable
 	}
 
 	[Fact]
+	public void SavedSpawnersReadBackWholeAndBuildTheSpawnerAgain()
+	{
+		StartWorkshop();
+		var guests = WorkshopController.GetItemsList().Select(e => e.GetData().NpcSpawnerRef).Single(e => e.name == "Guests");
+		guests.MaxNpcCount = 2;
+		guests.NpcAiType = NpcAiController.NpcAiTypeE.Security;
+		WorkshopFileController.Save("Saved", "Spawners");
+		var saved = new Serializator<WorkshopLevelData>(WorkshopFileController.GetLevelPath()).Load().NpcSpawners.Single(e => e.Label == "Guests");
+		Assert.Equal(new[] { 60f, 0f, 2f }, new[] { saved.PosX, saved.PosY, saved.MaxNpcCount });
+		Assert.Equal(guests.Pathes, saved.Pathes);
+
+		var rebuilt = SpawnerController.CreateNpcSpawner(saved);
+		Assert.Equal("Guests", rebuilt.name);
+		Assert.Equal(guests.transform.position, rebuilt.transform.position);
+		Assert.Equal(guests.Pathes, rebuilt.Pathes);
+		Assert.Equal(new object[] { 2, NpcAiController.NpcAiTypeE.Security }, new object[] { rebuilt.MaxNpcCount, rebuilt.NpcAiType });
+	}
+
+	[Fact]
 	public void PublishingAndUpdatingLockTheWindowUntilTheUploadAnswers()
 	{
 		StartWorkshop();
 		const string window = "SavePublishWindow";
-		var savePublish = (SavePublishWindow)WindowsController.GetWindow(WindowsController.WindowTidE.SavePublishWindow);
 		var ugc = WorkshopController.Instance.workshopUGCData;
 		ugc.title = "Rooftop";
 		ugc.description = "A party on the roof";
 
-		savePublish.ShowWindow(null, SavePublishWindow.SavePublishType.PublishType);
+		Click("MenuWindow", "PublishButton");
 		Assert.Equal("Rooftop", Part(window, "TitlePanel/TitleInput").GetComponent<UIInput>().value);
 		Assert.False(Part(window, "SaveButton").activeSelf || Part(window, "UpdateButton").activeSelf);
 		Click(window, "PublishButton");
@@ -164,10 +185,11 @@ public class WorkshopTests : IDisposable
 		Level.Steps(10);
 		Assert.False(Part(window, "LoadingWindow").activeSelf);
 		Assert.False(Shown(window));
+		Assert.True(Shown("MenuWindow"));
 		var published = ugc.publishedFileId;
 		Assert.NotEqual(0UL, published);
 
-		savePublish.ShowWindow(null, SavePublishWindow.SavePublishType.UpdateType);
+		Click("MenuWindow", "PublishButton");
 		Assert.True(Part(window, "UpdateButton").activeSelf && Part(window, "UpdateButton").GetComponent<Collider>().enabled);
 		Assert.False(Part(window, "SaveButton").activeSelf || Part(window, "PublishButton").activeSelf);
 		Assert.Equal("UPDATE", Part(window, "Header").GetComponent<UILabel>().text);
@@ -204,14 +226,19 @@ public class WorkshopTests : IDisposable
 		Assert.Equal(mainStart, main.position);
 		Assert.Equal(guiStart, gui.position);
 
+		// The panel slides out and back, and stays at its height (under a root scaled to the screen).
 		var clip = WindowsController.GetWindow(WindowsController.WindowTidE.ScrollButtonWindow).Clip.transform;
-		Click(window, "HidePanelButton");
-		Assert.True(Part(window, "ShowPanelButton").activeSelf);
-		Level.Steps(20);
-		Assert.Equal(-163f, clip.localPosition.x, 3);
-		Click(window, "ShowPanelButton");
-		Assert.False(Part(window, "ShowPanelButton").activeSelf);
-		Level.Steps(20);
-		Assert.Equal(0f, clip.localPosition.x, 3);
+		for (var slide = 0; slide < 3; slide++)
+		{
+			Click(window, "HidePanelButton");
+			Assert.True(Part(window, "ShowPanelButton").activeSelf);
+			Level.Steps(20);
+			Assert.Equal(-163f, clip.localPosition.x, 3);
+			Click(window, "ShowPanelButton");
+			Assert.False(Part(window, "ShowPanelButton").activeSelf);
+			Level.Steps(20);
+			Assert.Equal(0f, clip.localPosition.x, 3);
+		}
+		Assert.InRange(clip.localPosition.y, -1f, 1f);
 	}
 }

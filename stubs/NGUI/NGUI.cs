@@ -2,8 +2,16 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The interface's root: it scales itself to 2 / screen height each frame, so that one interface
+/// unit is one pixel of the screen.
+/// </summary>
 public class UIRoot : MonoBehaviour
 {
+	private void Update()
+	{
+		transform.localScale = Vector3.one * (2f / Screen.height);
+	}
 }
 
 public class UIPanel : MonoBehaviour

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Assets.Scripts.AppData;
 using Assets.Scripts.Controllers.Game;
+using Assets.Scripts.Controllers.Npc;
 using UnityEngine;
 
 namespace Assets.Scripts.Workshop.LevelManagement
@@ -37,12 +38,31 @@ namespace Assets.Scripts.Workshop.LevelManagement
                 UGCData = ugc,
                 NpcSpawners = WorkshopController.GetItemsList()
                     .Where(e => e.GetData().ItemType == ScrollItemBase.ItemTypeE.NpcSpawnerItem)
-                    .Select(e => e.GetData().NpcSpawnerRef.GetSpawnerData()).ToList(),
+                    .Select(e => FillSpawnerData(e.GetData().NpcSpawnerRef)).ToList(),
                 Tracks = TrackController.GetTrackList()
             };
             var path = GetLevelPath();
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             new Serializator<WorkshopLevelData>(path).Save(data);
+        }
+
+        /// <summary>
+        /// The spawner's record, filled from the spawner as it stands, so that
+        /// SpawnerController.CreateNpcSpawner can build it again.
+        /// </summary>
+        private static NpcSpawnerData FillSpawnerData(SpawnerNpc spawner)
+        {
+            var data = spawner.GetSpawnerData();
+            data.Label = spawner.name;
+            data.PosX = spawner.transform.position.x;
+            data.PosY = spawner.transform.position.y;
+            data.Pathes = spawner.Pathes.ToList();
+            data.SpawnCycles = spawner.SpawnCycles;
+            data.MaxNpcCount = spawner.MaxNpcCount;
+            data.NpcAiType = spawner.NpcAiType.ToString();
+            data.TrackIdList = spawner.GetTrackIdList();
+            data.OnCompleteTracks = spawner.OnCompleteTracks.ToString();
+            return data;
         }
 
         /// <summary>

@@ -17,11 +17,13 @@ namespace Assets.Scripts.Workshop.Windows
         private static readonly Dictionary<WindowTidE, WindowBase> _windows = new Dictionary<WindowTidE, WindowBase>();
 
         /// <summary>
-        /// Builds the editor's windows; the scroll buttons show at once, the others when opened.
+        /// Builds the editor's windows; the menu and the scroll buttons show at once, the others when
+        /// opened.
         /// </summary>
         public static void Init()
         {
             _windows.Clear();
+            new MenuWindow().Init(WindowTidE.Menu);
             new SavePublishWindow().Init(WindowTidE.SavePublishWindow);
             new ScrollButtonWindow().Init(WindowTidE.ScrollButtonWindow);
         }
@@ -41,13 +43,11 @@ namespace Assets.Scripts.Workshop.Windows
         }
 
         /// <summary>
-        /// Shows the editor's menu window again, when it has one.
+        /// Shows the editor's menu window again.
         /// </summary>
         public static void OpenMenu()
         {
-            var menu = GetWindow(WindowTidE.Menu);
-            if (menu != null)
-                menu.ShowInWindow(null);
+            GetWindow(WindowTidE.Menu).ShowInWindow(null);
         }
     }
 }
