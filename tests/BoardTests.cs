@@ -1,11 +1,14 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using App.View.Gui;
 using App.View.Interface;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.SaveGame;
+using Assets.Scripts.Controllers.Npc;
+using Assets.Scripts.Item;
 using Assets.Scripts.View.Menu;
 using UnityEngine;
 using Xunit;
@@ -120,6 +123,48 @@ public class BoardTests : IDisposable
 		Assert.True(Active(board, "PinsContainer/Pin1"));
 		Assert.False(Active(board, "PinsContainer/Pin2"));
 		Assert.False(Active(board, "FlyersContainer/Flyer1/Enabled"));
+	}
+
+	/// <summary>
+	/// Issue 11: the level plays the save's stage; a won round moves the save on, so the next
+	/// start plays the next stage, with its items, and the board lights the next pin.
+	/// </summary>
+	[Fact]
+	public void TheLevelPlaysTheSavesStageAndAWonRoundLightsTheNextPin()
+	{
+		Level.Start();
+		Assert.Equal(LevelManager.Levels.DevLv08Tutorial, LevelManager.Level);
+		GameController.Instance.WinGame();
+
+		ForgetSave();
+		Level.Start();
+		Assert.Equal(LevelManager.Levels.Lvl01, LevelManager.Level);
+		Assert.Equal(1, SaveGameController.Instance.GetSaveGameData().PlayedLevelNum);
+		var items = NpcController.GetPlayer(1).GetInventory().GetInventoryList().Select(e => e.GetItemTid());
+		Assert.Equal(new[] { ItemTemplate.ItemTidE.Sneakers, ItemTemplate.ItemTidE.Clothes }, items);
+		GameController.Instance.WinGame();
+
+		ForgetSave();
+		var board = StartMainMenu();
+		Assert.True(Active(board, "PinsContainer/Pin2"));
+		Assert.True(Active(board, "FlyersContainer/Flyer2/Enabled"));
+	}
+
+	/// <summary>
+	/// Issue 11: the won stage's score and time show on the board as played (3.5 s: 00:00:03).
+	/// </summary>
+	[Fact]
+	public void TheBoardShowsTheWonStagesScoreAndTimeAsPlayed()
+	{
+		Level.Start();
+		Level.Steps(175);
+		GameController.Instance.AddScoreEscape(150, "ESCAPE");
+		GameController.Instance.WinGame();
+
+		ForgetSave();
+		var board = StartMainMenu();
+		Assert.Equal("150", Text(board, "ScoreContainer/ScoreTextContainer/Value"));
+		Assert.Equal("00:00:03", Text(board, "ScoreContainer/TimeTextContainer/Value"));
 	}
 
 	[Fact]

@@ -95,6 +95,7 @@ public class HudTests : IDisposable
 	{
 		Level.Start();
 		var player = NpcController.GetPlayer(1);
+		player.GetInventory().ClearInventory();
 		player.GetInventory().AddItem(ItemTemplate.ItemTidE.Money);
 		player.GetInventory().AddItem(ItemTemplate.ItemTidE.Sneakers);
 		var slots = Enumerable.Range(0, 3).Select(i => Gui("ScreenInventory/Slot" + i).GetChild(0)).ToArray();

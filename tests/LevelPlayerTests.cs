@@ -30,12 +30,14 @@ public class LevelPlayerTests : IDisposable
 	}
 
 	/// <summary>
-	/// Starts the level with one bystander beside the player and the others far away.
+	/// Starts the level with one bystander beside the player and the others far away, and the
+	/// player without the stage's items.
 	/// </summary>
 	private void StartLevel()
 	{
 		Level.Start();
 		_player = NpcController.GetPlayer(1);
+		_player.GetInventory().ClearInventory();
 		_guest = Level.GuestBesidePlayer();
 	}
 

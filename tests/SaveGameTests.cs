@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using Assets.Scripts.Controllers.Game;
@@ -89,9 +90,9 @@ public class SaveGameTests : IDisposable
 		var level = ReadBack().FindLevelData(3);
 		Assert.True(level.IsCompleted);
 		Assert.Equal(150, level.Score);
-		Assert.Equal(1, level.Time);
+		Assert.Equal(73, level.Time);
 		Assert.Equal(new List<NpcStatusData.PlayerTypeE> { character }, level.CompletedWithCharacter);
-		Assert.False(SaveGameController.Instance.GetSaveGameData().FindLevelData(4).IsCompleted);
+		Assert.False(SaveGameController.Instance.GetSaveGameData().FindLevelData(5).IsCompleted);
 
 		SaveGameController.Instance.GetSaveGameData().OpenItem(ItemTemplate.ItemTidE.Baton);
 		Assert.True(ReadBack().IsOpenItem(ItemTemplate.ItemTidE.Baton));
@@ -101,12 +102,47 @@ public class SaveGameTests : IDisposable
 		EndSession();
 		Level.Start();
 		var save = SaveGameController.Instance.GetSaveGameData();
-		Assert.Equal(3, save.CurrentLevelNum);
+		Assert.Equal(4, save.CurrentLevelNum);
 		Assert.Equal(score, save.FindLevelData(3).Score);
 		Assert.True(save.IsOpenItem(ItemTemplate.ItemTidE.Baton));
 		Assert.False(save.IsOpenItem(ItemTemplate.ItemTidE.BombWithRemoteControll));
 		Assert.True(save.IsOpenCharacter(NpcStatusData.PlayerTypeE.Ninja));
 		Assert.False(save.IsOpenCharacter(NpcStatusData.PlayerTypeE.Girl));
+	}
+
+	/// <summary>
+	/// Issue 11: a new game's stage gives the player its items (ItemsScenario/DevLv08Tutorial);
+	/// R uses one.
+	/// </summary>
+	[Fact]
+	public void ANewGamesPlayerStartsWithTheStagesItemsAndRUsesOne()
+	{
+		Level.Start();
+		var player = NpcController.GetPlayer(1);
+		var sneakers = player.GetInventory().GetInventoryList().Single();
+		Assert.Equal(ItemTemplate.ItemTidE.Sneakers, sneakers.GetItemTid());
+
+		Level.Press(KeyCode.R, 1);
+		Assert.Equal(9, sneakers.GetAmmountCnt());
+		Assert.NotNull(StatusEffectController.GetInList(player, StatusEffectData.EffectTidE.SneakersSpeed));
+	}
+
+	/// <summary>
+	/// Issue 11: the round is won when the last NPC that counts is dealt with, here struck by the
+	/// player; the save moves on to the next stage.
+	/// </summary>
+	[Fact]
+	public void KillingEveryNpcThatCountsWinsTheRoundAndMovesTheSaveOn()
+	{
+		Level.Start();
+		var guest = Level.GuestBesidePlayer();
+		NpcController.GetNpcList().Where(e => !e.StatusData.IsPlayer && e != guest).ToList().ForEach(e => e.Kill());
+		Assert.False(GameController.Instance.IsWinGame);
+
+		Level.Press(KeyCode.Space, 10);
+		Assert.True(guest.StatusData.IsDead);
+		Assert.True(GameController.Instance.IsWinGame);
+		Assert.Equal(1, ReadBack().CurrentLevelNum);
 	}
 
 	[Fact]

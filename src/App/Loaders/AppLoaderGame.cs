@@ -42,6 +42,11 @@ namespace App.Loaders
 
             // The player's progress, which the level's controllers read: from its file, or a new game.
             SaveGameController.Instance.Init();
+            // The stage played is the save game's current level.
+            var save = SaveGameController.Instance.GetSaveGameData();
+            save.PlayedLevelNum = save.CurrentLevelNum;
+            LevelManager.Level = save.GetLevel();
+            Debug.Log("AppLoaderGame: stage " + save.PlayedLevelNum + ", " + LevelManager.Level);
 
             // The controllers live on the enter point; the NPC templates come with their farm.
             enterPoint.gameObject.AddComponent<GameController>().Init();

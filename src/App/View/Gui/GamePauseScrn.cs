@@ -1,5 +1,6 @@
 using App.View.Interface;
 using Assets.Scripts.Controllers.Game.SaveGame;
+using UnityEngine;
 
 namespace App.View.Gui
 {
@@ -18,14 +19,18 @@ namespace App.View.Gui
         }
 
         /// <summary>
-        /// Shows the board with the best score and time of the save game's current level.
+        /// Shows the board with the best score and time of the level last played (a won level
+        /// moves the save's current level on).
         /// </summary>
         public static void Show()
         {
             Board.Show();
-            SaveGameLevelData level = SaveGameController.Instance.GetSaveGameData().GetCurrentLevelData();
-            if (level != null)
-                Board.UpdateScoreAndTime(level.Score, level.Time);
+            SaveGameData save = SaveGameController.Instance.GetSaveGameData();
+            SaveGameLevelData level = save.FindLevelData(save.PlayedLevelNum);
+            Board.UpdateScoreAndTime(level.Score, level.Time);
+            Transform shown = GameObject.Find("BoardScreen").transform.Find("ScoreContainer");
+            Debug.Log("Board: level " + save.PlayedLevelNum + ", score " + shown.Find("ScoreTextContainer/Value").GetComponent<tk2dTextMesh>().text +
+                ", time " + shown.Find("TimeTextContainer/Value").GetComponent<tk2dTextMesh>().text);
         }
 
         public static void Hide()

@@ -48,6 +48,11 @@ namespace Assets.Scripts.Controllers.Game
         /// </summary>
         private const int RedFlashFrames = 25;
 
+        /// <summary>
+        /// The saved round time counts sixtieths of a second, as the board reads it.
+        /// </summary>
+        private const int TIME_UNITS_PER_SECOND = 60;
+
         private static readonly TwitchPhraseController TwitchPhrases = new TwitchPhraseController();
 
         /// <summary>
@@ -209,8 +214,8 @@ namespace Assets.Scripts.Controllers.Game
 
         /// <summary>
         /// Marks the round as won; a round already won or lost stays as it is. The save game
-        /// completes its current level, with the round's score, its time in seconds and the
-        /// players' characters, and is written.
+        /// completes its current level, with the round's score, its time in sixtieths of a second
+        /// and the players' characters, moves on to the next level and is written.
         /// </summary>
         public void WinGame()
         {
@@ -225,11 +230,11 @@ namespace Assets.Scripts.Controllers.Game
             if (level != null)
             {
                 level.Score = _score;
-                level.Time = (int)(Time.time - _startTime);
+                level.Time = (int)((Time.time - _startTime) * TIME_UNITS_PER_SECOND);
                 foreach (var player in NpcController.GetAllPlayersList())
                     level.AddCompletedCharacter(player.StatusData.PlayerType);
             }
-            save.CompleteCurrentLevel();
+            save.NextLevel();
             SaveGameController.Instance.Save();
         }
 

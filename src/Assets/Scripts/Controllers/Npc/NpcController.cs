@@ -218,11 +218,16 @@ namespace Assets.Scripts.Controllers.Npc
         }
 
         /// <summary>
-        /// Moves the level's NPC counter (the NPCs still to deal with) by the change.
+        /// Moves the level's NPC counter (the NPCs still to deal with) by the change; the round is
+        /// won when the last one is dealt with.
         /// </summary>
         public static void ChangeNpcCounter(int change)
         {
             _npcCounter += change;
+            if (change < 0 && _npcCounter == 0)
+            {
+                GameController.Instance.WinGame();
+            }
         }
 
         #endregion
