@@ -12,12 +12,14 @@ namespace Host
 		public const string Cutscene = "Cutscene";
 		public const string Level = "Level";
 		public const string MainMenu = "MainMenu";
+		public const string Credits = "Credits";
 
 		public static void Register()
 		{
 			PlayerLoop.RegisterLevel(Cutscene, BuildCutscene);
 			PlayerLoop.RegisterLevel(Level, () => BuildScene("Levels/Level"));
 			PlayerLoop.RegisterLevel(MainMenu, () => BuildScene("Levels/MainMenu"));
+			PlayerLoop.RegisterLevel(Credits, () => BuildScene("Levels/Credits"));
 		}
 
 		/// <summary>

@@ -18,7 +18,7 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			var level = args.Length > 0 ? args[0] : string.Empty;
-			if (level != Levels.Cutscene && level != Levels.Level && level != Levels.MainMenu || level == Levels.Cutscene && args.Length < 2)
+			if (level != Levels.Cutscene && level != Levels.Level && level != Levels.MainMenu && level != Levels.Credits || level == Levels.Cutscene && args.Length < 2)
 			{
 				Console.Error.WriteLine("usage: Cutscene <name> [--frames N] [--press FRAME] | Level|MainMenu [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog] [--workshop]");
 				return 2;

@@ -89,4 +89,55 @@ public class HudRoundTests : IDisposable
 		Level.Press(KeyCode.Space, 0);
 		Assert.False(red.gameObject.activeSelf || blue.gameObject.activeSelf);
 	}
+
+	/// <summary>
+	/// The job: a key held from the player's death on does not skip the overlay; the level
+	/// starts again only once the count has completed and the continue text shows.
+	/// </summary>
+	[Fact]
+	public void AKeyHeldThroughADeathRestartsOnlyOnceTheCountHasCompleted()
+	{
+		Level.Start();
+		var game = GameController.Instance;
+		Input.SetKey(KeyCode.Space, true);
+		NpcController.KillNpc(NpcController.GetPlayer(1));
+		Level.Steps(110);
+		Assert.Same(game, GameController.Instance);
+		Assert.False(Overlay("ContinueText").gameObject.activeSelf);
+		Level.Steps(10);
+		Assert.NotSame(game, GameController.Instance);
+	}
+
+	/// <summary>
+	/// The job: the death overlay shows no bust art, its stamp hidden and its police lights
+	/// clear.
+	/// </summary>
+	[Fact]
+	public void TheDeathOverlayShowsNoBustArt()
+	{
+		Level.Start();
+		NpcController.KillNpc(NpcController.GetPlayer(1));
+		Level.Steps(120);
+		Assert.True(Overlay("ContinueText").gameObject.activeSelf);
+		Assert.False(Overlay("Busted").gameObject.activeSelf);
+		Assert.All(Overlay("BustedPoliceLights").gameObject.GetComponentsInChildren<tk2dSprite>(true), e => Assert.Equal(0f, e.color.a));
+	}
+
+	/// <summary>
+	/// The job: the player's death flashes the HUD's red flash, which fades out over 25
+	/// fixed frames.
+	/// </summary>
+	[Fact]
+	public void ThePlayersDeathFlashesTheScreenRed()
+	{
+		Level.Start();
+		var flash = GameObject.Find("GuiContainer").transform.Find("RedFlash");
+		Assert.False(flash.gameObject.activeSelf);
+		NpcController.KillNpc(NpcController.GetPlayer(1));
+		Level.Steps(13);
+		Assert.True(flash.gameObject.activeSelf);
+		Assert.InRange(flash.GetComponent<tk2dSprite>().color.a, 0.4f, 0.6f);
+		Level.Steps(12);
+		Assert.False(flash.gameObject.activeSelf);
+	}
 }

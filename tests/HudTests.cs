@@ -87,6 +87,41 @@ public class HudTests : IDisposable
 	}
 
 	/// <summary>
+	/// The job: the prompts follow what the player meets: the use prompt while the trash
+	/// bin beside it is highlighted, the item prompt while it holds an item with a status text, the
+	/// body prompt while a body is in its reach; each hides when that passes.
+	/// </summary>
+	[Fact]
+	public void TheStatusBarPromptsFollowTheObjectTheItemAndTheBodyThePlayerMeets()
+	{
+		Level.Start();
+		var use = GameObject.Find("StatusBarInteraction").transform.GetChild(0);
+		var body = GameObject.Find("StatusBarBodyInteraction").transform.GetChild(0);
+		var item = GameObject.Find("StatusBarItem").transform.GetChild(0);
+		Level.Steps(12);
+		Assert.True(use.gameObject.activeSelf);
+		Assert.Equal("USE", Text(use.Find("Text")));
+		Input.SetKey(KeyCode.S, true);
+		Level.Steps(40);
+		Input.SetKey(KeyCode.S, false);
+		Assert.False(use.gameObject.activeSelf);
+
+		NpcController.GetPlayer(1).GetInventory().AddItem(ItemTemplate.ItemTidE.Pizza);
+		PlayerLoop.Step();
+		Assert.Equal("PUT DOWN PIZZA", Text(item.Find("Text")));
+		Assert.True(item.gameObject.activeSelf);
+		Level.Press(KeyCode.R, 1);
+		Assert.False(item.gameObject.activeSelf);
+
+		Level.KillBesidePlayer();
+		Level.Steps(2);
+		Assert.True(body.gameObject.activeSelf);
+		Level.Press(KeyCode.F, 25);
+		Assert.NotNull(NpcController.GetPlayer(1).StatusData.CarriedBody);
+		Assert.False(body.gameObject.activeSelf);
+	}
+
+	/// <summary>
 	/// The job: the player's items fill the slots, the shared items follow them, and a used
 	/// item shows its reload and lock until it is ready again.
 	/// </summary>
@@ -176,28 +211,24 @@ public class HudTests : IDisposable
 	}
 
 	/// <summary>
-	/// The job: the credits rise 1400 units over 55 s, then fade out and hand over to the
-	/// main menu.
+	/// The job: the credits scene, as the start loads it, raises the text 1400 units over
+	/// 55 s, then fades out and asks for the main menu.
 	/// </summary>
 	[Fact]
 	public void TheCreditsScrollOnceFadeOutAndReturnToTheMainMenu()
 	{
-		Level.Start();
-		var credits = new GameObject("Credits");
-		var background = new GameObject("Background");
-		background.transform.SetParent(credits.transform, false);
-		background.AddComponent<tk2dSprite>();
-		var text = new GameObject("Text");
-		text.transform.SetParent(background.transform, false);
-		text.AddComponent<tk2dTextMesh>();
-		credits.AddComponent<CreditsController>();
+		PlayerLoop.Reset();
+		Host.Levels.Register();
+		PlayerLoop.LoadLevel(Host.Levels.Credits);
+		var background = GameObject.Find("Credits/Background");
+		var text = GameObject.Find("Credits/Background/Text");
 
 		Level.Steps(1376);
 		Assert.InRange(text.transform.localPosition.y, 690f, 710f);
 		Level.Steps(1380);
 		Assert.False(text.activeSelf);
 		Assert.True(background.activeSelf);
-		Assert.Equal(Host.Levels.Level, Application.loadedLevelName);
+		Assert.Equal(Host.Levels.Credits, Application.loadedLevelName);
 		Level.Steps(25);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}

@@ -155,6 +155,9 @@ namespace Assets.Scripts.Char {
 		#region PrivateMethods
 		private void UpdateControll() {
 			UObjectsController.HideAllTypeSign();
+			if (Npc.PlayerId == GameController.GetPlayerId()) {
+				UpdateBodySign();
+			}
 			if (!GameController.Instance.IsWinGame) {
 				Npc.ActivateWinStar(false);
 			}
@@ -531,6 +534,22 @@ namespace Assets.Scripts.Char {
 					npcnploft.StatusData.CanReactToDance = false;
 					npcnploft.BaseAiComp.BehaviourTree.SetVariableValue("SpotCnt", npcnploft.ParamsData.GetDanceWatchCnt());
 				}
+			}
+		}
+
+		/// <summary>
+		/// The local player's status bar shows the body prompt while a body is in its pick-up reach.
+		/// </summary>
+		private void UpdateBodySign() {
+			var body = NpcStatusDataController.CompareToStatus(Npc, NpcStatusDataController.StatusE.PlayerCanPickBody) ? NpcController.GetBodytoPick(Npc) : null;
+			if (body == spotedBody) {
+				return;
+			}
+			spotedBody = body;
+			if (body != null) {
+				GameController.Instance.GetStatusBarConroller().ShowIteractionBodySign(Core.Localization.Lang.Transl("pick up").ToUpper());
+			} else {
+				GameController.Instance.GetStatusBarConroller().HideIteractionBodySign();
 			}
 		}
 

@@ -55,7 +55,7 @@ namespace Assets.Scripts.Item
 				item.Destruct();
 			}
 
-			GameController.Instance.GetScreenInventory().UpdateItems();
+			ItemsChanged();
 		}
 
 		/// <summary>
@@ -116,6 +116,22 @@ namespace Assets.Scripts.Item
 			_items.Clear();
 		}
 
+		/// <summary>
+		/// The inventory screen shows the change, and the local player's status bar the prompt of
+		/// its items that have one (none when it holds no such item).
+		/// </summary>
+		private void ItemsChanged()
+		{
+			GameController.Instance.GetScreenInventory().UpdateItems();
+			if (_npc.PlayerId != GameController.GetPlayerId())
+			{
+				return;
+			}
+
+			GameController.Instance.GetStatusBarConroller().HideItemSign();
+			_npc.BaseAiComp.CheckItems();
+		}
+
 		private IEnumerable<ItemTemplate> AllItems()
 		{
 			return _items.Concat(GameController.GetCommonNpcItemsList());
@@ -147,7 +163,7 @@ namespace Assets.Scripts.Item
 				GameController.GetCommonNpcItemsList().Remove(item);
 			}
 			item.Destruct();
-			GameController.Instance.GetScreenInventory().UpdateItems();
+			ItemsChanged();
 		}
 	}
 }

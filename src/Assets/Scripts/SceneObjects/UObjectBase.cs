@@ -560,6 +560,7 @@ namespace Assets.Scripts.SceneObjects
 
 			ShowUObjTypeSign();
 			HighLight.SetActive(true);
+			GameController.Instance.GetStatusBarConroller().ShowIteractionSign(StatusBarText);
 			
 			if (HideNormalInHighlight)
 			{
@@ -600,6 +601,7 @@ namespace Assets.Scripts.SceneObjects
 
 			HighLight.SetActive(false);
 			IsHighlighted = false;
+			GameController.Instance.GetStatusBarConroller().HideIteractionSign();
 			// The reverse of the sync in ShowHighlight: the normal animation resumes from the
 			// highlight's frame.
 			if (syncAnimHighLight && animationHighLight != null && awu != null && awu.CurrentClip != null)

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using App.Loaders;
@@ -256,6 +257,17 @@ namespace Assets.Scripts.Controllers.Game
             var clip = GOManager.LoadFromResources("Gui/WordsGui", GuiContainer);
             var wordsGuiManager = clip.AddComponent<WordsGuiManager>();
             wordsGuiManager.PlayMessage(type, _killed, ScoreGui.GetTotalNpcCount());
+            StartCoroutine(RestartOnPress(wordsGuiManager, GOManager.GetChildByName(clip, "ContinueText")));
+        }
+
+        /// <summary>
+        /// The press callback fires on any key down after it is assigned, so it is assigned only
+        /// when the count has completed and the continue text shows.
+        /// </summary>
+        private IEnumerator RestartOnPress(WordsGuiManager wordsGuiManager, GameObject continueText)
+        {
+            while (!continueText.activeSelf)
+                yield return null;
             wordsGuiManager.OnCompleteAndPressButton = () =>
             {
                 wordsGuiManager.Destruct();
