@@ -62,7 +62,9 @@ public class HudTests : IDisposable
 		var use = GameObject.Find("StatusBarInteraction").transform.GetChild(0);
 		var body = GameObject.Find("StatusBarBodyInteraction").transform.GetChild(0);
 		var item = GameObject.Find("StatusBarItem").transform.GetChild(0);
-		Assert.False(use.gameObject.activeSelf || body.gameObject.activeSelf || item.gameObject.activeSelf);
+		// The stage's sneakers show their item prompt from the start.
+		Assert.True(item.gameObject.activeSelf);
+		Assert.False(use.gameObject.activeSelf || body.gameObject.activeSelf);
 
 		bar.ShowIteractionSign("open");
 		bar.ShowIteractionBodySign("pick up");
@@ -95,6 +97,7 @@ public class HudTests : IDisposable
 	public void TheStatusBarPromptsFollowTheObjectTheItemAndTheBodyThePlayerMeets()
 	{
 		Level.Start();
+		NpcController.GetPlayer(1).GetInventory().ClearInventory();
 		var use = GameObject.Find("StatusBarInteraction").transform.GetChild(0);
 		var body = GameObject.Find("StatusBarBodyInteraction").transform.GetChild(0);
 		var item = GameObject.Find("StatusBarItem").transform.GetChild(0);

@@ -28,8 +28,9 @@ namespace Assets.Scripts.Controllers.Game {
         private bool showIteractionBodySignContainer;
         private bool showItemSignContainer;
 
-        // Use this for initialization
-        private void Start() {
+        // Use this for initialization; on Awake, as the level's first items show their prompt
+        // in the frame that adds this controller.
+        private void Awake() {
             // The three status-bar objects are found by name in the scene; if one is missing its
             // container is loaded with a null parent.
             statusBarInteraction = GameObject.Find("StatusBarInteraction");
