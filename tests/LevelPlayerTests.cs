@@ -175,6 +175,46 @@ public class LevelPlayerTests : IDisposable
 	}
 
 	/// <summary>
+	/// Bystanders search for bodies from their spawn: one with its back to the body goes on, and
+	/// turned towards it reports it within a search period.
+	/// </summary>
+	[Fact]
+	public void ABystanderTurnedTowardsABodyReportsIt()
+	{
+		StartLevel();
+		var witness = NpcController.GetNpcList().First(e => e != _player && e != _guest && e.StatusData.NpcAiType == NpcAiController.NpcAiTypeE.Normal);
+		Level.Press(KeyCode.Space, 10);
+		Assert.True(_guest.StatusData.IsDead);
+
+		witness.SetPostion(_guest.GetPostion() + new Vector3(50, 0, 0));
+		Level.Steps(50);
+		Assert.False(_guest.StatusData.IsReportedToCops);
+
+		witness.GetNpcCompsData().Clip.transform.eulerAngles = new Vector3(0, 0, 180);
+		Level.Steps(50);
+		Assert.True(witness.StatusData.IsFlipped);
+		Assert.True(_guest.StatusData.IsReportedToCops);
+	}
+
+	/// <summary>
+	/// A killed bystander drops its item; the player's use key (E) beside the drop puts the item in
+	/// the player's inventory and the drop goes.
+	/// </summary>
+	[Fact]
+	public void ThePlayerPicksUpADroppedItemWithTheUseKey()
+	{
+		StartLevel();
+		_guest.GetInventory().AddItem(ItemTemplate.ItemTidE.Sneakers);
+		Level.Press(KeyCode.Space, 10);
+		var drop = GameObject.Find("DropItemSpawner");
+		Assert.NotNull(drop);
+
+		Level.Press(KeyCode.E, 1);
+		Assert.Equal(ItemTemplate.ItemTidE.Sneakers, _player.GetInventory().GetInventoryList().Single().GetItemTid());
+		Assert.True(drop == null);
+	}
+
+	/// <summary>
 	/// Only MASSACRE_TIMEOUT frames of unbroken dance draw a watcher: the nearest bystander that
 	/// stands (as its tree would have it), not a nearer one that walks.
 	/// </summary>

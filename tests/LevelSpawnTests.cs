@@ -42,7 +42,6 @@ public class LevelSpawnTests : IDisposable
 		// The kitchen joint spawns every child: the cook, and one of the table's two at random.
 		Assert.Single(SpawnedBy("Cook"));
 		Assert.Single(SpawnedBy("Left").Concat(SpawnedBy("Right")));
-		Assert.Empty(SpawnedBy("Sofa"));
 		Assert.Null(NpcController.GetCop());
 		Assert.All(NpcController.GetNpcList(), e => Assert.Equal("NpcContainer", e.GetNpcCompsData().Clip.transform.parent.name));
 		Assert.Contains(player, AreaManager.GetNpcsInDirectTargetAreas(AreaManager.Areas.House_Hall));
@@ -78,18 +77,21 @@ public class LevelSpawnTests : IDisposable
 	}
 
 	[Fact]
-	public void ChildJointSpawnsOneChildAtRandomOrEveryChildDownTheHierarchy()
+	public void TheStartLaunchesTheHallsChildJointWhichSpawnsOneChildAtRandomOrEveryChild()
 	{
+		// The level start collects, sets up and launches the hall's child joint (SpawnOnAwake).
 		Level.Start();
 		var hall = GameObject.Find("AssetRoot/Level/Spawners/Hall").GetComponent<SpawnerChildJoint>();
-
-		hall.Init();
-		hall.ActivateSpawn();
 		Assert.Single(SpawnedBy("Sofa").Concat(SpawnedBy("Armchair")));
 
 		hall.SpawnType = SpawnerChildJoint.SpwanTypeE.EveryChild;
 		hall.ActivateSpawn();
 		Assert.Equal(new Vector3(-150, -60, 0), SpawnedBy("Armchair").Last().GetPostion());
+		Assert.Equal(3, SpawnedBy("Sofa").Concat(SpawnedBy("Armchair")).Count());
+
+		// Destructed with the other joints, it spawns nothing more.
+		SpawnerController.Destruct();
+		hall.ActivateSpawn();
 		Assert.Equal(3, SpawnedBy("Sofa").Concat(SpawnedBy("Armchair")).Count());
 	}
 
@@ -136,7 +138,7 @@ public class LevelSpawnTests : IDisposable
 	}
 
 	[Fact]
-	public void PoliceCarComesOnlyWhenFreeAndLeavesOnceItsCrewIsGone()
+	public void PoliceCarOfTheStartLeavesOnceItsCrewIsGoneAndComesAgainOnTheNextCall()
 	{
 		Level.Start();
 		var car = PoliceCar();
@@ -150,9 +152,9 @@ public class LevelSpawnTests : IDisposable
 		witness.BaseAiComp.CallCopAct();
 		Assert.Equal(position, car.transform.position);
 
+		// The car that drove in at the start stays while its cop is there, and leaves after it.
 		for (var frame = 0; frame < 300 && NpcController.GetCop() == null; frame++)
 			PlayerLoop.Step();
-		car.SetDriveOutCondition(NpcVehicleBaseAi.DriveOutConditionE.OnAllSpawnedNpcNull, 0);
 		for (var frame = 0; frame < 20; frame++)
 			PlayerLoop.Step();
 		Assert.Equal(new Vector2(0, -150), (Vector2)car.transform.position);

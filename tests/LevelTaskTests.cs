@@ -300,25 +300,19 @@ public class LevelTaskTests : IDisposable
 	}
 
 	[Fact]
-	public void RunTargetTweenMovesTheTargetToItsPointInTheTweensTime()
+	public void RunTargetTweenMovesTheLevelsTargetToItsPointInTheTweensTime()
 	{
+		// The level's tween: its target stands at its Start point (-100, 100), Finish is (100, 100).
 		StartLevel();
-		// The level's tween, as the scene's author places it: the target and the tween's points.
-		var target = new GameObject("Stage");
-		var tween = new GameObject("TargetTween");
-		var finish = new GameObject("Finish");
-		finish.transform.SetParent(tween.transform, false);
-		finish.transform.position = new Vector3(100, 50, 0);
-		var controller = tween.AddComponent<TargetTweenController>();
-		controller.Target = target;
-		controller.Duration = 1f;
+		var target = TargetTweenController.Instance.Target;
+		Assert.Equal(new Vector3(-100, 100, 0), target.transform.position);
 
 		var tree = Run(new Task[] { new RunTargetTween { targetTweenType = TargetTweenController.TargetTweenTypeE.Finish } });
 		Level.Steps(26);
 		Assert.Equal(TaskStatus.Success, tree.ExecutionStatus);
-		Assert.InRange(target.transform.position.x, 10f, 90f);
+		Assert.InRange(target.transform.position.x, -90f, 90f);
 		Level.Steps(30);
-		Assert.Equal(new Vector3(100, 50, 0), target.transform.position);
+		Assert.Equal(new Vector3(100, 100, 0), target.transform.position);
 	}
 
 	[Fact]

@@ -157,6 +157,12 @@ namespace Assets.Scripts.Controllers.Npc
 
             ai.Init(npc);
             ai.SetupBehaviours(startBehaviour, defaultBehaviour);
+            // An NPC that may search for bodies looks around from the start.
+            if (npc.StatusData.EnableBodySearch)
+            {
+                npc.StatusData.CanSearchBodies = true;
+                npc.ActivateBodySearch();
+            }
             return npc;
         }
 

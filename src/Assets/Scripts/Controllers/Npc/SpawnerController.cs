@@ -38,6 +38,7 @@ namespace Assets.Scripts.Controllers.Npc
         private List<SpawnerObject> _npcSpawnersObjectsList = new List<SpawnerObject>(); //чем мы спавним NPC, или UObjects
         private List<SpawnerTarget> _npcSpawnersTargetsList = new List<SpawnerTarget>(); //target
         private List<SpawnerJoint> _npcSpawnJointList = new List<SpawnerJoint>();
+        private List<SpawnerChildJoint> _npcSpawnChildJointList = new List<SpawnerChildJoint>();
         private List<SpawnerNpcVehicle> _npcVehicleSpawnerList = new List<SpawnerNpcVehicle>();
 
         public static void Init() 
@@ -204,6 +205,8 @@ namespace Assets.Scripts.Controllers.Npc
         {
             _instance._npcSpawnJointList = _instance._spawnerContainer.GetComponentsInChildren<SpawnerJoint>().ToList();
             _instance._npcSpawnJointList.ForEach(e => e.Init());
+            _instance._npcSpawnChildJointList = _instance._spawnerContainer.GetComponentsInChildren<SpawnerChildJoint>().ToList();
+            _instance._npcSpawnChildJointList.ForEach(e => e.Init());
         }
 
         /// <summary>
@@ -289,6 +292,8 @@ namespace Assets.Scripts.Controllers.Npc
                         spawnerJoint.ActivateSpawn();
                 }
             }
+
+            _instance._npcSpawnChildJointList.Where(e => e.SpawnOnAwake).ToList().ForEach(e => e.ActivateSpawn());
         }
 
         public static void LaunchTargetSpawner()
@@ -369,12 +374,14 @@ namespace Assets.Scripts.Controllers.Npc
         {
             _instance._npcSpawnersObjectsList.ForEach(e => e.Destruct());
             _instance._npcSpawnJointList.ForEach(e => e.Destruct());
+            _instance._npcSpawnChildJointList.ForEach(e => e.Destruct());
             _instance._npcSpawnersTargetsList.ForEach(e => e.Destruct());
             _instance._npcVehicleSpawnerList.ForEach(e => e.Destruct());
 
             _instance._npcSpawnersNpcList.Clear();
             _instance._npcVehicleSpawnerList.Clear();
             _instance._npcSpawnJointList.Clear();
+            _instance._npcSpawnChildJointList.Clear();
             _instance._npcSpawnersObjectsList.Clear();
         }
     }

@@ -47,9 +47,11 @@ namespace Assets.Scripts.Controllers.UObjects
             _vehicleList.RemoveAll(e => e == null);
             _vehicleList.Add(vehicle);
 
-            if (data.NpcVehicleAiType == NpcVehicleBaseAi.VehicleAiTypeE.OnStart && data.NpcVehicleAiSubTypeList.Count > 0)
+            // It leaves once its crew is gone, as a called vehicle does, and can then be called again.
+            if (data.NpcVehicleAiType == NpcVehicleBaseAi.VehicleAiTypeE.OnStart && data.NpcVehicleAiSubTypeList.Count > 0
+                && DriveIn(vehicle, data.NpcVehicleAiSubTypeList[0], null, string.Empty, null))
             {
-                DriveIn(vehicle, data.NpcVehicleAiSubTypeList[0], null, string.Empty, null);
+                vehicle.SetDriveOutCondition(NpcVehicleBaseAi.DriveOutConditionE.OnAllSpawnedNpcNull, 0);
             }
         }
 

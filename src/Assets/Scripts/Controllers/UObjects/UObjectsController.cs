@@ -299,6 +299,9 @@ namespace Assets.Scripts.Controllers.UObjects
                     return typeof(UObjHighScrapperRoofLift);
                 case UObjectBase.ObjectAiTypeE.Conveyer:
                     return typeof(UObjConveyerAi);
+                case UObjectBase.ObjectAiTypeE.ItemSpawner:
+                case UObjectBase.ObjectAiTypeE.DroppedItem:
+                    return typeof(UObjItemSpawnerAi);
                 default:
                     return typeof(UObjectBase);
             }
