@@ -6,6 +6,7 @@ using App.View.Gui;
 using App.View.Interface;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.SaveGame;
+using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.View.Menu;
 using UnityEngine;
 using Xunit;
@@ -137,5 +138,41 @@ public class BoardTests : IDisposable
 		Assert.False(Active(board, "PinsContainer-DLC2/Pin4"));
 		Assert.True(GameObject.Find("BoardDLC2Menu").activeSelf);
 		Assert.Null(GameObject.Find("BoardLevelsMenu"));
+	}
+
+	[Fact]
+	public void OnTheMainMenuTheChangeButtonOpensTheSkinListWhereAMoveChangesTheTitleAndPlayLoadsTheLevel()
+	{
+		var board = StartMainMenu();
+		Level.Press(KeyCode.Tab);
+		Assert.True(Active(board, "ItemsContainer"));
+		Assert.Equal("SELECT SKIN", Text(board, "InfoSigns/ChangeSign/Text"));
+		Level.Press(KeyCode.D);
+		Assert.Equal("POLICEMAN", Text(board, "ItemsContainer/ItemNameContainer/ItemsTitle"));
+
+		Level.Press(KeyCode.Tab);
+		Assert.False(Active(board, "ItemsContainer"));
+		Assert.Equal("SELECT LEVEL", Text(board, "InfoSigns/ChangeSign/Text"));
+		Level.Press(KeyCode.E, 0);
+		Assert.Equal(Host.Levels.Level, Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void InALevelEscapeShowsTheBoardOverThePausedGameAndPlayResumesIt()
+	{
+		Level.Start();
+		var player = NpcController.GetPlayer(1);
+		Input.SetKey(KeyCode.D, true);
+		Level.Press(KeyCode.Escape);
+		var board = GameObject.Find("BoardScreen");
+		Assert.True(GameController.Instance.Paused);
+		var paused = player.GetPostion();
+		Level.Steps(5);
+		Assert.Equal(paused, player.GetPostion());
+
+		Level.Press(KeyCode.E, 5);
+		Assert.False(board.activeSelf);
+		Assert.False(GameController.Instance.Paused);
+		Assert.True(player.GetPostion().x > paused.x);
 	}
 }

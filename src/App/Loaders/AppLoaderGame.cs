@@ -1,3 +1,4 @@
+using App.View.Gui;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.AchievementController;
 using Assets.Scripts.Controllers.Game.SaveGame;
@@ -54,6 +55,9 @@ namespace App.Loaders
             UObjectsController.Init();
             TriggerController.Instance.Init();
             AchievementController.Instance.Init();
+            // The board is the level's pause screen, shown by menu input.
+            GamePauseScrn.Init();
+            MenuInputManager.Instance.Init();
 
             // Runs last so the spawners find every controller ready.
             SpawnerController.Init();

@@ -31,6 +31,7 @@ namespace App.Loaders
             SaveGameController.Instance.Init();
 
             GamePauseScrn.Init();
+            MenuInputManager.Instance.Init();
             if (Action == AppLoaderAction.OpenTitleMenu)
                 GamePauseScrn.Show();
             return true;

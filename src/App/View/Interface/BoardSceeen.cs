@@ -364,6 +364,7 @@ namespace App.View.Interface
         {
             this.itemsContainer.SetActive(false);
             this.boardItemsMenu.Hide();
+            MenuInputManager.Instance.SetMenuContext(null);
             // The name is reset so the title is rewritten on the next check after the panel is
             // reopened.
             this.currentItemName = string.Empty;

@@ -51,6 +51,11 @@ namespace App.View.Screens
             _clip.SetActive(false);
         }
 
+        public bool IsShown
+        {
+            get { return _clip != null && _clip.activeSelf; }
+        }
+
         public void Show()
         {
             _clip.SetActive(true);
@@ -79,6 +84,14 @@ namespace App.View.Screens
             DestructChilds();
             Object.Destroy(_clip);
             _clip = null;
+        }
+
+        /// <summary>
+        /// Moves a list screen's selection by step entries, as menu input asks; other screens
+        /// have none.
+        /// </summary>
+        public virtual void MoveSelection(int step)
+        {
         }
 
         protected virtual void InitChilds()

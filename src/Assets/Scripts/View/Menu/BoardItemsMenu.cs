@@ -65,6 +65,22 @@ namespace Assets.Scripts.View.Menu
                     break;
                 }
             }
+            MarkSelected();
+        }
+
+        /// <summary>
+        /// Selects the skin step entries on, round the list, open or closed (a closed one shows its
+        /// Disabled side).
+        /// </summary>
+        public override void MoveSelection(int step)
+        {
+            List<NpcStatusData.PlayerTypeE> types = new List<NpcStatusData.PlayerTypeE>(_items.Keys);
+            _selected = types[((types.IndexOf(_selected) + step) % types.Count + types.Count) % types.Count];
+            MarkSelected();
+        }
+
+        private void MarkSelected()
+        {
             foreach (KeyValuePair<NpcStatusData.PlayerTypeE, GameObject> item in _items)
                 GOManager.SetActive(GOManager.GetChildByName(item.Value, "Selected"), item.Key == _selected);
         }
