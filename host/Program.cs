@@ -12,6 +12,7 @@ namespace Host
 	/// frame limit passes.
 	///   Cutscene NAME [--frames N] [--press FRAME]   (the press is the Escape key)
 	///   Level|MainMenu [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog] [--workshop]
+	///   --server FILE hands the chat-viewer server's messages of the file to the game (see Server)
 	/// </summary>
 	public static class Program
 	{
@@ -26,6 +27,7 @@ namespace Host
 			var frames = 5000;
 			var press = -1;
 			var keys = new List<Tuple<int, int, KeyCode>>();
+			var server = new Server(new string[0]);
 			for (var i = 1; i < args.Length; i++)
 			{
 				if (args[i] == "--frames") frames = int.Parse(args[++i]);
@@ -33,6 +35,7 @@ namespace Host
 				else if (args[i] == "--gog") GameOptionsController.Instance.IsGOG = true;
 				else if (args[i] == "--workshop") App.Loaders.EnterPointGame.IsWorkshop = true;
 				else if (args[i] == "--keys") keys = ParseKeys(args[++i]);
+				else if (args[i] == "--server") server = new Server(System.IO.File.ReadLines(args[++i]));
 			}
 			Levels.Register();
 			if (level == Levels.Cutscene)
@@ -51,6 +54,7 @@ namespace Host
 			{
 				foreach (var key in keys.Select(k => k.Item3).Distinct().ToList())
 					Input.SetKey(key, keys.Any(k => k.Item3 == key && k.Item1 <= frame && frame <= k.Item2));
+				server.HandOn(frame);
 				PlayerLoop.Step();
 				if (Application.loadedLevelName != level)
 				{

@@ -97,4 +97,33 @@ public class ChatViewerTests : IDisposable
 		Assert.Empty(AppData.UserList);
 		Assert.Equal(0, viewers.transform.childCount);
 	}
+
+	[Fact]
+	public void TheStartsServerScriptHandsEachMessageToItsHandlerAtItsFrame()
+	{
+		var server = new Host.Server(new[]
+		{
+			"1 UpdateUserList {\"anna\": {\"uid\": \"anna\", \"points\": 12, \"badge\": 2, \"color\": \"#FF0000\"}, \"bob\": {\"uid\": \"bob\", \"points\": 3, \"badge\": 0, \"color\": \"#00FF00\"}}",
+			"2 GiveChar {\"0\": {\"user\": \"anna\"}, \"1\": {\"user\": \"bob\"}}",
+			"3 SayPhrase {\"0\": {\"user\": \"anna\", \"phrase\": \"hello chat\"}}",
+			"3 UpdateBribeData {\"count\": 3, \"required\": 5}"
+		});
+		Level.Start();
+		for (var frame = 1; frame <= 2; frame++)
+		{
+			server.HandOn(frame);
+			PlayerLoop.Step();
+		}
+		var viewers = GameObject.Find("TwitchUsers").transform;
+		Assert.Equal("anna  12", viewers.GetChild(0).GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("bob  3", viewers.GetChild(1).GetComponent<tk2dTextMesh>().text);
+		var anna = NpcController.GetNpcList().Single(n => n.GetTwitchUserName() == "anna");
+		Assert.Single(NpcController.GetNpcList(), n => n.GetTwitchUserName() == "bob");
+		Assert.Equal(0, AppData.bribeCount);
+
+		server.HandOn(3);
+		Assert.Equal("hello chat", anna.GetDialogController().transform.Find("Text").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal(3, AppData.bribeCount);
+		Assert.Equal(5, AppData.bribeRequired);
+	}
 }

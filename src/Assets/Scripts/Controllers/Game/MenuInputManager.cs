@@ -61,6 +61,7 @@ namespace Assets.Scripts.Controllers.Game
             {
                 if (Input.GetKeyDown(KeyCode.Escape))
                 {
+                    Debug.Log("Pause");
                     GameController.Instance.Paused = true;
                     GamePauseScrn.Show();
                 }
@@ -89,6 +90,7 @@ namespace Assets.Scripts.Controllers.Game
                 board.PlayCurrentInputSignAnimation();
                 if (GameController.Instance.Paused)
                 {
+                    Debug.Log("Continue");
                     board.Continue();
                 }
                 else
