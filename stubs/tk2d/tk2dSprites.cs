@@ -1,4 +1,4 @@
-// Stand-in for the tk2d 2D sprite renderer (plain): sprites, text meshes, cameras and collections keep what is set on them; nothing is drawn.
+// Stand-in for the tk2d 2D sprite renderer (plain): sprites, text meshes, cameras and collections keep what is set on them; nothing is drawn, a text mesh prints each new text instead.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -129,7 +129,16 @@ public class tk2dTextMesh : MonoBehaviour
 	public string text
 	{
 		get { return _text; }
-		set { _text = value; }
+		set
+		{
+			if (value != _text)
+			{
+				var path = name;
+				for (var parent = transform.parent; parent != null; parent = parent.parent) path = parent.name + "/" + path;
+				System.Console.WriteLine("Text " + path + ": " + value);
+			}
+			_text = value;
+		}
 	}
 
 	public Color color
