@@ -25,9 +25,9 @@ namespace Host
 				return 2;
 			}
 			var frames = 5000;
+			var server = new Server(new string[0]);
 			var press = -1;
 			var keys = new List<Tuple<int, int, KeyCode>>();
-			var server = new Server(new string[0]);
 			for (var i = 1; i < args.Length; i++)
 			{
 				if (args[i] == "--frames") frames = int.Parse(args[++i]);
@@ -52,9 +52,9 @@ namespace Host
 			PlayerLoop.LoadLevel(level);
 			for (var frame = 0; frame < frames; frame++)
 			{
+				server.HandOn(frame);
 				foreach (var key in keys.Select(k => k.Item3).Distinct().ToList())
 					Input.SetKey(key, keys.Any(k => k.Item3 == key && k.Item1 <= frame && frame <= k.Item2));
-				server.HandOn(frame);
 				PlayerLoop.Step();
 				if (Application.loadedLevelName != level)
 				{

@@ -6,7 +6,6 @@ using App.View.Gui;
 using App.View.Interface;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.SaveGame;
-using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.View.Menu;
 using UnityEngine;
 using Xunit;
@@ -161,7 +160,7 @@ public class BoardTests : IDisposable
 	public void InALevelEscapeShowsTheBoardOverThePausedGameAndPlayResumesIt()
 	{
 		Level.Start();
-		var player = NpcController.GetPlayer(1);
+		var player = Assets.Scripts.Controllers.Npc.NpcController.GetPlayer(1);
 		Input.SetKey(KeyCode.D, true);
 		Level.Press(KeyCode.Escape);
 		var board = GameObject.Find("BoardScreen");

@@ -1,7 +1,6 @@
 using App.View.Gui;
 using App.View.Screens;
 using Assets.Scripts.Char;
-using Assets.Scripts.Controllers.Game.SaveGame;
 using Assets.Scripts.Core.FrameManager;
 using InControl;
 using UnityEngine;
@@ -13,8 +12,9 @@ namespace Assets.Scripts.Controllers.Game
     /// takes the menu input of the board (GamePauseScrn) each frame, paused or not: the change
     /// button (Tab, the pad's left trigger) switches between the level choice and the skin list,
     /// left and right (A/D, the arrows, the pad's stick or DPad) move the menu context's selection,
-    /// play (E, the pad's Action1) resumes a paused level or, on the main menu, starts the save
-    /// game's current level; in a level, Escape pauses and shows the board.
+    /// play (E, the pad's Action1) resumes a paused level or, on the main menu, loads the level
+    /// scene (whose start plays the save game's current stage); in a level, Escape pauses and
+    /// shows the board.
     /// </summary>
     public class MenuInputManager
     {
@@ -95,7 +95,6 @@ namespace Assets.Scripts.Controllers.Game
                 }
                 else
                 {
-                    LevelManager.Level = SaveGameController.Instance.GetSaveGameData().GetLevel();
                     Application.LoadLevel(LEVEL_SCENE);
                 }
             }
