@@ -11,7 +11,8 @@ namespace Host
 	/// The start: loads the level named on the command line and steps frames until it ends or the
 	/// frame limit passes.
 	///   Cutscene NAME [--frames N] [--press FRAME]   (the press is the Escape key)
-	///   Level|MainMenu [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog] [--workshop]
+	///   Level|MainMenu [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog] [--workshop] [--ui FRAME:WINDOW/PART[=TEXT],...] [--server FILE]
+	///   Credits [--frames N]
 	///   --server FILE hands the chat-viewer server's messages of the file to the game (see Server)
 	/// </summary>
 	public static class Program
@@ -21,7 +22,7 @@ namespace Host
 			var level = args.Length > 0 ? args[0] : string.Empty;
 			if (level != Levels.Cutscene && level != Levels.Level && level != Levels.MainMenu && level != Levels.Credits || level == Levels.Cutscene && args.Length < 2)
 			{
-				Console.Error.WriteLine("usage: Cutscene <name> [--frames N] [--press FRAME] | Level|MainMenu [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog] [--workshop]");
+				Console.Error.WriteLine("usage: Cutscene <name> [--frames N] [--press FRAME] | Level|MainMenu [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog] [--workshop] [--ui FRAME:WINDOW/PART[=TEXT],...] [--server FILE] | Credits [--frames N]");
 				return 2;
 			}
 			var frames = 5000;
