@@ -9,17 +9,17 @@ namespace Host
 	/// </summary>
 	public static class Levels
 	{
-		public const string Cutscene = "Cutscene";
-		public const string Level = "Level";
-		public const string MainMenu = "MainMenu";
-		public const string Credits = "Credits";
+		public const string CUTSCENE = "Cutscene";
+		public const string LEVEL = "Level";
+		public const string MAIN_MENU = "MainMenu";
+		public const string CREDITS = "Credits";
 
 		public static void Register()
 		{
-			PlayerLoop.RegisterLevel(Cutscene, BuildCutscene);
-			PlayerLoop.RegisterLevel(Level, () => BuildScene("Levels/Level"));
-			PlayerLoop.RegisterLevel(MainMenu, () => BuildScene("Levels/MainMenu"));
-			PlayerLoop.RegisterLevel(Credits, () => BuildScene("Levels/Credits"));
+			PlayerLoop.RegisterLevel(CUTSCENE, BuildCutscene);
+			PlayerLoop.RegisterLevel(LEVEL, () => BuildScene("Levels/Level"));
+			PlayerLoop.RegisterLevel(MAIN_MENU, () => BuildScene("Levels/MainMenu"));
+			PlayerLoop.RegisterLevel(CREDITS, () => BuildScene("Levels/Credits"));
 		}
 
 		/// <summary>

@@ -18,7 +18,7 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			var level = args.Length > 0 ? args[0] : string.Empty;
-			if (level != Levels.Cutscene && level != Levels.Level && level != Levels.MainMenu && level != Levels.Credits || level == Levels.Cutscene && args.Length < 2)
+			if (level != Levels.CUTSCENE && level != Levels.LEVEL && level != Levels.MAIN_MENU && level != Levels.CREDITS || level == Levels.CUTSCENE && args.Length < 2)
 			{
 				Console.Error.WriteLine("usage: Cutscene <name> [--frames N] [--press FRAME] | Level|MainMenu [--frames N] [--keys FRAME[-FRAME]:KEY,...] [--gog] [--workshop]");
 				return 2;
@@ -37,7 +37,7 @@ namespace Host
 				else if (args[i] == "--keys") keys = ParseKeys(args[++i]);
 			}
 			Levels.Register();
-			if (level == Levels.Cutscene)
+			if (level == Levels.CUTSCENE)
 			{
 				CutsceneController.CutscenesEn cutscene;
 				if (!Enum.TryParse(args[1], out cutscene))
@@ -61,7 +61,7 @@ namespace Host
 					return 0;
 				}
 			}
-			Console.WriteLine("Frame limit " + frames + " reached" + (level == Levels.Cutscene ? "; cutscene finished: " + CutsceneController.IsFinished : string.Empty));
+			Console.WriteLine("Frame limit " + frames + " reached" + (level == Levels.CUTSCENE ? "; cutscene finished: " + CutsceneController.IsFinished : string.Empty));
 			return 0;
 		}
 

@@ -25,8 +25,8 @@ public static class Localisator
     /// <summary>
     /// Only English tables ship.
     /// </summary>
-    private const string Language = "English";
-    private const string MainTable = "Main";
+    private const string LANGUAGE = "English";
+    private const string MAIN_TABLE = "Main";
 
     private static readonly Dictionary<string, Dictionary<string, string>> Tables =
         new Dictionary<string, Dictionary<string, string>>();
@@ -36,7 +36,7 @@ public static class Localisator
     /// </summary>
     public static string TranslateWithUrl(LocalisationData data)
     {
-        return Translate(string.IsNullOrEmpty(data.Url) ? MainTable : data.Url, data.Key);
+        return Translate(string.IsNullOrEmpty(data.Url) ? MAIN_TABLE : data.Url, data.Key);
     }
 
     /// <summary>
@@ -44,7 +44,7 @@ public static class Localisator
     /// </summary>
     public static string TranslateString(string key)
     {
-        return Translate(MainTable, key);
+        return Translate(MAIN_TABLE, key);
     }
 
     private static string Translate(string table, string key)
@@ -63,7 +63,7 @@ public static class Localisator
             return table;
 
         table = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        var asset = Resources.Load<TextAsset>("Localization/" + Language + "/" + name);
+        var asset = Resources.Load<TextAsset>("Localization/" + LANGUAGE + "/" + name);
         if (asset == null)
             Debug.LogWarning("Localisation table not found: " + name);
         else

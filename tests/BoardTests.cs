@@ -53,7 +53,7 @@ public class BoardTests : IDisposable
 	{
 		PlayerLoop.Reset();
 		Host.Levels.Register();
-		PlayerLoop.LoadLevel(Host.Levels.MainMenu);
+		PlayerLoop.LoadLevel(Host.Levels.MAIN_MENU);
 		PlayerLoop.Step();
 		return GameObject.Find("BoardScreen");
 	}

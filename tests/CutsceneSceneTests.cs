@@ -18,7 +18,7 @@ public class CutsceneSceneTests
 		Application.RegisterLogCallback((condition, stack, type) => log.Add(condition));
 		Host.Levels.Register();
 		EnterPointCutscene.Cutscene = CutsceneController.CutscenesEn.FirstMurder;
-		PlayerLoop.LoadLevel(Host.Levels.Cutscene);
+		PlayerLoop.LoadLevel(Host.Levels.CUTSCENE);
 
 		Assert.True(CutsceneController.IsCutscenePlaying);
 		Assert.False(Cursor.visible);
@@ -35,7 +35,7 @@ public class CutsceneSceneTests
 		// FirstMurder lasts 28 s: 140 frames of 0.02 s fill a tenth of the bar.
 		for (var frame = 0; frame < 140; frame++) PlayerLoop.Step();
 		Assert.InRange(progress.ClipRect.width, 0.09f, 0.11f);
-		Assert.Equal(Host.Levels.Cutscene, Application.loadedLevelName);
+		Assert.Equal(Host.Levels.CUTSCENE, Application.loadedLevelName);
 
 		InputManager.ActiveDevice.Action1.SetState(true);
 		PlayerLoop.Step();

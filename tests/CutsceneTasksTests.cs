@@ -52,7 +52,7 @@ public class CutsceneTasksTests : IDisposable
 		PlayerLoop.Reset();
 		Host.Levels.Register();
 		EnterPointCutscene.Cutscene = CutsceneController.CutscenesEn.Intro;
-		PlayerLoop.LoadLevel(Host.Levels.Cutscene);
+		PlayerLoop.LoadLevel(Host.Levels.CUTSCENE);
 		_cut = GameObject.Find("AssetRootCutscene/Cutscene");
 		Assert.NotNull(_cut);
 	}

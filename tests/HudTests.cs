@@ -223,7 +223,7 @@ public class HudTests : IDisposable
 	{
 		PlayerLoop.Reset();
 		Host.Levels.Register();
-		PlayerLoop.LoadLevel(Host.Levels.Credits);
+		PlayerLoop.LoadLevel(Host.Levels.CREDITS);
 		var background = GameObject.Find("Credits/Background");
 		var text = GameObject.Find("Credits/Background/Text");
 
@@ -232,7 +232,7 @@ public class HudTests : IDisposable
 		Level.Steps(1380);
 		Assert.False(text.activeSelf);
 		Assert.True(background.activeSelf);
-		Assert.Equal(Host.Levels.Credits, Application.loadedLevelName);
+		Assert.Equal(Host.Levels.CREDITS, Application.loadedLevelName);
 		Level.Steps(25);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}

@@ -15,7 +15,7 @@ public static class Level
 	{
 		PlayerLoop.Reset();
 		Host.Levels.Register();
-		PlayerLoop.LoadLevel(Host.Levels.Level);
+		PlayerLoop.LoadLevel(Host.Levels.LEVEL);
 		PlayerLoop.Step();
 	}
 

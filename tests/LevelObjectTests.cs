@@ -104,7 +104,7 @@ public class LevelObjectTests : IDisposable
 			Level.KillBesidePlayer();
 			Assert.Single(NpcController.GetNpcList(), e => e.StatusData.IsDead);
 			Assert.Null(GameObject.Find("TutorialArrow1"));
-			Application.LoadLevel(Host.Levels.Level);
+			Application.LoadLevel(Host.Levels.LEVEL);
 			Level.Steps(2);
 		}
 

@@ -64,7 +64,7 @@ public class WorkshopTests : IDisposable
 
 	private static WorkshopTrackData Track(string name, WorkshopTrackData.TypeTrackE type)
 	{
-		var track = TrackController.ConvertToWorkshopTrackData(new ScrollTrackBase(name, new[] { new Vector2(1, 2) }.ToList()));
+		var track = new WorkshopTrackData { Name = name, Nodes = { new Vector2(1, 2) } };
 		track.TypeTrack = type;
 		return track;
 	}

@@ -129,7 +129,7 @@ namespace Holoville.HOTween
 		/// <summary>
 		/// Slack for the sum of frame times, so that 50 frames of 0.02 s make a whole second.
 		/// </summary>
-		internal const float Epsilon = 1e-4f;
+		internal const float EPSILON = 1e-4f;
 
 		internal float Elapsed;
 		internal bool IsKilled;
@@ -216,7 +216,7 @@ namespace Holoville.HOTween
 				IsKilled = true;
 				return;
 			}
-			if (t < _delay - Epsilon) return;
+			if (t < _delay - EPSILON) return;
 			if (!_started)
 			{
 				_started = true;
@@ -226,7 +226,7 @@ namespace Holoville.HOTween
 			var loops = Math.Max(1, _loops);
 			int loop;
 			float fraction;
-			var done = _loops >= 0 && time >= _duration * loops - Epsilon;
+			var done = _loops >= 0 && time >= _duration * loops - EPSILON;
 			if (done)
 			{
 				loop = loops - 1;
@@ -307,7 +307,7 @@ namespace Holoville.HOTween
 		internal override void Goto(float t)
 		{
 			var loops = Math.Max(1, _loops);
-			var done = _loops >= 0 && t >= _duration * loops - Epsilon;
+			var done = _loops >= 0 && t >= _duration * loops - EPSILON;
 			var loop = done ? loops - 1 : _duration > 0f ? (int)(t / _duration) : 0;
 			var local = done ? _duration : t - loop * _duration;
 			if (loop != _loop)
@@ -317,7 +317,7 @@ namespace Holoville.HOTween
 			}
 			if (_loopType == LoopType.Yoyo && loop % 2 == 1) local = _duration - local;
 			foreach (var item in _items.ToArray())
-				if (!item.Value.IsKilled && local >= item.Key - Epsilon)
+				if (!item.Value.IsKilled && local >= item.Key - EPSILON)
 					item.Value.Goto(Mathf.Max(0f, local - item.Key));
 			if (done) IsComplete = true;
 		}

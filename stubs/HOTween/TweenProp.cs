@@ -11,7 +11,7 @@ namespace Holoville.HOTween
 	/// </summary>
 	internal class TweenProp
 	{
-		private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		private const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		private readonly object _target;
 		private readonly PropertyInfo _property;
@@ -36,8 +36,8 @@ namespace Holoville.HOTween
 		internal static TweenProp Create(object target, string name, object endValue, bool relative)
 		{
 			var type = target == null ? null : target.GetType();
-			var property = type == null ? null : type.GetProperty(name, Flags);
-			var field = property == null && type != null ? type.GetField(name, Flags) : null;
+			var property = type == null ? null : type.GetProperty(name, FLAGS);
+			var field = property == null && type != null ? type.GetField(name, FLAGS) : null;
 			var memberType = property != null ? property.PropertyType : field != null ? field.FieldType : null;
 			if (memberType == null || (property != null && !(property.CanRead && property.CanWrite)))
 			{
@@ -161,8 +161,8 @@ namespace Holoville.HOTween
 					if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
 					return -Mathf.Pow(2f, 10f * t - 10f) * Mathf.Sin((10f * t - 10.75f) * (2f * Mathf.PI / 3f));
 				case 8:
-					const float s = 1.70158f;
-					return (s + 1f) * t * t * t - s * t * t;
+					const float S = 1.70158f;
+					return (S + 1f) * t * t * t - S * t * t;
 				default:
 					return 1f - BounceOut(1f - t);
 			}
@@ -170,11 +170,11 @@ namespace Holoville.HOTween
 
 		private static float BounceOut(float t)
 		{
-			const float n = 7.5625f, d = 2.75f;
-			if (t < 1f / d) return n * t * t;
-			if (t < 2f / d) return n * (t -= 1.5f / d) * t + 0.75f;
-			if (t < 2.5f / d) return n * (t -= 2.25f / d) * t + 0.9375f;
-			return n * (t -= 2.625f / d) * t + 0.984375f;
+			const float N = 7.5625f, D = 2.75f;
+			if (t < 1f / D) return N * t * t;
+			if (t < 2f / D) return N * (t -= 1.5f / D) * t + 0.75f;
+			if (t < 2.5f / D) return N * (t -= 2.25f / D) * t + 0.9375f;
+			return N * (t -= 2.625f / D) * t + 0.984375f;
 		}
 	}
 }

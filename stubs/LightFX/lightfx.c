@@ -17,8 +17,8 @@
 typedef struct { unsigned char red, green, blue, brightness; } LFX_COLOR;
 
 /* Lights of each simulated device: left, centre and right at the front, one at the rear. */
-static const unsigned int light_locations[NUM_LIGHTS] = { 0x00000001u, 0x00000002u, 0x00000004u, 0x00080000u };
-static const char *light_names[NUM_LIGHTS] = { "Front Left", "Front Center", "Front Right", "Rear Center" };
+static const unsigned int LIGHT_LOCATIONS[NUM_LIGHTS] = { 0x00000001u, 0x00000002u, 0x00000004u, 0x00080000u };
+static const char *LIGHT_NAMES[NUM_LIGHTS] = { "Front Left", "Front Center", "Front Right", "Rear Center" };
 
 static int initialized = 0;
 static unsigned int num_devices = 0;
@@ -85,7 +85,7 @@ int LFX_Light(unsigned int location_mask, unsigned int colour)
 	c.blue = (unsigned char)colour;
 	for (d = 0; d < num_devices; d++)
 		for (l = 0; l < NUM_LIGHTS; l++)
-			if (light_locations[l] & location_mask & LFX_ALL) colours[d][l] = c;
+			if (LIGHT_LOCATIONS[l] & location_mask & LFX_ALL) colours[d][l] = c;
 	return LFX_SUCCESS;
 }
 
@@ -120,7 +120,7 @@ int LFX_GetLightDescription(unsigned int dev, unsigned int light, char *desc, in
 	int r = check_init();
 	if (r != LFX_SUCCESS) return r;
 	if (dev >= num_devices || light >= NUM_LIGHTS) return LFX_FAILURE;
-	return copy_text(light_names[light], desc, size);
+	return copy_text(LIGHT_NAMES[light], desc, size);
 }
 
 int LFX_GetLightLocation(unsigned int dev, unsigned int light, unsigned int *location)
@@ -128,7 +128,7 @@ int LFX_GetLightLocation(unsigned int dev, unsigned int light, unsigned int *loc
 	int r = check_init();
 	if (r != LFX_SUCCESS) return r;
 	if (dev >= num_devices || light >= NUM_LIGHTS || location == NULL) return LFX_FAILURE;
-	*location = light_locations[light];
+	*location = LIGHT_LOCATIONS[light];
 	return LFX_SUCCESS;
 }
 

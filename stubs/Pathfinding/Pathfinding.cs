@@ -11,7 +11,7 @@ public class Seeker : MonoBehaviour
 
 /// <summary>
 /// Moves its object in a straight line on x and y (z stays) to the target of the last SearchPath,
-/// at Speed times UnitsPerSpeed units a second (the game's walk of 1 keeps a player's walking
+/// at Speed times UNITS_PER_SPEED units a second (the game's walk of 1 keeps a player's walking
 /// pace), turned about z toward where it goes; on arrival it stops and calls
 /// OnPathCompleteAction. A chased target is followed where it moves.
 /// </summary>
@@ -19,7 +19,7 @@ public class Seeker : MonoBehaviour
 public class AIPath : MonoBehaviour
 {
 	public float Speed;
-	public const float UnitsPerSpeed = 20f;
+	public const float UNITS_PER_SPEED = 20f;
 	public bool NotSlow;
 	public Enum CurrSpeedType;
 	public Action OnPathCompleteAction;
@@ -67,7 +67,7 @@ public class AIPath : MonoBehaviour
 		if (_chase && _target != null) _destination = _target.position;
 		var position = transform.position;
 		var toGo = new Vector2(_destination.x - position.x, _destination.y - position.y);
-		var step = Speed * UnitsPerSpeed * Time.deltaTime;
+		var step = Speed * UNITS_PER_SPEED * Time.deltaTime;
 		if (toGo.sqrMagnitude > 0f) transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(toGo.y, toGo.x) * Mathf.Rad2Deg);
 		if (toGo.magnitude > step)
 		{

@@ -7,7 +7,7 @@ namespace Steamworks
 {
 	public static class SteamUGC
 	{
-		private const int AnswerFrames = 5;
+		private const int ANSWER_FRAMES = 5;
 		private static readonly HashSet<ulong> Items = new HashSet<ulong>();
 		private static ulong _lastItemId;
 
@@ -35,7 +35,7 @@ namespace Steamworks
 		{
 			var go = new GameObject("SteamUGCCallback");
 			var callback = go.AddComponent<SteamUGCCallback>();
-			callback.Frames = AnswerFrames;
+			callback.Frames = ANSWER_FRAMES;
 			callback.Answer = answer;
 		}
 	}

@@ -398,16 +398,16 @@ namespace UnityEngine
 
 		private static void Populate(object target, JsonElement data)
 		{
-			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			foreach (var property in data.EnumerateObject())
 			{
-				var field = target.GetType().GetField(property.Name, flags);
+				var field = target.GetType().GetField(property.Name, FLAGS);
 				if (field != null)
 				{
 					field.SetValue(target, Convert(property.Value, field.FieldType));
 					continue;
 				}
-				var prop = target.GetType().GetProperty(property.Name, flags);
+				var prop = target.GetType().GetProperty(property.Name, FLAGS);
 				if (prop == null) throw new MissingMemberException(target.GetType().Name, property.Name);
 				prop.SetValue(target, Convert(property.Value, prop.PropertyType));
 			}

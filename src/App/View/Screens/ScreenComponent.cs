@@ -9,9 +9,9 @@ namespace App.View.Screens
     /// </summary>
     public abstract class ScreenComponent
     {
-        private const string DefaultBundle = "screen";
+        private const string DEFAULT_BUNDLE = "screen";
 
-        private string _bundle = DefaultBundle;
+        private string _bundle = DEFAULT_BUNDLE;
         private string _prefab;
         private int _depth;
         protected GameObject _clip;

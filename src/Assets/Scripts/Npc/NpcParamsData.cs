@@ -17,24 +17,24 @@ namespace Assets.Scripts.Npc
             SuperFastRun
         }
 
-        private const float WalkSpeed = 1f;
-        private const float RunSpeed = 2f;
-        private const float SuperFastRunSpeed = 3.5f;
+        private const float WALK_SPEED = 1f;
+        private const float RUN_SPEED = 2f;
+        private const float SUPER_FAST_RUN_SPEED = 3.5f;
 
         /// <summary>
         /// A controlled walk of 20 units a second steps about 0.3 units a frame, which plays the
         /// walk clip within the 5 to 10 fps that CharLogic allows.
         /// </summary>
-        private const float CharControllerSpeedScale = 20f;
+        private const float CHAR_CONTROLLER_SPEED_SCALE = 20f;
 
         /// <summary>
         /// Each level of chase difficulty adds a tenth to the run speed.
         /// </summary>
-        private const float ChaseDifficultyRunBonus = 0.1f;
+        private const float CHASE_DIFFICULTY_RUN_BONUS = 0.1f;
 
-        private const float SpotBodiesRadius = 100f;
-        private const float SpotKillerRadius = 50f;
-        private const float MaxSprintCharge = 100f;
+        private const float SPOT_BODIES_RADIUS = 100f;
+        private const float SPOT_KILLER_RADIUS = 50f;
+        private const float MAX_SPRINT_CHARGE = 100f;
 
         /// <summary>
         /// Set for a character moved by a character controller (a player) rather than by path
@@ -45,7 +45,7 @@ namespace Assets.Scripts.Npc
         private bool _affectedOnCounter;
         private float _speedMultiplier = 1f;
         private int _chaseDifficulty;
-        private float _sprintCharge = MaxSprintCharge;
+        private float _sprintCharge = MAX_SPRINT_CHARGE;
         private int _danceWatchCnt;
         private Vector2 _lastForce = Vector2.right;
 
@@ -58,13 +58,13 @@ namespace Assets.Scripts.Npc
             switch (speedType)
             {
                 case SpeedE.Walk:
-                    speed = WalkSpeed;
+                    speed = WALK_SPEED;
                     break;
                 case SpeedE.Run:
-                    speed = RunSpeed * (1f + ChaseDifficultyRunBonus * _chaseDifficulty);
+                    speed = RUN_SPEED * (1f + CHASE_DIFFICULTY_RUN_BONUS * _chaseDifficulty);
                     break;
                 case SpeedE.SuperFastRun:
-                    speed = SuperFastRunSpeed;
+                    speed = SUPER_FAST_RUN_SPEED;
                     break;
                 default:
                     return 0f;
@@ -72,7 +72,7 @@ namespace Assets.Scripts.Npc
 
             if (IsCharController)
             {
-                speed *= CharControllerSpeedScale;
+                speed *= CHAR_CONTROLLER_SPEED_SCALE;
             }
 
             return speed * _speedMultiplier;
@@ -83,7 +83,7 @@ namespace Assets.Scripts.Npc
         /// </summary>
         public float GetNormalSpeed()
         {
-            return WalkSpeed * _speedMultiplier;
+            return WALK_SPEED * _speedMultiplier;
         }
 
         public void SetSpeedMultiplier(float multiplier)
@@ -114,7 +114,7 @@ namespace Assets.Scripts.Npc
 
         public float GetSpotBodiesRadius()
         {
-            return SpotBodiesRadius;
+            return SPOT_BODIES_RADIUS;
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Assets.Scripts.Npc
         /// </summary>
         public float GetSpotKillerRadius()
         {
-            return SpotKillerRadius;
+            return SPOT_KILLER_RADIUS;
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace Assets.Scripts.Npc
 
         public void SetSprintCharge(float charge)
         {
-            _sprintCharge = Mathf.Clamp(charge, 0f, MaxSprintCharge);
+            _sprintCharge = Mathf.Clamp(charge, 0f, MAX_SPRINT_CHARGE);
         }
 
         /// <summary>

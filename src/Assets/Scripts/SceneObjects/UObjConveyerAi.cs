@@ -9,12 +9,12 @@ namespace Assets.Scripts.SceneObjects
 	/// </summary>
 	public class UObjConveyerAi : UObjectBase
 	{
-		private const string ItemSpawnerPath = "ItemSpawnerTemplate";
+		private const string ITEM_SPAWNER_PATH = "ItemSpawnerTemplate";
 
 		public void SpawnDrugs()
 		{
 			var tid = ItemTemplate.ItemTidE.DrugsTrap;
-			UObjectsController.CreateUObj(GetRaycastPosition(), null, ItemSpawnerPath, ObjectAiTypeE.DroppedItem,
+			UObjectsController.CreateUObj(GetRaycastPosition(), null, ITEM_SPAWNER_PATH, ObjectAiTypeE.DroppedItem,
 				ItemTemplate.ItemTidE.no, tid, ItemTemplateList.Instance.GetItemByTid(tid), true, 0f, null, "DrugsSpawner");
 		}
 	}

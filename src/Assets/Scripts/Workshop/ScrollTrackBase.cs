@@ -11,12 +11,6 @@ namespace Assets.Scripts.Workshop
         private readonly string _name;
         private readonly List<Vector2> _nodes;
 
-        public ScrollTrackBase(string name, List<Vector2> nodes)
-        {
-            _name = name;
-            _nodes = nodes;
-        }
-
         public string GetName()
         {
             return _name;

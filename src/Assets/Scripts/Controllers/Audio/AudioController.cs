@@ -88,7 +88,7 @@ namespace Assets.Scripts.Controllers.Audio
         /// <summary>
         /// Volume change per fixed frame of a fade: a full fade takes 50 frames, 1 s at 0.02 s.
         /// </summary>
-        private const float FadeStep = 0.02f;
+        private const float FADE_STEP = 0.02f;
 
         private class Fade
         {
@@ -158,7 +158,7 @@ namespace Assets.Scripts.Controllers.Audio
             source.Play();
 
             if (fadeIn)
-                StartFade(source, 1f, FadeStep, false);
+                StartFade(source, 1f, FADE_STEP, false);
         }
 
         /// <summary>
@@ -228,7 +228,7 @@ namespace Assets.Scripts.Controllers.Audio
         /// Lowers the sound's volume by step each fixed frame down to 0, then stops it, or pauses
         /// it when pause is set.
         /// </summary>
-        public void FadeOutChannel(string[] set, bool pause, float step = FadeStep)
+        public void FadeOutChannel(string[] set, bool pause, float step = FADE_STEP)
         {
             var source = GetSource(set[1]);
             if (source == null || !source.isPlaying)

@@ -10,19 +10,19 @@ namespace Assets.Scripts.Controllers.Engine
     public class AlienFXLightsController : MonoBehaviour
     {
         // Colours as the device takes them: 0xBBRRGGBB, BB the brightness.
-        private const uint KillColor = 0xFFFF0000;
-        private const uint WinColor = 0xFFFFD700;
+        private const uint KILL_COLOR = 0xFFFF0000;
+        private const uint WIN_COLOR = 0xFFFFD700;
         private static readonly uint[] DanceColors = { 0xFFFF00FF, 0xFF00FFFF, 0xFFFFFF00, 0xFF00FF00 };
 
         /// <summary>
         /// Seconds an event's colour stays on.
         /// </summary>
-        private const float EffectTime = 1f;
+        private const float EFFECT_TIME = 1f;
 
         /// <summary>
         /// Seconds each colour of the dance lasts.
         /// </summary>
-        private const float DanceColorTime = 0.25f;
+        private const float DANCE_COLOR_TIME = 0.25f;
 
         private static AlienFXLightsController _instance;
 
@@ -63,12 +63,12 @@ namespace Assets.Scripts.Controllers.Engine
 
         public void PlayKillLight()
         {
-            Show(KillColor);
+            Show(KILL_COLOR);
         }
 
         public void PlayWinLight()
         {
-            Show(WinColor);
+            Show(WIN_COLOR);
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Assets.Scripts.Controllers.Engine
         /// </summary>
         public void PlayDanceLight()
         {
-            Show(DanceColors[(int)(Time.time / DanceColorTime) % DanceColors.Length]);
+            Show(DanceColors[(int)(Time.time / DANCE_COLOR_TIME) % DanceColors.Length]);
         }
 
         private void Show(uint color)
@@ -86,7 +86,7 @@ namespace Assets.Scripts.Controllers.Engine
 
             _lightFx.LFX_Light(LFX_Position.LFX_All, color);
             _lightFx.LFX_Update();
-            _effectTimeLeft = EffectTime;
+            _effectTimeLeft = EFFECT_TIME;
         }
 
         private void Update()

@@ -42,12 +42,12 @@ namespace Assets.Scripts.Controllers.Game
         /// <summary>
         /// The local player is player 1, the one who also plays with the keyboard.
         /// </summary>
-        private const int LocalPlayerId = 1;
+        private const int LOCAL_PLAYER_ID = 1;
 
         /// <summary>
         /// Fixed frames that the red flash takes to fade out.
         /// </summary>
-        private const int RedFlashFrames = 25;
+        private const int RED_FLASH_FRAMES = 25;
 
         /// <summary>
         /// The saved round time counts sixtieths of a second, as the board reads it.
@@ -133,7 +133,7 @@ namespace Assets.Scripts.Controllers.Game
 
         public static int GetPlayerId()
         {
-            return LocalPlayerId;
+            return LOCAL_PLAYER_ID;
         }
 
         public static TwitchPhraseController GetTwitchPhraseController()
@@ -352,7 +352,7 @@ namespace Assets.Scripts.Controllers.Game
             var alpha = new Alpha(_redFlash);
             alpha.SetAlpha(1f);
             alpha.OnFadeOut = () => GOManager.SetActive(_redFlash, false);
-            alpha.FadeOut(0f, RedFlashFrames, 0);
+            alpha.FadeOut(0f, RED_FLASH_FRAMES, 0);
             _redFlashAlpha = alpha;
         }
 

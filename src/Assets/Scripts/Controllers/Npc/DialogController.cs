@@ -13,7 +13,7 @@ namespace Assets.Scripts.Controllers.Npc
         /// <summary>
         /// Fixed frames a timed text stays when the caller gives no count.
         /// </summary>
-        public const int DefaultShowFrames = 100;
+        public const int DEFAULT_SHOW_FRAMES = 100;
 
         private tk2dTextMesh _text;
         private TimerCustom _removeTimer;
@@ -38,7 +38,7 @@ namespace Assets.Scripts.Controllers.Npc
         /// <summary>
         /// Shows the text and hides the bubble after frames fixed frames.
         /// </summary>
-        public void ShowDialogTextAndRemoveOnTimer(string text, int frames = DefaultShowFrames)
+        public void ShowDialogTextAndRemoveOnTimer(string text, int frames = DEFAULT_SHOW_FRAMES)
         {
             ShowDialogText(text);
             _removeTimer = new TimerCustom();

@@ -21,14 +21,14 @@ namespace Assets.Scripts.Controllers.Npc
     /// </summary>
     public class NpcController
     {
-        private const float BodyPickRadius = 20f;
-        private const float SuspicionRadius = 100f;
-        private const int MaxSuspicion = 100;
+        private const float BODY_PICK_RADIUS = 20f;
+        private const float SUSPICION_RADIUS = 100f;
+        private const int MAX_SUSPICION = 100;
 
         /// <summary>
         /// The NPC layer (9) and the wall layer (11): what a look at another NPC can hit.
         /// </summary>
-        private const int SightLayerMask = 2560;
+        private const int SIGHT_LAYER_MASK = 2560;
 
         private static readonly NpcController _instance = new NpcController();
 
@@ -357,7 +357,7 @@ namespace Assets.Scripts.Controllers.Npc
                 }
 
                 if (checkLineOfSight &&
-                    !RaycastHelper.RaycastPingOneObject(from, to, other.GetNpcCompsData().Clip.transform, SightLayerMask))
+                    !RaycastHelper.RaycastPingOneObject(from, to, other.GetNpcCompsData().Clip.transform, SIGHT_LAYER_MASK))
                 {
                     continue;
                 }
@@ -373,7 +373,7 @@ namespace Assets.Scripts.Controllers.Npc
         /// </summary>
         public static NpcBase GetBodytoPick(NpcBase player)
         {
-            return GetNearbyNpcList(player, BodyPickRadius, NpcStatusDataController.StatusE.CanBePickedByPlayer)
+            return GetNearbyNpcList(player, BODY_PICK_RADIUS, NpcStatusDataController.StatusE.CanBePickedByPlayer)
                 .OrderBy(e => Vector2.Distance(player.GetReyCastPosition(), e.GetReyCastPosition()))
                 .FirstOrDefault();
         }
@@ -399,7 +399,7 @@ namespace Assets.Scripts.Controllers.Npc
         public static List<NpcBase> GetSuspListNearPlayer()
         {
             return _playersList.Where(e => e.IsInit() && !e.StatusData.IsDead)
-                .SelectMany(e => GetNearbyNpcList(e, SuspicionRadius, NpcStatusDataController.StatusE.No))
+                .SelectMany(e => GetNearbyNpcList(e, SUSPICION_RADIUS, NpcStatusDataController.StatusE.No))
                 .Where(e => !e.StatusData.IsPlayer && !e.StatusData.IsDead && e.StatusData.CanModifySusp)
                 .Distinct()
                 .ToList();
@@ -455,7 +455,7 @@ namespace Assets.Scripts.Controllers.Npc
                 return;
             }
 
-            npc.StatusData.SuspVal = Mathf.Clamp(npc.StatusData.SuspVal + change, 0, MaxSuspicion);
+            npc.StatusData.SuspVal = Mathf.Clamp(npc.StatusData.SuspVal + change, 0, MAX_SUSPICION);
         }
 
         public static void CanPlayerControll(bool state)

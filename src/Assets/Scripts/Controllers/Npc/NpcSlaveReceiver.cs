@@ -9,11 +9,8 @@ namespace Assets.Scripts.Controllers.Npc
     /// </summary>
     public class NpcSlaveReceiver
     {
-        private NpcBase _npc;
-
         public void Init(NpcBase npc)
         {
-            _npc = npc;
         }
     }
 }

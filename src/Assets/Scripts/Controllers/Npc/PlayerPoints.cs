@@ -17,8 +17,8 @@ namespace Assets.Scripts.Controllers.Npc
             combo
         }
 
-        private const float ShowTime = 1.5f;
-        private const float RiseHeight = 20f;
+        private const float SHOW_TIME = 1.5f;
+        private const float RISE_HEIGHT = 20f;
 
         /// <summary>
         /// onHidden runs just before the pop-up is destroyed.
@@ -31,8 +31,8 @@ namespace Assets.Scripts.Controllers.Npc
             textMesh.color = type == PointsTypeE.combo ? Color.yellow : Color.white;
             textMesh.Commit();
 
-            HOTween.To(transform, ShowTime, new TweenParms()
-                .Prop("localPosition", new Vector3(0f, RiseHeight, 0f), true)
+            HOTween.To(transform, SHOW_TIME, new TweenParms()
+                .Prop("localPosition", new Vector3(0f, RISE_HEIGHT, 0f), true)
                 .Ease(EaseType.Linear)
                 .OnComplete(() =>
                 {

@@ -10,8 +10,8 @@ namespace Assets.Scripts.Controllers.Npc
     /// </summary>
     public class PlayerPointsController
     {
-        private const float FirstLineHeight = 55f;
-        private const float LineHeight = 10f;
+        private const float FIRST_LINE_HEIGHT = 55f;
+        private const float LINE_HEIGHT = 10f;
 
         private GameObject _parent;
         private readonly List<PlayerPoints> _line = new List<PlayerPoints>();
@@ -33,7 +33,7 @@ namespace Assets.Scripts.Controllers.Npc
                 return;
             }
 
-            clip.transform.localPosition = new Vector3(0f, FirstLineHeight + _line.Count * LineHeight, -5f);
+            clip.transform.localPosition = new Vector3(0f, FIRST_LINE_HEIGHT + _line.Count * LINE_HEIGHT, -5f);
             var popUp = clip.GetComponent<PlayerPoints>();
             _line.Add(popUp);
             popUp.Show(points, text, type, () => _line.Remove(popUp));

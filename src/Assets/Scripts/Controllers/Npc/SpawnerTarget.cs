@@ -13,7 +13,7 @@ namespace Assets.Scripts.Controllers.Npc
         public bool RespawnOnAwake = true;
         public SpawnerController.GameTypeE GameType = SpawnerController.GameTypeE.DontCheck;
 
-        private const string TargetsPath = "Targets/";
+        private const string TARGETS_PATH = "Targets/";
 
         /// <summary>
         /// With rescanAstar the path graph is scanned again for the new targets; the level start
@@ -33,7 +33,7 @@ namespace Assets.Scripts.Controllers.Npc
                     continue;
                 }
 
-                var target = GOManager.LoadFromResources(TargetsPath + path, gameObject);
+                var target = GOManager.LoadFromResources(TARGETS_PATH + path, gameObject);
                 if (target == null)
                 {
                     continue;

@@ -14,12 +14,12 @@ namespace Assets.Scripts.Controllers.Npc
     /// </summary>
     public static class StatusEffectController
     {
-        private const float SprintChargeMax = 100f;
-        private const float SprintDrain = 1f;
-        private const float SprintRecoverStep = 1f;
-        private const float SprintSlowRecoverStep = 0.25f;
-        private const float EffectRadius = 20f;
-        private const float UndeadWakeRadius = 40f;
+        private const float SPRINT_CHARGE_MAX = 100f;
+        private const float SPRINT_DRAIN = 1f;
+        private const float SPRINT_RECOVER_STEP = 1f;
+        private const float SPRINT_SLOW_RECOVER_STEP = 0.25f;
+        private const float EFFECT_RADIUS = 20f;
+        private const float UNDEAD_WAKE_RADIUS = 40f;
 
         /// <summary>
         /// Steps every effect of the character once. Effects may add, remove or clear effects while
@@ -175,7 +175,7 @@ namespace Assets.Scripts.Controllers.Npc
                     NpcController.GetNpcList()
                         .Where(e => e.StatusData.IsUndead && !e.StatusData.IsDead && e.StatusData.CanAwake &&
                                     (e.StatusData.IsStuned || e.StatusData.IsDrunkSleep) &&
-                                    Vector2.Distance(e.GetReyCastPosition(), npc.GetReyCastPosition()) <= UndeadWakeRadius)
+                                    Vector2.Distance(e.GetReyCastPosition(), npc.GetReyCastPosition()) <= UNDEAD_WAKE_RADIUS)
                         .ToList().ForEach(e => e.WakeNpc());
                     break;
                 case StatusEffectData.EffectTidE.CureBrokenLeg:
@@ -232,11 +232,11 @@ namespace Assets.Scripts.Controllers.Npc
                     {
                         return false;
                     }
-                    return ChangeSprintCharge(npc, -SprintDrain) > 0f;
+                    return ChangeSprintCharge(npc, -SPRINT_DRAIN) > 0f;
                 case StatusEffectData.EffectTidE.SprintRecover:
-                    return !s.IsSprinting && ChangeSprintCharge(npc, SprintRecoverStep) < SprintChargeMax;
+                    return !s.IsSprinting && ChangeSprintCharge(npc, SPRINT_RECOVER_STEP) < SPRINT_CHARGE_MAX;
                 case StatusEffectData.EffectTidE.SprintSlowRecover:
-                    return !s.IsSprinting && ChangeSprintCharge(npc, SprintSlowRecoverStep) < SprintChargeMax;
+                    return !s.IsSprinting && ChangeSprintCharge(npc, SPRINT_SLOW_RECOVER_STEP) < SPRINT_CHARGE_MAX;
                 case StatusEffectData.EffectTidE.MassacreMode:
                     effect.TimeLeft--;
                     s.MassacreTimeVal = 100f * effect.TimeLeft / effect.Duration;
@@ -250,7 +250,7 @@ namespace Assets.Scripts.Controllers.Npc
                     return true;
             }
 
-            if (effect.Duration == StatusEffectData.Unlimited)
+            if (effect.Duration == StatusEffectData.UNLIMITED)
             {
                 return true;
             }
@@ -316,12 +316,12 @@ namespace Assets.Scripts.Controllers.Npc
         }
 
         /// <summary>
-        /// Returns the new charge, kept between 0 and SprintChargeMax; a change redraws the sprint bar.
+        /// Returns the new charge, kept between 0 and SPRINT_CHARGE_MAX; a change redraws the sprint bar.
         /// </summary>
         private static float ChangeSprintCharge(NpcBase npc, float delta)
         {
             var old = npc.ParamsData.GetSprintCharge();
-            var charge = Mathf.Clamp(old + delta, 0f, SprintChargeMax);
+            var charge = Mathf.Clamp(old + delta, 0f, SPRINT_CHARGE_MAX);
             if (charge != old)
             {
                 npc.ParamsData.SetSprintCharge(charge);
@@ -353,7 +353,7 @@ namespace Assets.Scripts.Controllers.Npc
             var victim = NpcController.GetNpcList()
                 .Where(e => e != npc && !e.StatusData.IsPlayer &&
                             e.CompareToStatus(NpcStatusDataController.StatusE.CanBeArrested) &&
-                            Vector2.Distance(e.GetReyCastPosition(), npc.GetReyCastPosition()) <= EffectRadius)
+                            Vector2.Distance(e.GetReyCastPosition(), npc.GetReyCastPosition()) <= EFFECT_RADIUS)
                 .OrderBy(e => Vector2.Distance(e.GetReyCastPosition(), npc.GetReyCastPosition()))
                 .FirstOrDefault();
             if (victim == null)

@@ -33,7 +33,7 @@ namespace Assets.Scripts.Controllers.Npc
         /// <summary>
         /// Duration of an effect that lasts until something removes it or its own condition ends it.
         /// </summary>
-        public const int Unlimited = -1;
+        public const int UNLIMITED = -1;
 
         public EffectTidE _effectTid;
         public NpcBase Npc;
@@ -89,7 +89,7 @@ namespace Assets.Scripts.Controllers.Npc
                 case EffectTidE.CureBrokenLeg:
                     return 0;
                 default:
-                    return Unlimited;
+                    return UNLIMITED;
             }
         }
     }

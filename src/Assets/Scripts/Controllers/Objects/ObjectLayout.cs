@@ -17,7 +17,7 @@ namespace Assets.Scripts.Controllers.Objects
         /// </summary>
         public void FixZIndex(GameObject go)
         {
-            GOManager.SetZ(go, (go.transform.position.y + BaseLineY) * GOManager.ZPerY, false);
+            GOManager.SetZ(go, (go.transform.position.y + BaseLineY) * GOManager.Z_PER_Y, false);
         }
     }
 }

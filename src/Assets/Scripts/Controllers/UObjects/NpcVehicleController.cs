@@ -18,7 +18,7 @@ namespace Assets.Scripts.Controllers.UObjects
         private static readonly NpcVehicleController _instance = new NpcVehicleController();
         public static NpcVehicleController Instance { get { return _instance; } }
 
-        private const string VehiclesPath = "Vehicles/";
+        private const string VEHICLES_PATH = "Vehicles/";
 
         private readonly List<NpcVehicleBaseAi> _vehicleList = new List<NpcVehicleBaseAi>();
 
@@ -28,7 +28,7 @@ namespace Assets.Scripts.Controllers.UObjects
         /// </summary>
         public void CreateNpcVehicle(NpcVehicleData data)
         {
-            var clip = GOManager.LoadFromResources(VehiclesPath + data.ObjPath);
+            var clip = GOManager.LoadFromResources(VEHICLES_PATH + data.ObjPath);
             if (clip == null)
             {
                 return;

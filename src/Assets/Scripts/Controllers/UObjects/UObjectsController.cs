@@ -19,8 +19,8 @@ namespace Assets.Scripts.Controllers.UObjects
     /// </summary>
     public class UObjectsController
     {
-        private const string UObjectsPath = "UObjects/";
-        private const string BodyTrapSign = "UObjTrashSign";
+        private const string U_OBJECTS_PATH = "UObjects/";
+        private const string BODY_TRAP_SIGN = "UObjTrashSign";
 
         private static readonly List<UObjectBase> UObjList = new List<UObjectBase>();
         private static readonly List<UObjectBase> TeleportsToLockList = new List<UObjectBase>();
@@ -73,7 +73,7 @@ namespace Assets.Scripts.Controllers.UObjects
             ItemTemplate.ItemTidE requiredItem, ItemTemplate.ItemTidE spawnedItem, ItemTemplate itemData,
             bool dynamicZ, float staticZ, ObjectLayout layout, string name)
         {
-            var clip = GOManager.LoadFromResources(UObjectsPath + objPath);
+            var clip = GOManager.LoadFromResources(U_OBJECTS_PATH + objPath);
             if (clip == null)
             {
                 return null;
@@ -218,7 +218,7 @@ namespace Assets.Scripts.Controllers.UObjects
             {
                 if (state)
                 {
-                    uObj.ShowForcedUObjTypeAnimation(BodyTrapSign);
+                    uObj.ShowForcedUObjTypeAnimation(BODY_TRAP_SIGN);
                 }
                 else
                 {

@@ -154,10 +154,10 @@ namespace Assets.Scripts.Core.GameObjectManager
         /// </summary>
         public static float FixZIndex(Transform transform)
         {
-            return transform.position.y * ZPerY;
+            return transform.position.y * Z_PER_Y;
         }
 
-        public const float ZPerY = 0.01f;
+        public const float Z_PER_Y = 0.01f;
 
         /// <summary>
         /// The rotation about z that turns the side named by facing from 'from' towards 'to'.

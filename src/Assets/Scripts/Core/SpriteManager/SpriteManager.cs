@@ -9,7 +9,7 @@ namespace Assets.Scripts.Core.SpriteManager
     /// </summary>
     public static class SpriteManager
     {
-        private const string CollectionsPath = "SpriteCollections/";
+        private const string COLLECTIONS_PATH = "SpriteCollections/";
 
         private static readonly Dictionary<string, tk2dSpriteCollectionData> Collections =
             new Dictionary<string, tk2dSpriteCollectionData>();
@@ -36,7 +36,7 @@ namespace Assets.Scripts.Core.SpriteManager
             if (Collections.TryGetValue(name, out data) && data != null)
                 return data;
 
-            var prefab = Resources.Load<GameObject>(CollectionsPath + name);
+            var prefab = Resources.Load<GameObject>(COLLECTIONS_PATH + name);
             data = prefab != null ? prefab.GetComponent<tk2dSpriteCollectionData>() : null;
             if (data != null)
                 Collections[name] = data;

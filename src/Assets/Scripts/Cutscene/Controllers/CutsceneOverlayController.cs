@@ -40,9 +40,9 @@ namespace Assets.Scripts.Cutscene.Controllers
         /// <summary>
         /// Length of the fade to black when the cutscene is skipped.
         /// </summary>
-        private const int SkipFrames = 30;
+        private const int SKIP_FRAMES = 30;
 
-        private const string Collection = "scDialogBg";
+        private const string COLLECTION = "scDialogBg";
 
         private static GameObject _overlay;
         private static tk2dSprite _overlaySp;
@@ -71,7 +71,7 @@ namespace Assets.Scripts.Cutscene.Controllers
         public static void OverlayScene(OverlayTypes type, OverlayAction action, int inFrame, int delay, int stay, int frameOut)
         {
             IsShowed = false;
-            SpriteManager.SetSprite(_overlaySp, Collection, type == OverlayTypes.White ? "whiteBg" : "blackBg");
+            SpriteManager.SetSprite(_overlaySp, COLLECTION, type == OverlayTypes.White ? "whiteBg" : "blackBg");
 
             switch (action)
             {
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Cutscene.Controllers
         /// </summary>
         public static void OverlayOnSkip(Action onSkipped)
         {
-            SpriteManager.SetSprite(_overlaySp, Collection, "blackBg");
+            SpriteManager.SetSprite(_overlaySp, COLLECTION, "blackBg");
             var alpha = new Alpha(_overlay);
             if (!_overlay.activeSelf)
                 alpha.SetAlpha(0);
@@ -124,7 +124,7 @@ namespace Assets.Scripts.Cutscene.Controllers
                 if (onSkipped != null)
                     onSkipped.Invoke();
             };
-            alpha.FadeOut(1, SkipFrames, 0);
+            alpha.FadeOut(1, SKIP_FRAMES, 0);
         }
 
         /// <summary>

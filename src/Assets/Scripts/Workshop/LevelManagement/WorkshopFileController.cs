@@ -12,7 +12,7 @@ namespace Assets.Scripts.Workshop.LevelManagement
     /// </summary>
     public static class WorkshopFileController
     {
-        private const string FolderName = "Workshop";
+        private const string FOLDER_NAME = "Workshop";
 
         /// <summary>
         /// The level's file, named after its title, in the workshop folder of the data path.
@@ -22,7 +22,7 @@ namespace Assets.Scripts.Workshop.LevelManagement
             var name = WorkshopController.Instance.workshopUGCData.title;
             foreach (var c in Path.GetInvalidFileNameChars())
                 name = name.Replace(c, '_');
-            return Path.Combine(Application.persistentDataPath, FolderName, name + ".xml");
+            return Path.Combine(Application.persistentDataPath, FOLDER_NAME, name + ".xml");
         }
 
         /// <summary>

@@ -12,8 +12,8 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
     /// </summary>
     public class SaveGameController
     {
-        private const string FileName = "savegame.xml";
-        private const string CopyFileName = "savegame_copy.xml";
+        private const string FILE_NAME = "savegame.xml";
+        private const string COPY_FILE_NAME = "savegame_copy.xml";
 
         private static readonly SaveGameController _instance = new SaveGameController();
 
@@ -28,7 +28,7 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
 
         private static string SavePath
         {
-            get { return Path.Combine(Application.persistentDataPath, FileName); }
+            get { return Path.Combine(Application.persistentDataPath, FILE_NAME); }
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
         {
             if (!_copyCreated && File.Exists(SavePath))
             {
-                File.Copy(SavePath, Path.Combine(Application.persistentDataPath, CopyFileName), true);
+                File.Copy(SavePath, Path.Combine(Application.persistentDataPath, COPY_FILE_NAME), true);
                 _copyCreated = true;
             }
         }
