@@ -198,7 +198,7 @@ public class BoardTests : IDisposable
 		Assert.False(Active(board, "ItemsContainer"));
 		Assert.Equal("SELECT LEVEL", Text(board, "InfoSigns/ChangeSign/Text"));
 		Level.Press(KeyCode.E, 0);
-		Assert.Equal(Host.Levels.Level, Application.loadedLevelName);
+		Assert.Equal(Host.Levels.LEVEL, Application.loadedLevelName);
 	}
 
 	[Fact]
