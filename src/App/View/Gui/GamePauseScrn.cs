@@ -1,6 +1,5 @@
 using App.View.Interface;
 using Assets.Scripts.Controllers.Game.SaveGame;
-using UnityEngine;
 
 namespace App.View.Gui
 {
@@ -28,9 +27,6 @@ namespace App.View.Gui
             SaveGameData save = SaveGameController.Instance.GetSaveGameData();
             SaveGameLevelData level = save.FindLevelData(save.PlayedLevelNum);
             Board.UpdateScoreAndTime(level.Score, level.Time);
-            Transform shown = GameObject.Find("BoardScreen").transform.Find("ScoreContainer");
-            Debug.Log("Board: level " + save.PlayedLevelNum + ", score " + shown.Find("ScoreTextContainer/Value").GetComponent<tk2dTextMesh>().text +
-                ", time " + shown.Find("TimeTextContainer/Value").GetComponent<tk2dTextMesh>().text);
         }
 
         public static void Hide()
