@@ -150,6 +150,8 @@ public class SavePublishWindow : WindowBase
     {
         HideButtons();
         HideOutWindow(null);
+        WindowsController.OpenMenu();
+        WorkshopInputController.SetInputAccess(true, true);
     }
 
     /// <summary>

@@ -89,8 +89,6 @@ public class ChatViewerTests : IDisposable
 		Assert.Equal(5, AppData.bribeRequired);
 		AppData.HandleConnectionStatus(Message("connectionStatus", "connected"));
 		Assert.Equal(ServerInteractionController.ServerConnectionStateE.Connected, ServerInteractionController.State);
-		AppData.HandleErrors(new Dictionary<string, object> { { "0", 1 } });
-		Assert.Equal(ServerInteractionController.ServerConnectionActionE.Reconnect, ServerInteractionController.Actions.Last());
 
 		// A payload that is not a dictionary empties the viewers' list, and the screen shows that.
 		AppData.UpdateUserList("anna");
@@ -125,5 +123,14 @@ public class ChatViewerTests : IDisposable
 		Assert.Equal("hello chat", anna.GetDialogController().transform.Find("Text").GetComponent<tk2dTextMesh>().text);
 		Assert.Equal(3, AppData.bribeCount);
 		Assert.Equal(5, AppData.bribeRequired);
+	}
+
+	[Fact]
+	public void TheServersErrorMessageAsksForAReconnectOnOneAndADisconnectOnAnythingElse()
+	{
+		new Host.Server(new[] { "1 HandleErrors {\"0\": 1}", "1 HandleErrors {\"0\": 0}" }).HandOn(1);
+
+		Assert.Equal(new[] { ServerInteractionController.ServerConnectionActionE.Reconnect, ServerInteractionController.ServerConnectionActionE.Disconect },
+			ServerInteractionController.Actions);
 	}
 }

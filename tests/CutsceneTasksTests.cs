@@ -119,16 +119,19 @@ public class CutsceneTasksTests : IDisposable
 		Assert.False(Find("Scene/_BgBack").activeSelf);
 	}
 
-	[Fact]
-	public void BackgroundChangedSimplyAfterAFadeIsSeen()
+	[Theory]
+	[InlineData(CutsceneBgController.BgChangeEffects.Fade, CutsceneBgController.BgChangeEffects.Simple)]
+	[InlineData(CutsceneBgController.BgChangeEffects.FadeOut, CutsceneBgController.BgChangeEffects.Simple)]
+	[InlineData(CutsceneBgController.BgChangeEffects.Flicker, CutsceneBgController.BgChangeEffects.Flicker)]
+	public void BackgroundChangedAfterAnotherChangeIsSeen(CutsceneBgController.BgChangeEffects first, CutsceneBgController.BgChangeEffects then)
 	{
-		StartCutscene(new BackgroundCS { BgName = "street", ChangeEffect = CutsceneBgController.BgChangeEffects.Fade, InFrame = 5 },
-			new BackgroundCS { BgName = "alley", ChangeEffect = CutsceneBgController.BgChangeEffects.Simple });
+		StartCutscene(new BackgroundCS { BgName = "street", ChangeEffect = first, InFrame = 5 },
+			new BackgroundCS { BgName = "alley", ChangeEffect = then, InFrame = 5 });
 
 		RunScreenplay();
 
 		var front = Find("Scene/_BgFront").GetComponent<tk2dSprite>();
-		Assert.Equal(("alley", 1f), (front.CurrentSprite.name, front.color.a));
+		Assert.Equal(("alley", 1f, true), (front.CurrentSprite.name, front.color.a, front.gameObject.activeSelf));
 	}
 
 	[Fact]
@@ -169,10 +172,12 @@ public class CutsceneTasksTests : IDisposable
 		Assert.Equal(1f, Find("Scene/Photo").GetComponent<tk2dSprite>().color.a);
 	}
 
-	[Fact]
-	public void MessageTypesTheLocalisedTextThenClearsIt()
+	[Theory]
+	[InlineData(1)]
+	[InlineData(3)]
+	public void MessageTypesTheLocalisedTextAPhaseEachFramePerCharHoldsItThenClearsIt(int framePerChar)
 	{
-		var message = new MessageCS { FramePerChar = 3, FramePauseMessage = 5, PhaseLength = 2 };
+		var message = new MessageCS { FramePerChar = framePerChar, FramePauseMessage = 5, PhaseLength = 2 };
 		message.DialogDataList.Add(new Localisator.LocalisationData { Key = "i need a victim" });
 		StartCutscene(message);
 		var text = Gui("Message").GetComponent<tk2dTextMesh>();
@@ -184,9 +189,9 @@ public class CutsceneTasksTests : IDisposable
 			seen.Add(text.text);
 		}
 
-		Assert.Contains("I ", seen);
-		Assert.Contains("I NEED A VICTIM", seen);
-		Assert.DoesNotContain("I", seen);
+		// A frame a step: each phase shows for framePerChar frames, the whole line for its pause.
+		var phases = new[] { "I ", "I NE", "I NEED", "I NEED A", "I NEED A V", "I NEED A VIC", "I NEED A VICTI", "I NEED A VICTIM" };
+		Assert.Equal(phases.SelectMany((p, i) => Enumerable.Repeat(p, i < 7 ? framePerChar : 5)), seen.SkipWhile(t => t.Length == 0).TakeWhile(t => t.Length > 0));
 		Assert.Equal(string.Empty, text.text);
 	}
 

@@ -146,6 +146,21 @@ public class WorkshopTests : IDisposable
 	}
 
 	[Fact]
+	public void CancelAndCloseGiveTheMenuAndTheInputBack()
+	{
+		StartWorkshop();
+		foreach (var button in new[] { "CancelButton", "CloseWindowButton" })
+		{
+			Click("MenuWindow", "SaveButton");
+			Click("SavePublishWindow", button);
+			Assert.True(!Shown("SavePublishWindow") && Shown("MenuWindow"));
+			Assert.True(WorkshopInputController.IsMouseAccess && WorkshopInputController.IsKeyboardAccess);
+		}
+		Click("MenuWindow", "SaveButton");
+		Assert.True(Shown("SavePublishWindow") && Part("SavePublishWindow", "SaveButton").activeSelf);
+	}
+
+	[Fact]
 	public void SavedSpawnersReadBackWholeAndBuildTheSpawnerAgain()
 	{
 		StartWorkshop();

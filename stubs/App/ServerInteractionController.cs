@@ -1,4 +1,4 @@
-// Stand-in for the game's server connection: keeps the state the server reports and records each requested action; connects to nothing.
+// Stand-in for the game's server connection: keeps the state the server reports and records and prints each requested action; connects to nothing.
 using System.Collections.Generic;
 
 namespace App
@@ -23,6 +23,7 @@ namespace App
 		public static void ChangeConnectionAction(ServerConnectionActionE action)
 		{
 			Actions.Add(action);
+			System.Console.WriteLine("Server connection action: " + action);
 		}
 
 		public static void ChangeConnectionState(ServerConnectionStateE state)

@@ -320,8 +320,7 @@ namespace App.Data
 				foreach (KeyValuePair<string, object> item in dictionary) {
                     Debug.Log("pair " + item.Key + " " + item.Value);
 
-					// Unboxing needs a boxed int; a value boxed as long throws here.
-					if ((int)item.Value == 1)
+					if (ToInt(item.Value) == 1)
                     {
 						ServerInteractionController.ChangeConnectionAction(ServerInteractionController.ServerConnectionActionE.Reconnect);
 					}

@@ -107,6 +107,7 @@ namespace Assets.Scripts.Cutscene.Controllers
                 case BgChangeEffects.Simple:
                     _bgBack.SetActive(false);
                     SetBg(_bgFrontSp, BgName);
+                    _bgFront.SetActive(true);
                     BgChangeComplete();
                     break;
 
@@ -114,7 +115,7 @@ namespace Assets.Scripts.Cutscene.Controllers
                     _bgBack.SetActive(false);
                     // Flicker starts the fade-out and the fade-in at the same time. The sprite
                     // swap waits for the fade-out callback.
-                    FadeOutBg(frame, delay, () => SetBg(_bgFrontSp, BgName));
+                    FadeOutBg(frame, delay, () => CorrectBg(BgName));
                     FadeInBg(frame, delay, BgChangeComplete);
                     break;
 

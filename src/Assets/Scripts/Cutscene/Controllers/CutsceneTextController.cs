@@ -58,16 +58,19 @@ namespace Assets.Scripts.Cutscene.Controllers
                 return;
 
             SetText(message.Substring(0, shown));
+            // Past the first phase this runs in a timer's callback, and CutsceneController.FixedUpdate
+            // steps a timer added there in the same pass: it takes one step more.
+            var late = shown > 0 && framePerChar > 0 ? 1 : 0;
 
             if (shown < message.Length)
             {
                 var next = Mathf.Min(message.Length, shown + phaseLength);
-                CutsceneController.AddTimer(framePerChar,
+                CutsceneController.AddTimer(framePerChar + late,
                     () => TypeMessage(id, message, next, framePerChar, framePauseMessage, phaseLength));
                 return;
             }
 
-            CutsceneController.AddTimer(framePauseMessage, () =>
+            CutsceneController.AddTimer(framePauseMessage + late, () =>
             {
                 if (id != _messageId)
                     return;
