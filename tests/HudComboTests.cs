@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.Combo;
+using Assets.Scripts.Controllers.Game.SaveGame;
 using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.Npc;
 using UnityEngine;
@@ -44,6 +45,25 @@ public class HudComboTests : IDisposable
 	{
 		return NpcController.GetPlayer(1).GetNpcCompsData().Clip.GetComponentsInChildren<tk2dTextMesh>(true)
 			.Select(e => e.text).ToArray();
+	}
+
+	/// <summary>
+	/// Issue 19: the round's last kill is counted before the win, which ends the streak: the save
+	/// holds the points the HUD ends on.
+	/// </summary>
+	[Fact]
+	public void TheWonRoundCountsItsLastKillAndSavesTheStreaksPoints()
+	{
+		Level.Start();
+		var level = SaveGameController.Instance.GetSaveGameData().GetCurrentLevelData();
+		NpcController.GetNpcList().Where(e => !e.StatusData.IsPlayer).Skip(2).ToList().ForEach(e => e.Kill());
+		Kill();
+		Kill();
+		Level.Steps(1);
+		Assert.True(GameController.Instance.IsWinGame);
+		Assert.Equal(2, GameController.Instance.GetKilled());
+		Assert.Equal("0024", Text("MainScreenScore/PointsContainer/Score/ScoreText"));
+		Assert.Equal(24, level.Score);
 	}
 
 	/// <summary>

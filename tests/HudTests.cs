@@ -51,6 +51,30 @@ public class HudTests : IDisposable
 	}
 
 	/// <summary>
+	/// Issue 19: the points show 0 from the level's first frame.
+	/// </summary>
+	[Fact]
+	public void ThePointsShowZeroFromTheFirstFrame()
+	{
+		Level.Start();
+		Assert.Equal("0000", Text(Gui("MainScreenScore/PointsContainer/Score/ScoreText")));
+		Assert.Equal('0', Gui("MainScreenScore/digit4").GetComponent<tk2dSprite>().spriteId);
+	}
+
+	/// <summary>
+	/// Issue 19: when the police car's cop gets out after a kill, the total grows and the kill stays.
+	/// </summary>
+	[Fact]
+	public void TheKillsMadeStayWhenTheCopSpawnsLate()
+	{
+		Level.Start();
+		Level.KillBesidePlayer();
+		Level.Steps(150);
+		Assert.Equal("07", Text(Gui("MainScreenScore/KillsContainer/Score/MaxText")));
+		Assert.Equal("01", Text(Gui("MainScreenScore/KillsContainer/Score/ScoreText")));
+	}
+
+	/// <summary>
 	/// The issue's job: each prompt shows in its slot with its text from the next frame and hides
 	/// again; the reload prompt takes the interaction slot.
 	/// </summary>
@@ -122,6 +146,21 @@ public class HudTests : IDisposable
 		Level.Press(KeyCode.F, 25);
 		Assert.NotNull(NpcController.GetPlayer(1).StatusData.CarriedBody);
 		Assert.False(body.gameObject.activeSelf);
+	}
+
+	/// <summary>
+	/// Issue 19: the sneakers' prompt hides while they reload after R and shows again once ready.
+	/// </summary>
+	[Fact]
+	public void TheItemPromptHidesWhileTheUsedItemReloads()
+	{
+		Level.Start();
+		var item = GameObject.Find("StatusBarItem").transform.GetChild(0);
+		Level.Press(KeyCode.R, 1);
+		Assert.False(item.gameObject.activeSelf);
+		// Sneakers reload for 3000 fixed frames.
+		Level.Steps(3000);
+		Assert.True(item.gameObject.activeSelf);
 	}
 
 	/// <summary>

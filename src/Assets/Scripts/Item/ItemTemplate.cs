@@ -578,6 +578,7 @@ namespace Assets.Scripts.Item
 
 			GameController.Instance.GetScreenInventory().UpdateReloadItem(this);
 			GameController.Instance.GetScreenInventory().UpdateLocked(this, false);
+			Npc.GetInventory().ItemsChanged();
 		}
 
 		public bool CanBeUsed()

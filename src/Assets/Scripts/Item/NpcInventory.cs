@@ -120,7 +120,7 @@ namespace Assets.Scripts.Item
 		/// The inventory screen shows the change, and the local player's status bar the prompt of
 		/// its items that have one (none when it holds no such item).
 		/// </summary>
-		private void ItemsChanged()
+		public void ItemsChanged()
 		{
 			GameController.Instance.GetScreenInventory().UpdateItems();
 			if (_npc.PlayerId != GameController.GetPlayerId())
@@ -155,6 +155,7 @@ namespace Assets.Scripts.Item
 			item.Use();
 			if (item.CanBeUsed())
 			{
+				ItemsChanged();
 				return;
 			}
 

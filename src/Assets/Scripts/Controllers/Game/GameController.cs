@@ -224,6 +224,8 @@ namespace Assets.Scripts.Controllers.Game
                 return;
 
             IsWinGame = true;
+            // A running kill streak ends and scores, so that the saved score is the HUD's.
+            ComboController.Instance.CompleteComboPrematurely(ComboBase.ComboTypeE.SingleKill);
             Debug.Log("GameController: level won, score " + _score + ", killed " + _killed);
 
             var save = SaveGameController.Instance.GetSaveGameData();

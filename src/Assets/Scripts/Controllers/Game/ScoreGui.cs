@@ -96,6 +96,7 @@ namespace Assets.Scripts.Controllers.Game {
             // of digits are wired.
             InitCounter();
             _isinit = true;
+            UpdateScore();
         }
 
         private void InitCounter() {
@@ -198,9 +199,7 @@ namespace Assets.Scripts.Controllers.Game {
         /// <param name="value"></param>
         public static void IncreaseTotalNpcCountAndUpdateGui(int value) {
             _totalNpcCount += value;
-            // Kills are passed as 0 here, so the kills display resets to "00" each time the total
-            // grows.
-            SetNpcCount(0, _totalNpcCount);
+            SetNpcCount(GameController.Instance.GetKilled(), _totalNpcCount);
         }
 
         private void FixedUpdate() {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Char;
@@ -225,15 +226,22 @@ namespace Assets.Scripts.Controllers.Npc
 
         /// <summary>
         /// Moves the level's NPC counter (the NPCs still to deal with) by the change; the round is
-        /// won when the last one is dealt with.
+        /// won a frame after the last one is dealt with, as a player's kill moves the counter inside
+        /// its victim's Kill, before GameController.NotifyKillNpc counts it.
         /// </summary>
         public static void ChangeNpcCounter(int change)
         {
             _npcCounter += change;
             if (change < 0 && _npcCounter == 0)
             {
-                GameController.Instance.WinGame();
+                GameController.Instance.StartCoroutine(WinGameNextFrame());
             }
+        }
+
+        private static IEnumerator WinGameNextFrame()
+        {
+            yield return null;
+            GameController.Instance.WinGame();
         }
 
         #endregion
