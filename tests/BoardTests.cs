@@ -8,7 +8,9 @@ using App.View.Interface;
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Game.SaveGame;
 using Assets.Scripts.Controllers.Npc;
+using Assets.Scripts.Controllers.UObjects;
 using Assets.Scripts.Item;
+using Assets.Scripts.SceneObjects;
 using Assets.Scripts.View.Menu;
 using UnityEngine;
 using Xunit;
@@ -201,11 +203,18 @@ public class BoardTests : IDisposable
 		Assert.Equal(Host.Levels.LEVEL, Application.loadedLevelName);
 	}
 
+	/// <summary>
+	/// Escape pauses the level under the board; E resumes it and is not also the player's use: the
+	/// door beside the player stays shut.
+	/// </summary>
 	[Fact]
 	public void InALevelEscapeShowsTheBoardOverThePausedGameAndPlayResumesIt()
 	{
 		Level.Start();
 		var player = Assets.Scripts.Controllers.Npc.NpcController.GetPlayer(1);
+		var door = UObjectsController.GetUObjFromListByType(UObjectBase.ObjectAiTypeE.DoorsNormal);
+		player.SetPostion(door.Clip.transform.position + new Vector3(20, -20, 0));
+		Level.Steps(15);
 		Input.SetKey(KeyCode.D, true);
 		Level.Press(KeyCode.Escape);
 		var board = GameObject.Find("BoardScreen");
@@ -218,5 +227,6 @@ public class BoardTests : IDisposable
 		Assert.False(board.activeSelf);
 		Assert.False(GameController.Instance.Paused);
 		Assert.True(player.GetPostion().x > paused.x);
+		Assert.True(door.Clip.transform.Find("Normal").gameObject.activeSelf);
 	}
 }

@@ -199,20 +199,23 @@ public class LevelPlayerTests : IDisposable
 	}
 
 	/// <summary>
-	/// A killed bystander drops its item; the player's use key (E) beside the drop puts the item in
-	/// the player's inventory and the drop goes.
+	/// A killed bystander drops its item; the player's use key (E) beside the drop puts the item, with
+	/// the charges it had left, in the player's inventory and the drop goes.
 	/// </summary>
 	[Fact]
-	public void ThePlayerPicksUpADroppedItemWithTheUseKey()
+	public void ThePlayerPicksUpADroppedItemWithItsChargesWithTheUseKey()
 	{
 		StartLevel();
 		_guest.GetInventory().AddItem(ItemTemplate.ItemTidE.Sneakers);
+		_guest.GetInventory().UseItem(ItemTemplate.ItemTidE.Sneakers);
 		Level.Press(KeyCode.Space, 10);
 		var drop = GameObject.Find("DropItemSpawner");
 		Assert.NotNull(drop);
 
 		Level.Press(KeyCode.E, 1);
-		Assert.Equal(ItemTemplate.ItemTidE.Sneakers, _player.GetInventory().GetInventoryList().Single().GetItemTid());
+		var item = _player.GetInventory().GetInventoryList().Single();
+		Assert.Equal(ItemTemplate.ItemTidE.Sneakers, item.GetItemTid());
+		Assert.Equal(9, item.GetAmmountCnt());
 		Assert.True(drop == null);
 	}
 

@@ -266,13 +266,32 @@ public class LevelTaskTests : IDisposable
 	}
 
 	[Fact]
+	public void GenerateTrapLeavesAnUnseenItemSpawnerWhoseUseGivesTheBaton()
+	{
+		StartLevel();
+		Run(new Task[] { new RunNewAiAction { act = RunNewAiAction.ActionE.GenerateTrap } });
+		Level.Steps(15);
+		var trap = GameController.Instance.invisibleItemSpawner;
+		Assert.False(trap.Clip.transform.Find("Normal").GetComponent<MeshRenderer>().enabled);
+
+		Level.Press(KeyCode.E);
+		Assert.True(NpcController.GetPlayer(1).GetInventory().ItemExists(ItemTemplate.ItemTidE.Baton));
+		Assert.True(trap.Clip == null);
+	}
+
+	[Fact]
 	public void RunNewUObjActionTargetsAndLocksTheTeleportsInTurn()
 	{
 		StartLevel();
 		var door = UObjectsController.GetUObjFromListByType(UObjectBase.ObjectAiTypeE.DoorsNormal);
 		var bin = UObjectsController.GetUObjFromListByType(UObjectBase.ObjectAiTypeE.HideBody);
-		// Listed to lock as a cop's arrest of the player lists them (UObjectBase.SpawnMarioEvent).
-		UObjectsController.AddTeleportToLockList(door);
+		// The player uses the door while the police car's cop arrests it: the door is listed to lock.
+		var player = NpcController.GetPlayer(1);
+		for (var frame = 0; frame < 300 && NpcController.GetCop() == null; frame++) PlayerLoop.Step();
+		NpcController.Instance.ChangeCopCurrTarget(player);
+		player.SetPostion(door.Clip.transform.position + new Vector3(20, -20, 0));
+		Level.Steps(15);
+		Level.Press(KeyCode.E);
 		UObjectsController.AddTeleportToLockList(bin);
 
 		var tree = Run(new Task[] { new RunNewUObjAction { act = RunNewUObjAction.ActionUobjE.IsClosableTeleportCntZero } });

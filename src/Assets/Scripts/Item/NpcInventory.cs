@@ -30,14 +30,20 @@ namespace Assets.Scripts.Item
 		/// <summary>
 		/// Gives the character the catalogue item. An item of that tid already held gains the new
 		/// item's charges instead of a second entry. A tid missing from the catalogue adds nothing.
+		/// A dropped item handed in gives its charges left instead of the catalogue's.
 		/// </summary>
-		public void AddItem(ItemTemplate.ItemTidE tid)
+		public void AddItem(ItemTemplate.ItemTidE tid, ItemTemplate dropped = null)
 		{
 			var item = new NpcItem(_npc);
 			item.Create(tid);
 			if (item.GetItemTid() != tid)
 			{
 				return;
+			}
+
+			if (dropped != null)
+			{
+				item.SetUsageLimit(dropped.GetAmmountCnt(), dropped.IsInfinity());
 			}
 
 			var list = item.GetIsCommon() ? GameController.GetCommonNpcItemsList() : _items;

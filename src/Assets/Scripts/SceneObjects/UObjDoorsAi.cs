@@ -23,6 +23,7 @@ namespace Assets.Scripts.SceneObjects
 		public override void Use(NpcBase userNpc)
 		{
 			base.Use(userNpc);
+			SpawnMarioEvent();
 			Reactivate();
 			SetOpen(!_isOpen);
 		}

@@ -17,7 +17,7 @@ namespace Assets.Scripts.SceneObjects
 				return;
 			}
 
-			userNpc.GetInventory().AddItem(spawnedItem);
+			userNpc.GetInventory().AddItem(spawnedItem, spawnedItemData);
 			UObjectsController.DestructUObject(this);
 		}
 	}

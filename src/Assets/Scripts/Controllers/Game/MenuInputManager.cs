@@ -92,6 +92,7 @@ namespace Assets.Scripts.Controllers.Game
                 {
                     Debug.Log("Continue");
                     board.Continue();
+                    GameController.Instance.IgnoreControllCheck = true;
                 }
                 else
                 {
