@@ -72,6 +72,12 @@ public class HudTests : IDisposable
 		Level.Steps(150);
 		Assert.Equal("07", Text(Gui("MainScreenScore/KillsContainer/Score/MaxText")));
 		Assert.Equal("01", Text(Gui("MainScreenScore/KillsContainer/Score/ScoreText")));
+		// Issue 23: the counter's sprites show the kills in slot 1 and the total in slots 3 and 4.
+		Assert.Equal('1', Gui("MainScreenScore/count/digit1").GetComponent<tk2dSprite>().spriteId);
+		Assert.Equal('7', Gui("MainScreenScore/count/digit4").GetComponent<tk2dSprite>().spriteId);
+		ScoreGui.IncreaseTotalNpcCountAndUpdateGui(5);
+		Assert.Equal('1', Gui("MainScreenScore/count/digit3").GetComponent<tk2dSprite>().spriteId);
+		Assert.Equal('2', Gui("MainScreenScore/count/digit4").GetComponent<tk2dSprite>().spriteId);
 	}
 
 	/// <summary>

@@ -170,14 +170,14 @@ namespace Assets.Scripts.Controllers.Game {
 
             // Callers passing 0 or a negative total skip the max update entirely.
             if (all > 0) {
-                var s = count.ToString();
-                // Layout is picked by the length of the total, not of the count: with all = 25 and
-                // count = 3, slot 3 gets '3' and slot 4 is left untouched.
+                var s = all.ToString();
+                // The total's digits go to slots 3 and 4: with all = 25, slot 3 gets '2' and slot 4
+                // gets '5'; a one-digit total fills slot 4 only.
                 switch (all.ToString().Length) {
                     case 1:
                         // Needs countDigits set by InitCounter; without a "count" child this line
                         // throws.
-                        countDigits[4].SetSprite(count.ToString()[0]);
+                        countDigits[4].SetSprite(s[0]);
                         break;
                     case 2:
                         countDigits[3].SetSprite(s[0]);
