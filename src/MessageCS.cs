@@ -25,8 +25,8 @@ public class MessageCS : Conditional
         if (!_actIsCompleted)
         {
             // With one entry the first is used, otherwise the last; both branches read the last
-            // entry, and an empty list throws here.
-            Message = DialogDataList.Count == 1 ? 
+            // entry, and an empty list gives an empty message.
+            Message = DialogDataList.Count == 0 ? string.Empty : DialogDataList.Count == 1 ? 
             Localisator.TranslateWithUrl(DialogDataList[0]): 
             Localisator.TranslateWithUrl(DialogDataList[DialogDataList.Count - 1]);
 

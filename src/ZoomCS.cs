@@ -27,8 +27,9 @@ public class ZoomCS : Conditional
             // A nonzero delay defers the zoom through a controller pause; zero zooms at once.
             if (Delay != 0)
             {
-                // The zoom starts only when the pause callback fires, so IsZoomed is not reset by
-                // this task until then.
+                // The zoom starts only when the pause callback fires, so IsZoomed is cleared here
+                // and a previous zoom does not end this task before it.
+                CutsceneZoomController.IsZoomed = false;
                 CutsceneController.Pause(Delay, () =>
                 {
                     CutsceneZoomController.ZoomToPoint(PointName, ZoomDuration, MoveDuration, Ease);

@@ -97,6 +97,21 @@ public class CutsceneTasksTests : IDisposable
 		Assert.True(animator.IsPlaying("walk"));
 	}
 
+	/// <summary>
+	/// Names given as "a, b" are all acted on.
+	/// </summary>
+	[Fact]
+	public void AnimationActsOnEveryNameOfACommaAndSpaceList()
+	{
+		AddToPrefab("Animations", "Walker", typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+		AddToPrefab("Animations", "Runner", typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+		StartCutscene(new AnimationCS { Name = "Walker, Runner", Act = CutsceneAnimController.CutsceneAnimAct.Active });
+
+		RunScreenplay();
+
+		Assert.True(Find("Animations/Walker").activeSelf && Find("Animations/Runner").activeSelf);
+	}
+
 	[Fact]
 	public void AudioPlaysTheSoundOnASource()
 	{
@@ -244,6 +259,24 @@ public class CutsceneTasksTests : IDisposable
 		var camera = GameObject.Find("CameraZoom").GetComponent<tk2dCamera>();
 		Assert.Equal(new Vector3(160, 0, 0), camera.transform.position);
 		Assert.Equal(2f, camera.ZoomFactor);
+	}
+
+	/// <summary>
+	/// A delayed zoom after another zoom holds the screenplay until the camera is on its point.
+	/// </summary>
+	[Fact]
+	public void DelayedZoomAfterAZoomWaitsForItsOwnZoom()
+	{
+		AddToPrefab("FocusPoints", "End", typeof(CutsceneZoomPoint));
+		StartCutscene(new ZoomCS { PointName = "Start", ZoomDuration = 0.1f, MoveDuration = 0.1f },
+			new ZoomCS { PointName = "End", Delay = 20, ZoomDuration = 0.1f, MoveDuration = 0.1f });
+		var end = Find("FocusPoints/End").GetComponent<CutsceneZoomPoint>();
+		end.transform.position = new Vector3(100, 0, 0);
+		end.Zoom = 2f;
+
+		RunScreenplay();
+
+		Assert.Equal(new Vector3(100, 0, 0), GameObject.Find("CameraZoom").transform.position);
 	}
 
 	[Fact]

@@ -248,12 +248,13 @@ namespace Assets.Scripts.Cutscene
         }
 
         /// <summary>
-        /// Restores the fixed step and clears pending timers before Destruct, so no queued callback
-        /// fires after teardown.
+        /// Restores the fixed step and the sleep setting and clears pending timers before Destruct,
+        /// so no queued callback fires after teardown.
         /// </summary>
         public static void CutsceneFinished()
         {
             Time.fixedDeltaTime = _delta;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             IsFinished = true;
             TimerList.Clear();
             ShowLogo();
@@ -341,8 +342,8 @@ namespace Assets.Scripts.Cutscene
                     _cutComponent.StopBeh();
                 }
                 TimerList.Clear();
-                // Restores the sleep setting changed in Init; the normal finish path leaves it at
-                // NeverSleep.
+                // Restores the sleep setting changed in Init, as CutsceneFinished does on the
+                // normal finish path.
                 Screen.sleepTimeout = SleepTimeout.SystemSetting;
                 CutsceneFinished();
                 Application.LoadLevel("MainMenu");

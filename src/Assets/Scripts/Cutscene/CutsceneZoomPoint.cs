@@ -24,15 +24,14 @@ namespace Assets.Scripts.Cutscene
         }
 
         /// <summary>
-        /// The Rect is built from the corners, so its width and height fields hold _x2 and _y2
-        /// rather than a size.
+        /// The view's lower-left corner and its size.
         /// </summary>
         public Rect ViewRect
         {
             get
             {
                 CalcViewRect(Location, RectSize);
-                return new Rect(_x1, _y1, _x2, _y2);
+                return new Rect(_x1, _y1, _x2 - _x1, _y2 - _y1);
             }
         }
 
@@ -80,8 +79,8 @@ namespace Assets.Scripts.Cutscene
         /// </summary>
         public void CorrectLayout()
         {
-            // Each call with Zoom ≥ 1.5 shrinks the vertical limit by another 52, so repeated
-            // calls keep tightening it.
+            // With Zoom ≥ 1.5 the vertical limit is 52 less, counted afresh on each call.
+            y = ScreenHeigth / 2.0f;
             if (Zoom >= 1.5)
                 y -= 52f;
 

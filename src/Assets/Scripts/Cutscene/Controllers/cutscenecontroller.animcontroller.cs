@@ -60,9 +60,8 @@ namespace Assets.Scripts.Cutscene.Controllers
             // Names may be separated by newlines, commas or spaces, e.g. "a, b" gives "a", "",
             // "b".
             var namesArray = name.Split(new[] { '\n', ',', ' ' });
-            // TakeWhile stops at the first empty piece, so in "a, b" only "a" is acted on; single
-            // separators between names are needed.
-            var arr = namesArray.TakeWhile(anim => !string.IsNullOrEmpty(anim));
+            // Empty pieces are skipped, so in "a, b" both "a" and "b" are acted on.
+            var arr = namesArray.Where(anim => !string.IsNullOrEmpty(anim));
 
             foreach (var anim in arr)
             {
