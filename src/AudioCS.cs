@@ -23,6 +23,8 @@ public class AudioCS : Conditional
         {
             if (this.Delay != 0)
             {
+                // The act runs only when the pause fires, so a previous act's IsPlayed is cleared.
+                CutsceneAudioController.IsPlayed = false;
                 Assets.Scripts.Cutscene.CutsceneController.Pause(this.Delay, () => CutsceneAudioController.AudioAct(this.Audio, this.Act, this.Channel, Loop, FadeIn));
             }
             else

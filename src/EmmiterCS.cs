@@ -25,6 +25,8 @@ public class EmmiterCS : Conditional
             }
             if (this.AdditionalDelay != 0)
             {
+                // The act runs only when the pause fires, so a previous act's IsActed is cleared.
+                CutsceneEffectController.IsActed = false;
                 Assets.Scripts.Cutscene.CutsceneController.Pause(this.AdditionalDelay, () => CutsceneEffectController.EmmiterAct(this.Name, this.Act));
             }
             else

@@ -161,6 +161,22 @@ public class CutsceneTasksTests : IDisposable
 		Assert.True(Find("Emmiters/Rain").activeSelf);
 	}
 
+	/// <summary>
+	/// A delayed act after another act holds the screenplay until it has acted.
+	/// </summary>
+	[Fact]
+	public void DelayedEmmiterAfterAnotherActWaitsForItsOwnAct()
+	{
+		AddToPrefab("Emmiters", "Rain");
+		AddToPrefab("Emmiters", "Snow");
+		StartCutscene(new EmmiterCS { Name = "Rain", Act = CutsceneEffectController.CutsceneEffectAct.Play },
+			new EmmiterCS { Name = "Snow", Act = CutsceneEffectController.CutsceneEffectAct.Play, AdditionalDelay = 3 });
+
+		RunScreenplay();
+
+		Assert.True(Find("Emmiters/Snow").activeSelf);
+	}
+
 	[Fact]
 	public void ImageFadesInTheNamedPicture()
 	{
