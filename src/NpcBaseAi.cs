@@ -863,14 +863,13 @@ public class NpcBaseAi : MonoBehaviour
 				{
 					if (RaycastHelper.RaycastPingOneObject(Npc.GetReyCastPosition(), npc.GetReyCastPosition(), cArray[i].transform))
 					{
-						// d1 is the witness's distance to the body and does not change with npc;
-						// so once one candidate is chosen, later ones fail d1 < saved and the
-						// first hit wins. The candidate must be within 35 of the body.
+						// d1 is the witness's distance to the body; the candidate nearest to the
+						// body wins, and it must be within 35 of the body.
 						float d1 = Vector2.Distance(body.GetReyCastPosition(), Npc.GetReyCastPosition());
 						float d2 = Vector2.Distance(body.GetReyCastPosition(), npc.GetReyCastPosition());
-						if (d1 < savedDistanceToBody && d2 < 35 && !npc.StatusData.Invisible)
+						if (d2 < savedDistanceToBody && d2 < 35 && !npc.StatusData.Invisible)
 						{
-							savedDistanceToBody = d1;
+							savedDistanceToBody = d2;
 							killerNpc = npc;
 							Npc.AddLog("SearchKiller killer near body");
 						}

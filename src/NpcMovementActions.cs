@@ -120,6 +120,9 @@ public class SetNpcFlip : Action
 
         foreach (NpcBaseAi npcAi in this._aiCompList)
         {
+            if (npcAi == null)
+                continue;
+
             if (FlipDirection == FlipTypeE.Left)
             {
                 npcAi.transform.eulerAngles = new Vector3(0.0f, 0.0f, 180.0f);
@@ -130,10 +133,10 @@ public class SetNpcFlip : Action
             }
             else if (FlipDirection == FlipTypeE.ToTarget)
             {
-                // ToTarget faces the first NPC in the target list. An empty or null target list
-                // leaves facing unchanged.
+                // ToTarget faces the first NPC in the target list. An empty or null target list, or
+                // a null first entry, leaves facing unchanged.
                 var tmpTar = (List<NpcBaseAi>)this.TargettoFlip.GetValue();
-                if (tmpTar != null && tmpTar.Count > 0 && tmpTar[0].Npc != null)
+                if (tmpTar != null && tmpTar.Count > 0 && tmpTar[0] != null && tmpTar[0].Npc != null)
                 {
                     npcAi.PointToTarget(tmpTar[0].Npc);
                 }

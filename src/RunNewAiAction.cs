@@ -201,6 +201,16 @@ public class RunNewAiAction : Conditional
             npcAi.ChangeCopCurrTargetToSelf();
             _actIsCompleted = true;
         }
+        else if (act == ActionE.ChangeCopTargetToPlayer)
+        {
+            NpcController.Instance.ChangeCopCurrTarget(NpcController.GetPlayer(GameController.GetPlayerId()));
+            _actIsCompleted = true;
+        }
+        else if (act == ActionE.LaunchIteratedSuspSearch || act == ActionE.OpenPortal)
+        {
+            // Does nothing beyond completing.
+            _actIsCompleted = true;
+        }
         else if (act == ActionE.KillBossCop)
         {
             // The flag is set before Kill so the kill goes through for a cop that is otherwise not

@@ -97,9 +97,9 @@ public class RunNewUObjAction : Conditional
 
     public override void OnStart()
     {
-        // Only the success flag is reset, so a failed check keeps reporting Failure on later runs
-        // even after the count drops to zero.
+        // Both flags are reset, so a failed check from an earlier run is not reported again.
         _actIsCompleted = false;
+        _actIsCompletedFailed = false;
 
         ProcessList(_aiCompList);
     }

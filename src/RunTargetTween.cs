@@ -38,9 +38,11 @@ public class RunTargetTween : Conditional
 
     private void ProcessNpc(NpcBaseAi npcAi)
     {        
-        // The tween type does not depend on the NPC, so a list of N NPCs starts the same tween N
-        // times.
-        TargetTweenController.Instance.StartTweenByType(targetTweenType);
+        // The tween type does not depend on the NPC, so only the first NPC of the list starts it.
+        if (!_actIsCompleted)
+        {
+            TargetTweenController.Instance.StartTweenByType(targetTweenType);
+        }
         _actIsCompleted = true;
     }
 
@@ -68,7 +70,9 @@ public class RunTargetTween : Conditional
             _isConditionSetted = false;
             return TaskStatus.Success;
         }
-        // Anything other than completion counts as Failure, not Running.
+        // Anything other than completion counts as Failure, not Running; the next OnStart tries
+        // again.
+        _isConditionSetted = false;
         return TaskStatus.Failure;
 	}
 }

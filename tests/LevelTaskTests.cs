@@ -224,6 +224,59 @@ public class LevelTaskTests : IDisposable
 		Assert.False(_guest.StatusData.IsFlipped);
 	}
 
+	/// <summary>
+	/// SetNpcFlip skips a null entry of its list and turns the NPCs after it.
+	/// </summary>
+	[Fact]
+	public void SetNpcFlipSkipsANullEntryOfItsList()
+	{
+		StartLevel();
+		var cached = new SharedNpcBaseAi { Value = new List<NpcBaseAi> { null, _guest.BaseAiComp } };
+		Run(new Task[] { new SetNpcFlip { Cache = cached, FlipDirection = SetNpcFlip.FlipTypeE.Left } });
+		Level.Steps(2);
+
+		Assert.True(_guest.StatusData.IsFlipped);
+	}
+
+	/// <summary>
+	/// ResetControllerToDefaultPos takes the turn about z off the body, and a body so reset can
+	/// be flipped again.
+	/// </summary>
+	[Fact]
+	public void AFlippedBodyResetToItsDefaultPosCanBeFlippedAgain()
+	{
+		StartLevel();
+		var clip = _guest.GetNpcCompsData().Clip.transform;
+		Run(new Task[] { new RunNewAiAction { act = RunNewAiAction.ActionE.FlipBodyLeft } });
+		Level.Steps(2);
+		_guest.ResetControllerToDefaultPos();
+		Assert.Equal(Vector3.right, clip.right);
+
+		Run(new Task[] { new RunNewAiAction { act = RunNewAiAction.ActionE.FlipBody } });
+		Level.Steps(2);
+		Assert.Equal(-1f, clip.right.x, 3);
+	}
+
+	/// <summary>
+	/// The actions ChangeCopTargetToPlayer, LaunchIteratedSuspSearch and OpenPortal complete, the
+	/// first making the player the one the police arrest.
+	/// </summary>
+	[Fact]
+	public void RunNewAiActionCompletesTheCopTargetSuspSearchAndPortalActions()
+	{
+		StartLevel();
+		var tree = Run(new Task[]
+		{
+			new RunNewAiAction { act = RunNewAiAction.ActionE.ChangeCopTargetToPlayer },
+			new RunNewAiAction { act = RunNewAiAction.ActionE.LaunchIteratedSuspSearch },
+			new RunNewAiAction { act = RunNewAiAction.ActionE.OpenPortal },
+		});
+		Level.Steps(2);
+
+		Assert.Equal(TaskStatus.Success, tree.ExecutionStatus);
+		Assert.Same(NpcController.GetPlayer(1), GameController.Instance.PoliceArrestNpc);
+	}
+
 	[Fact]
 	public void RunNewAiActionReachesTheNodeThePlayerTheObjectsAndTheNpcControllers()
 	{
@@ -332,6 +385,27 @@ public class LevelTaskTests : IDisposable
 		Assert.InRange(target.transform.position.x, -90f, 90f);
 		Level.Steps(30);
 		Assert.Equal(new Vector3(100, 100, 0), target.transform.position);
+	}
+
+	/// <summary>
+	/// RunTargetTween started with an empty NPC list fails, and started again once the list holds
+	/// an NPC it starts the tween.
+	/// </summary>
+	[Fact]
+	public void RunTargetTweenStartedWithNoNpcStartsTheTweenOnTheNextRun()
+	{
+		StartLevel();
+		var tree = Run(new Task[] { new RunTargetTween { targetTweenType = TargetTweenController.TargetTweenTypeE.Finish } });
+		var npcs = (List<NpcBaseAi>)tree.GetVariable(Cache).GetValue();
+		npcs.Clear();
+		Level.Steps(2);
+		Assert.Equal(TaskStatus.Failure, tree.ExecutionStatus);
+
+		npcs.Add(_guest.BaseAiComp);
+		tree.EnableBehavior();
+		Level.Steps(60);
+		Assert.Equal(TaskStatus.Success, tree.ExecutionStatus);
+		Assert.Equal(new Vector3(100, 100, 0), TargetTweenController.Instance.Target.transform.position);
 	}
 
 	[Fact]

@@ -191,13 +191,13 @@ namespace Assets.Scripts.Npc
 
         /// <summary>
         /// Reloads after the array or NPC state changes; unlike Init it does not rebuild the common
-        /// list and dereferences the array without a null check.
+        /// list.
         /// </summary>
         public void UpdateAnimations()
         {
             animations.Clear();
 
-            if (alternativeAnimation.Length > 0 || _commonAnimationList.Count > 0)
+            if ((alternativeAnimation != null && alternativeAnimation.Length > 0) || _commonAnimationList.Count > 0)
             {
                 hasAlternativeAnimation = true;
                 Load();

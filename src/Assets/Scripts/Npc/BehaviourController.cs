@@ -209,7 +209,7 @@ namespace Assets.Scripts.Npc
 
             // The name was set by BehaviourFarm.GetNew to the enum name, so status can be synced
             // to the tree type.
-            if (System.Enum.IsDefined(typeof(TreeBehE), beh.name))
+            if (beh != null && System.Enum.IsDefined(typeof(TreeBehE), beh.name))
             {
                 TreeBehE treeBeh = (TreeBehE)System.Enum.Parse(typeof(TreeBehE), beh.name, true);
                 NpcStatusDataController.UpdateStatusToBehaviour(npcAi.Npc.StatusData, treeBeh);

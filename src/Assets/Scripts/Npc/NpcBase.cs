@@ -502,12 +502,12 @@ namespace Assets.Scripts.Npc
             {
                 _npcCompsData.CharController.center = _defaultCharControllPos;
 
-                // Keeps the x and y rotation parts and zeroes z and w.
+                // Keeps the x and y rotation parts and takes away the turn about z.
                 _npcCompsData.Clip.transform.rotation = new Quaternion(
                     _npcCompsData.Clip.transform.rotation.x,
                     _npcCompsData.Clip.transform.rotation.y,
                     0f,
-                    0f);
+                    1f);
             }
 
             return true;
