@@ -124,6 +124,23 @@ public class AchievementTests : IDisposable
 		Assert.Equal("Butcher", GameObject.Find("AchievementPopUp").transform.Find("Panel/Title").GetComponent<tk2dTextMesh>().text);
 	}
 
+	/// <summary>
+	/// Issue 27 find 15: the kill that completes the last of the other 25 achievements also unlocks
+	/// "Complete all achievements".
+	/// </summary>
+	[Fact]
+	public void UnlockingTheLastOtherAchievementUnlocksTheAllAchievementsOne()
+	{
+		WriteSave(1);
+		WriteGogFile(new Dictionary<AchievementGOG, int> { { AchievementGOG.ACH_KILL_1K_PEOPLE, 999 } },
+			Enum.GetValues<AchievementGOG>().Except(new[] { AchievementGOG.ACH_KILL_1K_PEOPLE, AchievementGOG.ACH_COMPLETE_ALL_ACHIEVEMENTS }).ToArray());
+		StartGogLevel();
+
+		KillAGuest();
+
+		Assert.True(ReadGogFile()[AchievementGOG.ACH_COMPLETE_ALL_ACHIEVEMENTS].completed);
+	}
+
 	[Fact]
 	public void OnALevelWithoutAchievementsAKillIsNotCounted()
 	{

@@ -18,9 +18,11 @@ public class AppDataTests
 	{
 		var path = TempFile();
 		var serializator = new Serializator<FriendData>(path);
+		string xml;
 		try
 		{
 			serializator.Save(new FriendData { Uid = "viewer42", Points = 17, Badge = 3, Color = "#FF0000" });
+			xml = File.ReadAllText(path);
 			var loaded = serializator.Load();
 			Assert.Equal("viewer42", loaded.Uid);
 			Assert.Equal(17, loaded.Points);
@@ -32,10 +34,14 @@ public class AppDataTests
 			File.Delete(path);
 		}
 		Assert.Null(serializator.Load());
+		// Issue 27 find 23: the asset's data loads with no file at the path.
+		var asset = new TextAsset();
+		typeof(TextAsset).GetProperty("text").SetValue(asset, xml);
+		Assert.Equal("viewer42", serializator.LoadFromFile(asset).Uid);
 	}
 
 	[Fact]
-	public void XmlLoaderRequestLoadsAFileAndReportsAMissingOne()
+	public void XmlLoaderRequestLoadsAFileReportsAMissingOneAndReplacesAPendingOne()
 	{
 		PlayerLoop.Reset();
 		var path = TempFile();
@@ -55,6 +61,14 @@ public class AppDataTests
 			for (var i = 0; i < 3; i++) PlayerLoop.Step();
 			Assert.True(failed);
 			Assert.Null(text);
+
+			// Issue 27 find 14: a load made while another is pending gets its own file's text.
+			failed = false;
+			loader.Load(path + ".missing", t => text = t, () => failed = true);
+			loader.Load(path, t => text = t, () => failed = true);
+			for (var i = 0; i < 3; i++) PlayerLoop.Step();
+			Assert.Equal("<Root>data</Root>", text);
+			Assert.False(failed);
 		}
 		finally
 		{

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using App;
 using App.Data;
+using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Npc;
 using Assets.Scripts.Npc;
 using BehaviorDesigner.Runtime;
@@ -28,6 +29,11 @@ public class ChatViewerTests : IDisposable
 	private static Dictionary<TreeBehE, ExternalBehavior> Farm
 	{
 		get { return (Dictionary<TreeBehE, ExternalBehavior>)typeof(BehaviourFarm).GetField("_behaviourFarmDict", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null); }
+	}
+
+	private static Dictionary<int, string> PointCoins
+	{
+		get { return (Dictionary<int, string>)typeof(TwitchPointCoinController).GetField("_pointCoins", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameController.Instance.twitchPointCoinController); }
 	}
 
 	public ChatViewerTests()
@@ -89,11 +95,19 @@ public class ChatViewerTests : IDisposable
 		Assert.Equal(5, AppData.bribeRequired);
 		AppData.HandleConnectionStatus(Message("connectionStatus", "connected"));
 		Assert.Equal(ServerInteractionController.ServerConnectionStateE.Connected, ServerInteractionController.State);
+		AppData.UpdatePointCoinListData(Message("id", 1L, "new", 1L, "delete", 0L, "code", "X7"));
+		Assert.Equal("X7", PointCoins[1]);
+		// Issue 27 find 13: an entry that is not new carries no code.
+		AppData.UpdatePointCoinListData(Message("id", 1L, "new", 0L, "delete", 1L));
+		Assert.Empty(PointCoins);
 
 		// A payload that is not a dictionary empties the viewers' list, and the screen shows that.
 		AppData.UpdateUserList("anna");
 		Assert.Empty(AppData.UserList);
 		Assert.Equal(0, viewers.transform.childCount);
+		// Issue 27 find 1: a viewer no longer in the list still speaks through their character.
+		AppData.SayPhrase(Message("user", "anna", "phrase", "still here"));
+		Assert.Equal("still here", npc.GetDialogController().transform.Find("Text").GetComponent<tk2dTextMesh>().text);
 	}
 
 	[Fact]

@@ -171,12 +171,17 @@ public class SaveGameTests : IDisposable
 		Assert.True(save.IsOpenCharacter(NpcStatusData.PlayerTypeE.Girl));
 	}
 
-	[Fact]
-	public void AnOlderSaveIsBackedUpOnceAndBroughtUpToTheCurrentVersion()
+	/// <summary>
+	/// Issue 27 find 3: a save with no version (def) is upgraded as the oldest one.
+	/// </summary>
+	[Theory]
+	[InlineData(SaveGameData.SaveVersionList.v1)]
+	[InlineData(SaveGameData.SaveVersionList.def)]
+	public void AnOlderSaveIsBackedUpOnceAndBroughtUpToTheCurrentVersion(SaveGameData.SaveVersionList version)
 	{
 		var original = WriteSave(save =>
 		{
-			Field("currentVersion").SetValue(save, SaveGameData.SaveVersionList.v1);
+			Field("currentVersion").SetValue(save, version);
 			save.LevelPool.RemoveAll(e => e.LevelNumber >= 14);
 			save.CompleteLevel(5);
 		});

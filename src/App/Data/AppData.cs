@@ -80,8 +80,8 @@ namespace App.Data
 		}
 
 		/// <summary>
-		/// Looks up the speaker's colour and badge in UserList, so a speaker must appear there
-		/// first.
+		/// Looks up the speaker's colour and badge in UserList; a speaker not there has no colour
+		/// and badge 0.
 		/// </summary>
 		public static void SayPhrase(object obj)
 		{
@@ -97,15 +97,13 @@ namespace App.Data
 						string name = data ["user"].ToString ();
 						string phrase = data ["phrase"].ToString ();
 
-						// Find returns null for an unknown user, and reading Color then throws,
-						// aborting the remaining entries.
 						string user_color = App.Data.AppData.UserList.Find (delegate (FriendData p) {
 							return p.Uid == name;
-						}).Color;
+						})?.Color;
 
 						int user_badge = App.Data.AppData.UserList.Find(delegate (FriendData p) {
 							return p.Uid == name;
-						}).Badge;
+						})?.Badge ?? 0;
 
 						Assets.Scripts.Controllers.Game.GameController.GetTwitchPhraseController().AddPhrase(name, phrase, user_color, user_badge);
 					}
@@ -377,7 +375,7 @@ namespace App.Data
 				foreach (KeyValuePair<string, object> item in dictionary) {
 					Dictionary<string,object> pointCoinData =  item.Value as Dictionary<string, object>;
 					if (pointCoinData != null) {
-                        Debug.Log("!!!!!!!!!!!!UpdatePointCoinListData" + pointCoinData["id"] + " " + pointCoinData["code"] + " " + pointCoinData["new"]);
+                        Debug.Log("!!!!!!!!!!!!UpdatePointCoinListData" + pointCoinData["id"] + " " + (pointCoinData.ContainsKey("code") ? pointCoinData["code"] : "") + " " + pointCoinData["new"]);
                         // Parsed from text so any numeric box type works; non-numeric text throws
                         // FormatException.
                         int id = (int.Parse(pointCoinData["id"].ToString()));

@@ -49,13 +49,13 @@ namespace Assets.Scripts.AppData
 		}
 
 		/// <summary>
-		/// The file at _path must exist even though the data comes from the TextAsset; the stream
-		/// is opened and closed unused.
+		/// The data comes from the TextAsset; the file at _path, if there is one, is opened and
+		/// closed unused.
 		/// </summary>
 		public T LoadFromFile(TextAsset textFile)
 		{
 			if (textFile == null) return default(T);
-			var fs = new FileStream(_path, FileMode.Open);
+			var fs = File.Exists(_path) ? new FileStream(_path, FileMode.Open) : null;
 			var returnValue = default(T);
 
 			try
@@ -73,7 +73,7 @@ namespace Assets.Scripts.AppData
 			}
 			finally
 			{
-				fs.Close();
+				if (fs != null) fs.Close();
 			}
 
 			return returnValue;

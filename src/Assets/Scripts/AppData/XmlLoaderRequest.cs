@@ -18,6 +18,8 @@ namespace Assets.Scripts.AppData
 
 		public void Load(string path, Action<string> onComplete, Action onError = null)
 		{
+			StopAllCoroutines();
+			_isStartLoad = false;
 			_httpResponse = new WWW(path);
 			_onComplete = onComplete;
 			_onError = onError;
@@ -47,8 +49,8 @@ namespace Assets.Scripts.AppData
 			{
 				if(_onComplete != null)
 				{
-					// The flag is reset only when a matching callback exists, so with no callback
-					// the object never loads again.
+					// The flag is reset only when a matching callback exists; the next Load resets it
+					// in any case.
 					_isStartLoad = false;
 					_onComplete(www.text);
 				}

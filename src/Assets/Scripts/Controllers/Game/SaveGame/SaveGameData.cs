@@ -252,13 +252,14 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
         }
 
         /// <summary>
-        /// Each case bumps currentVersion before it recurses, so the recursion ends. A version
-        /// outside v1 to v4 (for example def) matches no case and would recurse without end.
+        /// Each case bumps currentVersion before it recurses, so the recursion ends. A save with no
+        /// version (def) is upgraded as a v1 save.
         /// </summary>
         private void UpdateSaveGameData()
         {
             switch (this.currentVersion)
             {
+                case SaveVersionList.def:
                 case SaveVersionList.v1:
                     this.UpdateToVersion2();
                     break;

@@ -197,7 +197,7 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
 		private static int R_ACH_PLAY_100_TIMES = 100;
 		private static int R_ACH_KILL_1K_PEOPLE = 1000;
 		private static int R_ACH_USE_TRAPS_50_TIMES = 50;
-		private static int R_ACH_HIDE_BODY_30_TIMES = 50;
+		private static int R_ACH_HIDE_BODY_30_TIMES = 30;
 		private static int R_ACH_PASS_LEVEL_WITHOUT_TRAPS = 3;
 		private static int R_ACH_KILL_10_PEOPLE = 10;
 		private static int R_ACH_KILL_15_PEOPLE = 15;
@@ -216,9 +216,9 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
 		private static int R_ACH_LOSE_LEVEL_1_ALIVE = 1;
 		/// <summary>
 		/// Every unlock adds one to the all-achievements counter through OnGameStateChange, so this
-		/// needs 26 unlocks in all.
+		/// needs the 25 other unlocks.
 		/// </summary>
-		private static int R_ACH_COMPLETE_ALL_ACHIEVEMENTS = 26;
+		private static int R_ACH_COMPLETE_ALL_ACHIEVEMENTS = 25;
 		private static int R_ACH_GET_ASS_KICKING_FOR_DANCE = 1;
 		private static int R_ACH_KILL_30_STUNNED = 50;
 		private static int R_ACH_KILL_50_WITH_HORSE = 50;

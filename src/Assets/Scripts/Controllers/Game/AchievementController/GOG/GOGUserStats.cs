@@ -104,7 +104,7 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_PLAY_100_TIMES, "Clubber", "Play Party Hard 100 times",100),
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_KILL_1K_PEOPLE, "Butcher", "Kill 1000 people",1000),
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_USE_TRAPS_50_TIMES, "Wait, It Will Be Fun", "Use traps 50 times",50),
-            new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_HIDE_30_BODIES, "Garbage Collector", "Hide body 30 times",50),
+            new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_HIDE_30_BODIES, "Garbage Collector", "Hide body 30 times",30),
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_PASS_LEVEL_WITHOUT_TRAPS, "Blind", "Pass level without traps 3 times",3),
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_KILL_5_PEOPLE_IN_ROW, "Murderer", "Kill 10 people in a row",1),
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_KILL_10_PEOPLE_IN_ROW, "Slayer", "Kill 15 people in a row",1),
@@ -115,7 +115,7 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_KILL_VEGAS_THIEVES, "Retribution", "Kill all robers in Casino level",1),
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_COMPLETE_GAME, "Mmmaniac!", "Complete the game",1),
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_LOSE_LEVEL_1_ALIVE, "Loser", "Lose level with 1 alive person",1),   
-            new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_COMPLETE_ALL_ACHIEVEMENTS, "Lol, Really?", "Complete all achievements",26),            
+            new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_COMPLETE_ALL_ACHIEVEMENTS, "Lol, Really?", "Complete all achievements",25),            
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_GET_ASS_KICKING_FOR_DANCE, "I'm sexy and i know it!", "Get your ass kicked for dance",1),
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_KILL_30_STUNNED, "Sweet dreams", "Kill 50 stunned persons",50),
             new GOGStatsAndAchievements.GOGAchievement_t(GOGStatsAndAchievements.AchievementGOG.ACH_KILL_50_WITH_HORSE, "Jokey", "Kill 50 persons with horse",50),
@@ -275,10 +275,16 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Binder = new AchievementSaveBinder();
                 FileStream file = File.Open(Application.persistentDataPath + "/stnemeveihca.gd", FileMode.Open);
-                // The loaded object replaces ach_file wholesale. The static g_achievements field
-                // keeps its initial empty dictionary on this path.
-                ach_file = (GOGAchievement_File)bf.Deserialize(file);
-                file.Close();
+                try
+                {
+                    // The loaded object replaces ach_file wholesale. The static g_achievements field
+                    // keeps its initial empty dictionary on this path.
+                    ach_file = (GOGAchievement_File)bf.Deserialize(file);
+                }
+                finally
+                {
+                    file.Close();
+                }
                 return true;
             }
             return false;
