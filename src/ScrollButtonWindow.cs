@@ -147,7 +147,7 @@ public class ScrollButtonWindow : WindowBase
         Holoville.HOTween.HOTween.To(
             Clip.transform,
             0.3f,
-            new Holoville.HOTween.TweenParms().Prop("localPosition", new Vector3(-163, Clip.transform.position.y, -3)).
+            new Holoville.HOTween.TweenParms().Prop("localPosition", new Vector3(-163, Clip.transform.localPosition.y, -3)).
             Ease(Holoville.HOTween.EaseType.EaseInOutSine));
         // The show button is visible only while the panel is slid out.
         _showPanel.GetButtonComp().gameObject.SetActive(true);
@@ -160,7 +160,7 @@ public class ScrollButtonWindow : WindowBase
         Holoville.HOTween.HOTween.To(
             Clip.transform,
             0.3f,
-            new Holoville.HOTween.TweenParms().Prop("localPosition", new Vector3(0, Clip.transform.position.y, -3)).
+            new Holoville.HOTween.TweenParms().Prop("localPosition", new Vector3(0, Clip.transform.localPosition.y, -3)).
             Ease(Holoville.HOTween.EaseType.EaseInSine));
         _showPanel.GetButtonComp().gameObject.SetActive(false);
     }

@@ -93,7 +93,8 @@ public class HudComboTests : IDisposable
 	}
 
 	/// <summary>
-	/// A mass-kill combo has its own window (2000 fixed frames) and 50 points a kill.
+	/// A mass-kill combo has its own window (2000 fixed frames) and 50 points a kill, also for the
+	/// streak after a completed one (issue 27).
 	/// </summary>
 	[Fact]
 	public void AMassKillComboKeepsItsLongerWindowAndPoints()
@@ -107,6 +108,11 @@ public class HudComboTests : IDisposable
 		ComboController.Instance.CompleteComboPrematurely(ComboBase.ComboTypeE.MultipleKill);
 		Assert.Equal(score + 100, GameController.Instance.GetScore());
 		Assert.Contains("+100 X2 mass kill", PointsShown());
+
+		ComboController.Instance.UpdateCombo(ComboBase.ComboTypeE.MultipleKill);
+		ComboController.Instance.UpdateCombo(ComboBase.ComboTypeE.MultipleKill);
+		Level.Steps(150);
+		Assert.Equal(score + 100, GameController.Instance.GetScore());
 	}
 
 	/// <summary>

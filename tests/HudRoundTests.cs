@@ -91,11 +91,11 @@ public class HudRoundTests : IDisposable
 	}
 
 	/// <summary>
-	/// The issue's job: a key held from the player's death on does not skip the overlay; the level
-	/// starts again only once the count has completed and the continue text shows.
+	/// Issue 27: a key held from the player's death on does not skip the overlay, also once
+	/// the count has completed and the continue text shows; a new press starts the level again.
 	/// </summary>
 	[Fact]
-	public void AKeyHeldThroughADeathRestartsOnlyOnceTheCountHasCompleted()
+	public void AKeyHeldThroughADeathDoesNotRestart_ANewPressDoes()
 	{
 		Level.Start();
 		var game = GameController.Instance;
@@ -105,7 +105,29 @@ public class HudRoundTests : IDisposable
 		Assert.Same(game, GameController.Instance);
 		Assert.False(Overlay("ContinueText").gameObject.activeSelf);
 		Level.Steps(10);
+		Assert.True(Overlay("ContinueText").gameObject.activeSelf);
+		Assert.Same(game, GameController.Instance);
+		Input.SetKey(KeyCode.Space, false);
+		Level.Steps(1);
+		Assert.Same(game, GameController.Instance);
+		Level.Press(KeyCode.Space, 1);
 		Assert.NotSame(game, GameController.Instance);
+	}
+
+	/// <summary>
+	/// Issue 27: the overlay ended during the bust intro stops shaking the GUI camera.
+	/// </summary>
+	[Fact]
+	public void TheBustOverlayEndedDuringItsShakeStopsShakingTheCamera()
+	{
+		Level.Start();
+		GameController.Instance.ShowMessage(GameController.ShowMessageE.Busted);
+		Level.Steps(40);
+		GameObject.Find("GuiContainer").GetComponentsInChildren<WordsGuiManager>(true).Single().Destruct();
+		var camera = GameObject.Find("tk2dGuiCamera").transform;
+		var position = camera.position;
+		Level.Steps(5);
+		Assert.Equal(position, camera.position);
 	}
 
 	/// <summary>

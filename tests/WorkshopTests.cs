@@ -254,6 +254,6 @@ public class WorkshopTests : IDisposable
 			Level.Steps(20);
 			Assert.Equal(0f, clip.localPosition.x, 3);
 		}
-		Assert.InRange(clip.localPosition.y, -1f, 1f);
+		Assert.Equal(0f, clip.localPosition.y);
 	}
 }

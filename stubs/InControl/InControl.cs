@@ -45,15 +45,15 @@ namespace InControl
 		public bool IsAttached;
 
 		/// <summary>
-		/// Any of the device's buttons is held.
+		/// Any of the device's buttons went down in this frame.
 		/// </summary>
-		public bool AnyButton
+		public bool AnyButtonWasPressed
 		{
 			get
 			{
-				return Action1.IsPressed || Action2.IsPressed || Action3.IsPressed || Action4.IsPressed ||
-					LeftTrigger.IsPressed || RightTrigger.IsPressed || RightBumper.IsPressed ||
-					DPadUp.IsPressed || DPadDown.IsPressed || DPadLeft.IsPressed || DPadRight.IsPressed;
+				return Action1.WasPressed || Action2.WasPressed || Action3.WasPressed || Action4.WasPressed ||
+					LeftTrigger.WasPressed || RightTrigger.WasPressed || RightBumper.WasPressed ||
+					DPadUp.WasPressed || DPadDown.WasPressed || DPadLeft.WasPressed || DPadRight.WasPressed;
 			}
 		}
 	}

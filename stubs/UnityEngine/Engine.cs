@@ -257,9 +257,9 @@ namespace UnityEngine
 			Up.Clear();
 		}
 
-		public static bool anyKey
+		public static bool anyKeyDown
 		{
-			get { return Held.Count > 0; }
+			get { return Down.Count > 0; }
 		}
 
 		public static bool GetKey(KeyCode key)

@@ -59,12 +59,12 @@ namespace Assets.Scripts.Controllers.Game
             sequence.Insert(0, HOTween.To(_blueB, _duration, new TweenParms().Prop("color", minB)));
             sequence.Insert(0, HOTween.To(_redT, _duration, new TweenParms().Prop("color", maxR)));
             sequence.Insert(0, HOTween.To(_redB, _duration, new TweenParms().Prop("color", maxR)));
-            // With a 1s duration and 0.5s delay, the return tweens start halfway through the first
-            // ones and the loop lasts 1.5s.
-            sequence.Insert(_delay, HOTween.To(_blueT, _duration, new TweenParms().Prop("color", maxB)));
-            sequence.Insert(_delay, HOTween.To(_blueB, _duration, new TweenParms().Prop("color", maxB)));
-            sequence.Insert(_delay, HOTween.To(_redT, _duration, new TweenParms().Prop("color", minR)));
-            sequence.Insert(_delay, HOTween.To(_redB, _duration, new TweenParms().Prop("color", minR)));
+            // With a 1s duration and 0.5s delay, the return tweens start 0.5s after the first ones
+            // end and the loop lasts 2.5s.
+            sequence.Insert(_duration + _delay, HOTween.To(_blueT, _duration, new TweenParms().Prop("color", maxB)));
+            sequence.Insert(_duration + _delay, HOTween.To(_blueB, _duration, new TweenParms().Prop("color", maxB)));
+            sequence.Insert(_duration + _delay, HOTween.To(_redT, _duration, new TweenParms().Prop("color", minR)));
+            sequence.Insert(_duration + _delay, HOTween.To(_redB, _duration, new TweenParms().Prop("color", minR)));
             sequence.Play();
         }
         /// <summary>

@@ -151,9 +151,11 @@ namespace Assets.Scripts.Controllers.Game {
         /// <param name="count"> Значение.</param>
         public static void SetNpcCount(int count, int all = 0) {
             // Only one- and two-digit counts update the sprites; from 100 on the sprites keep
-            // their last value while the kills text still updates.
+            // their last value while the kills text still updates. A layout without a "count"
+            // child has no sprites, only the texts.
             if (count >= 0) {
                 string countStr = count.ToString();
+                if (countDigits != null)
                 switch (countStr.Length) {
                     case 1:
                         // A single digit goes to the right slot (index 1), leaving index 0 as it
@@ -173,10 +175,9 @@ namespace Assets.Scripts.Controllers.Game {
                 var s = all.ToString();
                 // The total's digits go to slots 3 and 4: with all = 25, slot 3 gets '2' and slot 4
                 // gets '5'; a one-digit total fills slot 4 only.
+                if (countDigits != null)
                 switch (all.ToString().Length) {
                     case 1:
-                        // Needs countDigits set by InitCounter; without a "count" child this line
-                        // throws.
                         countDigits[4].SetSprite(s[0]);
                         break;
                     case 2:

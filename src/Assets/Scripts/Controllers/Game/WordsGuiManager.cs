@@ -394,6 +394,8 @@ namespace Assets.Scripts.Controllers.Game {
             if(_policeLights != null) {
                 _policeLights.Stop();
             }
+            FrameCreator.RemoveNormal(BustedCameraShake);
+            FrameCreator.RemoveNormal(AnimateKilled);
             _isPlaying = false;
             // Clearing allows InitStatuses to Add the same keys again on the next play.
             _statusDict.Clear();
@@ -402,9 +404,9 @@ namespace Assets.Scripts.Controllers.Game {
         }
 
         private void Update() {
-            // Any keyboard key or gamepad button qualifies. The callback is cleared after one
-            // call, so it fires only once per assignment.
-            if(Input.anyKey || InputManager.ActiveDevice.AnyButton) {
+            // Any keyboard key or gamepad button going down qualifies; one held from before does
+            // not. The callback is cleared after one call, so it fires only once per assignment.
+            if(Input.anyKeyDown || InputManager.ActiveDevice.AnyButtonWasPressed) {
                 if(OnCompleteAndPressButton != null) {
                     OnCompleteAndPressButton();
                     OnCompleteAndPressButton = null;

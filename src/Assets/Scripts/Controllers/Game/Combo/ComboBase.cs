@@ -67,14 +67,16 @@ namespace Assets.Scripts.Controllers.Game.Combo
         }
 
         /// <summary>
-        /// A streak of one kill scores nothing and is not reset, so the next kill makes it two.
+        /// A streak of one kill scores nothing; either way the next kill starts a new streak.
         /// Example: 4 kills at 12 points each award 48, labelled "X4".
         /// </summary>
         private void OnComplete()
         {
-            if (killCount <= 1) return;
-            int points = _points*killCount;
-            GameController.Instance.AddComboScore(points,"X" + killCount + " " + message[_comboType]);
+            if (killCount > 1)
+            {
+                int points = _points*killCount;
+                GameController.Instance.AddComboScore(points,"X" + killCount + " " + message[_comboType]);
+            }
             // The timer itself is not removed here; it is created with nullAfterComplete set.
             _timerDuration = _timerDurationConst;
             shownComboPlate.Clear();

@@ -13,7 +13,7 @@ namespace Assets.Scripts.Controllers.Game.Combo
         {
             // The base Init runs first, and these values then override its defaults.
             base.Init(type, subtype);
-            _timerDuration = TIMER_DURATION;
+            _timerDuration = _timerDurationConst = TIMER_DURATION;
             _timerMod = TIMER_DURATION_MOD;
             _points = POINTS;
         }
