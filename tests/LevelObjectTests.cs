@@ -118,8 +118,11 @@ public class LevelObjectTests : IDisposable
 		var player = NpcController.GetPlayer(1);
 		var door = UObjectsController.CreateUObj(player.GetPostion() + new Vector3(-20, 20, 0), null, "Door",
 			UObjectBase.ObjectAiTypeE.DoorsNormal, ItemTemplate.ItemTidE.Key1, ItemTemplate.ItemTidE.no, null, true, 0f, null, "KeyDoor");
+		// The key's sign shows only while the player is at the door without the key.
+		Assert.False(Shown(door, "ItemTemplate(Clone)"));
 		Level.Steps(15);
 		Assert.True(door.IsPlayerInRange);
+		Assert.True(Shown(door, "ItemTemplate(Clone)"));
 
 		Level.Press(KeyCode.E);
 		Assert.True(Shown(door, "Normal") && !Shown(door, "Active"));
@@ -127,5 +130,26 @@ public class LevelObjectTests : IDisposable
 		player.GetInventory().AddItem(ItemTemplate.ItemTidE.Key1);
 		Level.Press(KeyCode.E);
 		Assert.True(Shown(door, "Active") && !Shown(door, "Normal"));
+		Assert.False(Shown(door, "ItemTemplate(Clone)"));
+	}
+
+	/// <summary>
+	/// A plain animated object (it has no use sign) is highlighted while the player is in reach and
+	/// loses the highlight when the player goes.
+	/// </summary>
+	[Fact]
+	public void APlainAnimatedObjectLosesItsHighlightWhenThePlayerGoes()
+	{
+		Level.Start();
+		var player = NpcController.GetPlayer(1);
+		var start = player.GetPostion();
+		var uObj = UObjectsController.CreateUObj(start + new Vector3(-20, 20, 0), null, "TrashBin",
+			UObjectBase.ObjectAiTypeE.AnimatedObject, ItemTemplate.ItemTidE.no, ItemTemplate.ItemTidE.no, null, true, 0f, null, "Plant");
+		Level.Steps(15);
+		Assert.True(Shown(uObj, "HighLight"));
+
+		player.SetPostion(start + new Vector3(300, 0, 0));
+		Level.Steps(15);
+		Assert.False(Shown(uObj, "HighLight"));
 	}
 }

@@ -151,6 +151,31 @@ public class LevelPlayerTests : IDisposable
 	}
 
 	/// <summary>
+	/// A Hellsing player picks up only a body at hand (a farther one is left for the hellhound), and
+	/// lays the carried body down although another body lies in the level.
+	/// </summary>
+	[Fact]
+	public void AHellsingPicksUpOnlyABodyAtHandAndLaysItDownBesideOtherBodies()
+	{
+		StartLevel();
+		_player.StatusData.PlayerType = NpcStatusData.PlayerTypeE.Hellsing;
+		_player.SetPostion(new Vector3(200, -100, 0));
+		_guest.SetPostion(new Vector3(215, -100, 0));
+		NpcController.KillNpc(_guest);
+		Level.Press(KeyCode.F, 25);
+		Assert.Null(_player.StatusData.CarriedBody);
+
+		_guest.SetPostion(new Vector3(205, -100, 0));
+		Level.Press(KeyCode.F, 25);
+		Assert.Same(_guest, _player.StatusData.CarriedBody);
+
+		NpcController.KillNpc(NpcController.GetNpcList().First(e => e != _player && e != _guest && e.StatusData.NpcAiType == NpcAiController.NpcAiTypeE.Normal));
+		Level.Press(KeyCode.F, 10);
+		Assert.Null(_player.StatusData.CarriedBody);
+		Assert.Null(_guest.StatusData.CarryingNpc);
+	}
+
+	/// <summary>
 	/// A second pair of sneakers adds its charges; a used item reloads, so the next press uses the
 	/// next item (spare clothes: the player is no longer reported), whose only charge takes it out.
 	/// </summary>

@@ -106,7 +106,7 @@ namespace Assets.Scripts.Char {
             var bodies = NpcController.GetBodytoPickList();
             // The player's own NPC is removed from the list so it cannot pick itself up.
             bodies.RemoveAll(e => e.GetinstId() == this.Npc.GetinstId());
-            if (bodies.Count <= 0) {
+            if (bodies.Count <= 0 || !NpcStatusDataController.CompareToStatus(Npc, NpcStatusDataController.StatusE.PlayerCanPickBody)) {
                 int result = UseKillAndHideBodyInRange(Npc);
                 if (result == 0) {
                     LieDownBodyAndRestoreSpeed();
@@ -257,7 +257,7 @@ namespace Assets.Scripts.Char {
 
 			if (NpcControllData.PickBody && !Npc.StatusData.PlayerIsHidden) {
 				if (Npc.StatusData.PlayerType == NpcStatusData.PlayerTypeE.Hellsing) {
-					PickBodyInRange();
+					PickBodyInRangeHellsing();
 				}else {
 					PickBodyInRange();
 				}
@@ -292,7 +292,6 @@ namespace Assets.Scripts.Char {
 				List<NpcBase> victims = NpcController.GetNearbyNpcList(this.Npc, 80, NpcStatusDataController.StatusE.CanBeKilled);
 				victims.ForEach(e => {
 					if (Vector3.Distance(Npc.GetNpcCompsData().Clip.transform.position, e.GetNpcCompsData().Clip.transform.position) < 80) {
-                        RemoveShotGunTarget();
 						minDistance = Vector3.Distance(Npc.GetNpcCompsData().Clip.transform.position, e.GetNpcCompsData().Clip.transform.position);
 						victim = e;
 						e.StatusData.IsShotgunTarget = true;
@@ -733,7 +732,9 @@ namespace Assets.Scripts.Char {
 		/// </summary>
 		public override void Destruct() {
 			FrameCreator.RemoveNormal(UpdateControll);
-			FrameCreator.RemoveNormal(_charController.UpdateCode);
+			if (_charController != null) {
+				FrameCreator.RemoveNormal(_charController.UpdateCode);
+			}
 			base.Destruct();
 			_pers = null;
 		}

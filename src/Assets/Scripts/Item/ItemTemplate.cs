@@ -57,6 +57,8 @@ namespace Assets.Scripts.Item
 		/// </summary>
 		protected string statusBarText = Lang.Transl("use").ToUpper();
 		protected string statusBarTextAlt = Lang.Transl("activate").ToUpper();
+		protected string statusBarTextKey = "use";
+		protected string statusBarTextAltKey = "activate";
 		protected TimerCustom _reloadTimer;
 		public Color32 reloadBarColor = Color.green;
 
@@ -181,6 +183,8 @@ namespace Assets.Scripts.Item
 			this.aiType = item.GetAiType();
 			this.statusBarText = item.GetStatusBarText();
 			this.statusBarTextAlt = item.GetStatusBarTextAlt();
+			this.statusBarTextKey = item.statusBarTextKey;
+			this.statusBarTextAltKey = item.statusBarTextAltKey;
 			this.needVictimNearby = item.GetNeedVictimNearby();
 			this.applyEffectOnCreate = item.applyEffectOnCreate;
 			this.reloadBarColor = item.reloadBarColor;
@@ -318,18 +322,18 @@ namespace Assets.Scripts.Item
 
 		public void SetStatusBarText(string statusBarText, string statusBarTextAlt = "")
 		{
-			// Callers in the catalogue pass text that is already translated, and it is translated
-			// again here.
+			// Callers pass the keys, which are kept for a later language change.
+			this.statusBarTextKey = statusBarText;
+			this.statusBarTextAltKey = statusBarTextAlt;
 			this.statusBarText = Lang.Transl(statusBarText).ToUpper();
 			this.statusBarTextAlt = Lang.Transl(statusBarTextAlt).ToUpper();
 		}
 
 		public void UpdateLangStatusBarText()
 		{
-			// Translates the stored text again; the stored text is already uppercase, so the
-			// lookup is on that uppercase form.
-			this.statusBarText = Lang.Transl(this.statusBarText).ToUpper();
-			this.statusBarTextAlt = Lang.Transl(this.statusBarTextAlt).ToUpper();
+			// Translates the kept keys into the current language.
+			this.statusBarText = Lang.Transl(this.statusBarTextKey).ToUpper();
+			this.statusBarTextAlt = Lang.Transl(this.statusBarTextAltKey).ToUpper();
 		}
 
 		/// <summary>
@@ -358,9 +362,9 @@ namespace Assets.Scripts.Item
 				this.isSpawner = true;
 			}
 
-			// CreateItemEffect never returns null, so every item built by the constructor or by
-			// Create counts as an NPC effect.
-			if (this.npcEffectData != null)
+			// CreateItemEffect never returns null; only an item with an effect counts as an NPC
+			// effect.
+			if (this.npcEffectData != null && this.npcEffectData._effectTid != StatusEffectData.EffectTidE.No)
 			{
 				this.isNpcEffect = true;
 			}

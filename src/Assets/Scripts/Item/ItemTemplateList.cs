@@ -1,6 +1,5 @@
 using Assets.Scripts.Controllers.Game;
 using Assets.Scripts.Controllers.Npc;
-using Assets.Scripts.Core.Localization;
 using Assets.Scripts.SceneObjects;
 using Assets.Scripts.Weapons;
 using UnityEngine;
@@ -53,7 +52,7 @@ namespace Assets.Scripts.Item
 			// Set the reload before the limit: SetUsageLimit runs checkState, and checkState only
 			// turns flags on.
 			item.SetUsageLimit(10, false);
-			item.SetStatusBarText(Lang.Transl("speed up"), "");
+			item.SetStatusBarText("speed up", "");
 			this.itemList.Add(item);
 
 			item = new ItemTemplate(
@@ -61,7 +60,7 @@ namespace Assets.Scripts.Item
 					ItemTemplate.ItemFaceE.Baton);
 			item.SetWeaponItem(Weapon.WeaponTypeE.StunBaton);
 			item.SetReload(3000);
-			item.SetStatusBarText(Lang.Transl("baton strike"), "");
+			item.SetStatusBarText("baton strike", "");
 			this.itemList.Add(item);
 
 			item = new ItemTemplate(
@@ -72,7 +71,7 @@ namespace Assets.Scripts.Item
 			// A limit of 1 with infinity true means unlimited strikes, held back only by the 1000
 			// ms reload.
 			item.SetUsageLimit(1, true);
-			item.SetStatusBarText(Lang.Transl("sword strike"), "");
+			item.SetStatusBarText("sword strike", "");
 			this.itemList.Add(item);
 
 			item = new ItemTemplate(
@@ -84,7 +83,7 @@ namespace Assets.Scripts.Item
 					UObjectBase.ObjectAiTypeE.Summoner,
 					10000
 			);
-			item.SetStatusBarText(Lang.Transl("put down pizza"), "");
+			item.SetStatusBarText("put down pizza", "");
 			item.SetUsageLimit(1, false);
 			this.itemList.Add(item);
 
@@ -98,7 +97,7 @@ namespace Assets.Scripts.Item
 					UObjectBase.ObjectAiTypeE.BombWithRemoteControll,
 					10000
 			);
-			item.SetStatusBarText(Lang.Transl("Set up a bomb"), "");
+			item.SetStatusBarText("Set up a bomb", "");
 			item.SetUsageLimit(1, false);
 			this.itemList.Add(item);
 
@@ -114,7 +113,7 @@ namespace Assets.Scripts.Item
 			);
 			// Overrides the 10000 ms spawner reload set just above, giving a 300 ms reload.
 			item.SetReload(300);
-			item.SetStatusBarText(Lang.Transl("Set up a bomb"), "");
+			item.SetStatusBarText("Set up a bomb", "");
 			item.SetUsageLimit(5, false);
 			this.itemList.Add(item);
 
@@ -133,7 +132,7 @@ namespace Assets.Scripts.Item
 
 			item.SetNeedVictimNearby(true);
 			item.SetUsageLimit(5, false);
-			item.SetStatusBarText(Lang.Transl("poison booze"), "");
+			item.SetStatusBarText("poison booze", "");
 			this.itemList.Add(item);
 
 			item = new ItemTemplate(
@@ -167,7 +166,7 @@ namespace Assets.Scripts.Item
 					UObjectBase.ObjectAiTypeE.SmokeGranade,
 					10000
 			);
-			item.SetStatusBarText(Lang.Transl("throw smoke granade"), "");
+			item.SetStatusBarText("throw smoke granade", "");
 			item.SetUsageLimit(2, false);
 			item.SetReload(3600);
 			this.itemList.Add(item);
@@ -178,7 +177,7 @@ namespace Assets.Scripts.Item
 			item.SetWeaponItem(Weapon.WeaponTypeE.ThrowGrenadeSmokeNinja);
 			item.SetReload(400);
 			item.SetUsageLimit(1, true);
-			item.SetStatusBarText(Lang.Transl("throw smoke granade"), "");
+			item.SetStatusBarText("throw smoke granade", "");
 			this.itemList.Add(item);
 
 			item = new ItemTemplate(
@@ -187,13 +186,13 @@ namespace Assets.Scripts.Item
 			item.SetWeaponItem(Weapon.WeaponTypeE.HollyWaterBottle);
 			item.SetReload(800);
 			item.SetUsageLimit(1, true);
-			item.SetStatusBarText(Lang.Transl("apply holy water"), "");
+			item.SetStatusBarText("apply holy water", "");
 			this.itemList.Add(item);
 
 			item = new ItemTemplate(
 					ItemTemplate.ItemTidE.Money,
 					ItemTemplate.ItemFaceE.Money);
-			item.SetStatusBarText(Lang.Transl(""), "");
+			item.SetStatusBarText("", "");
 			// The range end is exclusive for int, so the count is 5 to 9. It is drawn once per
 			// catalogue build and shared by every copy made from it.
 			item.SetUsageLimit(Random.Range(5, 10), false);
@@ -204,7 +203,7 @@ namespace Assets.Scripts.Item
 			item = new ItemTemplate(
 					ItemTemplate.ItemTidE.DogFood,
 					ItemTemplate.ItemFaceE.DogFood);
-			item.SetStatusBarText(Lang.Transl(""), "");
+			item.SetStatusBarText("", "");
 			item.SetUsageLimit(3, false);
 			item.SetIsCommon(true);
 			item.SetReload(1000);
@@ -221,7 +220,7 @@ namespace Assets.Scripts.Item
 					10000
 			);
 
-			item.SetStatusBarText(Lang.Transl("Set up a bomb"), "");
+			item.SetStatusBarText("Set up a bomb", "");
 			item.SetUsageLimit(2, false);
 			item.SetReload(3600);
 			this.itemList.Add(item);
@@ -236,7 +235,7 @@ namespace Assets.Scripts.Item
 					UObjectBase.ObjectAiTypeE.WoodmanSaw,
 					10000
 			);
-			item.SetStatusBarText(Lang.Transl("Enable chainsaw"), "");
+			item.SetStatusBarText("Enable chainsaw", "");
 			item.SetUsageLimit(1, true);
 			item.SetReload(3000);
 			this.itemList.Add(item);
@@ -244,7 +243,7 @@ namespace Assets.Scripts.Item
 			item = new ItemTemplate(
 					ItemTemplate.ItemTidE.Pills,
 					ItemTemplate.ItemFaceE.Pills);
-			item.SetStatusBarText(Lang.Transl(""), "");
+			item.SetStatusBarText("", "");
 			item.SetUsageLimit(Random.Range(5, 10), false);
 			item.SetIsCommon(true);
 			item.SetReload(1000);
@@ -277,25 +276,23 @@ namespace Assets.Scripts.Item
 					UObjectBase.ObjectAiTypeE.StunningBottles,
 					10000
 			);
-			item.SetStatusBarText(Lang.Transl("throw bottles"), "");
+			item.SetStatusBarText("throw bottles", "");
 			item.SetUsageLimit(1, false);
 			item.SetReload(100);
 			this.itemList.Add(item);
 
-			// This entry reuses the Baton tid, so GetItemByTid always returns the earlier Baton
-			// entry and never this one.
 			item = new ItemTemplate(
-					ItemTemplate.ItemTidE.Baton,
+					ItemTemplate.ItemTidE.PoliceStunBaton,
 					ItemTemplate.ItemFaceE.PoliceStunBaton);
 			item.SetWeaponItem(Weapon.WeaponTypeE.StunBaton);
 			item.SetReload(1000);
-			item.SetStatusBarText(Lang.Transl("baton strike"), "");
+			item.SetStatusBarText("baton strike", "");
 			this.itemList.Add(item);
 
 			item = new ItemTemplate(
 					ItemTemplate.ItemTidE.Bullet,
 					ItemTemplate.ItemFaceE.Bullet);
-			item.SetStatusBarText(Lang.Transl(""), "");
+			item.SetStatusBarText("", "");
 			item.SetUsageLimit(1, false);
 			item.SetIsCommon(true);
 			// A reload of 0 leaves isReloading false, so Use unlocks the item at once.

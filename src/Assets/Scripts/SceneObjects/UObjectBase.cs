@@ -487,6 +487,9 @@ namespace Assets.Scripts.SceneObjects
 			requiredItemServiceProvider.UpdateTemplate(findItem);
 			requiredItemServiceProvider.UpdateReload(findItem);
 			requiredItemServiceProvider.SetRequiredItemImage();
+			requiredItemGO = requiredItemServiceGo;
+			requiredItemHighLight = GameObjectManager.GOManager.GetChildByName(requiredItemServiceGo, "Required");
+			requiredItemGO.SetActive(false);
 		}
 
 		/// <summary>
@@ -958,7 +961,10 @@ namespace Assets.Scripts.SceneObjects
 
 		private void HideUseButtonSign()
 		{
-			_uObjSign.SetActive(false);
+			if (_uObjSign != null)
+			{
+				_uObjSign.SetActive(false);
+			}
 		}
 
 		public void SetSpawnedItem(Item.ItemTemplate.ItemTidE tid, ItemTemplate itemData)

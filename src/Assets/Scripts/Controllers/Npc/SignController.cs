@@ -428,7 +428,7 @@ namespace Assets.Scripts.Controllers.Npc
     			this._signsList.Add(SignBase.GetSignByTid(SignBase.StateAnimationTypeE.Siren));
 
             if (_npc.StatusData.IsHidenInWarFog == false && _npc.StatusData.InAttack && (_npc.StatusData.IsDead == false))
-                this._signsList.Add(SignBase.GetSignByTid(SignBase.StateAnimationTypeE.Terrifying));
+                this._signsList.Add(SignBase.GetSignByTid(SignBase.StateAnimationTypeE.InAttack));
         }
 
         //Update sliced sign (sus line or sprint line)
