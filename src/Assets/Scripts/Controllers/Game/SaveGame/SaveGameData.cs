@@ -4,6 +4,7 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
     using Assets.Scripts.Npc;
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using UnityEngine;
 
     /// <summary>
@@ -276,13 +277,15 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
                     this.UpdateToVersion5();
                     break;
             }
+            // Later steps add some stages again; only the first entry of each stage is kept.
+            this.levelPool = this.levelPool.GroupBy(e => e.LevelNumber).Select(e => e.First()).ToList();
             this.CheckForUpdates();
         }
 
         /// <summary>
         /// Each step saves after bumping the version but before adding its stages. Example: a v1
-        /// save passes through all four steps and receives stages 22 to 25 four times and 26 to 28
-        /// three times. Only the first copy is seen by the lookups.
+        /// save passes through all four steps and is given stages 22 to 25 four times and 26 to 28
+        /// three times; UpdateSaveGameData keeps only the first copy, the one the lookups see.
         /// </summary>
         private void UpdateToVersion2()
         {
