@@ -95,7 +95,7 @@ public class HudRoundTests : IDisposable
 	/// the count has completed and the continue text shows; a new press starts the level again.
 	/// </summary>
 	[Fact]
-	public void AKeyHeldThroughADeathDoesNotRestart_ANewPressDoes()
+	public void AKeyHeldThroughADeathDoesNotRestartButANewPressDoes()
 	{
 		Level.Start();
 		var game = GameController.Instance;
