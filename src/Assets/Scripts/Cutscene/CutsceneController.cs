@@ -342,9 +342,6 @@ namespace Assets.Scripts.Cutscene
                     _cutComponent.StopBeh();
                 }
                 TimerList.Clear();
-                // Restores the sleep setting changed in Init, as CutsceneFinished does on the
-                // normal finish path.
-                Screen.sleepTimeout = SleepTimeout.SystemSetting;
                 CutsceneFinished();
                 Application.LoadLevel("MainMenu");
             });            
