@@ -176,7 +176,7 @@ namespace Assets.Scripts.Controllers.Game {
                 // The total's digits go to slots 3 and 4: with all = 25, slot 3 gets '2' and slot 4
                 // gets '5'; a one-digit total fills slot 4 only.
                 if (countDigits != null)
-                switch (all.ToString().Length) {
+                switch (s.Length) {
                     case 1:
                         countDigits[4].SetSprite(s[0]);
                         break;
