@@ -45,7 +45,7 @@ namespace AlienFXManagedWrapper
 		/// The size argument is the capacity of lightDesc.
 		/// </summary>
 		[DllImport(DLL_NAME, EntryPoint = "LFX_GetLightDescription")]
-		public static extern LFX_Result LFX_GetLightDescription(uint devIndex, uint lightIndex, StringBuilder lightDesc, int devDescSize);
+		public static extern LFX_Result LFX_GetLightDescription(uint devIndex, uint lightIndex, StringBuilder lightDesc, int lightDescSize);
 
 		[DllImport(DLL_NAME, EntryPoint = "LFX_GetLightLocation")]
 		public static extern LFX_Result LFX_GetLightLocation(uint devIndex, uint lightIndex, out LFX_Position lightLoc);

@@ -142,12 +142,12 @@ namespace AlienFXManagedWrapper
 			return result;
 		}
 
-		public LFX_Result LFX_GetLightDescription(uint devIndex, uint lightIndex, StringBuilder lightDesc, int devDescSize)
+		public LFX_Result LFX_GetLightDescription(uint devIndex, uint lightIndex, StringBuilder lightDesc, int lightDescSize)
 		{
 			LFX_Result result;
 			try
 			{
-				result = AlienFXWrapperMap.LFX_GetLightDescription(devIndex, lightIndex, lightDesc, devDescSize);
+				result = AlienFXWrapperMap.LFX_GetLightDescription(devIndex, lightIndex, lightDesc, lightDescSize);
 			}
 			catch (Exception)
 			{
