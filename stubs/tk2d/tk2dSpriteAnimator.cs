@@ -152,10 +152,10 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		var count = Math.Max(1, clip.frames.Length);
 		var loop = clip.wrapMode == tk2dSpriteAnimationClip.WrapMode.Loop;
 		if (!loop) frame = Math.Min(frame, count);
-		var run = _passed;
+		var lastPassed = _passed;
 		ShowFrame(loop ? frame % count : Math.Min(frame, count - 1));
 		// Every frame passed since the last update fires its event, also one skipped over.
-		for (var f = run + 1; f <= frame && f < (loop ? int.MaxValue : count); f++)
+		for (var f = lastPassed + 1; f <= frame && f < (loop ? int.MaxValue : count); f++)
 		{
 			_passed = f;
 			Trigger(clip, f % count);
