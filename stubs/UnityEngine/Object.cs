@@ -90,8 +90,7 @@ namespace UnityEngine
 			if (go != null) return go.Clone(null);
 			var comp = original as Component;
 			if (comp != null) return comp.gameObject.Clone(null).GetComponent(comp.GetType());
-			var copy = (Object)original.MemberwiseClone();
-			return copy;
+			return (Object)original.MemberwiseClone();
 		}
 
 		public static Object[] FindObjectsOfType(Type type)
