@@ -106,9 +106,9 @@ namespace Assets.Scripts.Cutscene
                 Core.GameObjectManager.GOManager.SetParent(gameObject, newFocusPoints, true);
 
                 // Every new layout gets a "Start" focus point carrying a CutsceneZoomPoint.
-                var lLSceneCameraStartFocusPoint = new GameObject { name = "Start" };
-                Core.GameObjectManager.GOManager.SetParent(newFocusPoints, lLSceneCameraStartFocusPoint, true);
-                var bedFcp = lLSceneCameraStartFocusPoint.AddComponent<CutsceneZoomPoint>();
+                var startFocusPoint = new GameObject { name = "Start" };
+                Core.GameObjectManager.GOManager.SetParent(newFocusPoints, startFocusPoint, true);
+                startFocusPoint.AddComponent<CutsceneZoomPoint>();
             }
         }
     }
