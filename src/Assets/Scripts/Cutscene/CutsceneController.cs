@@ -297,11 +297,11 @@ namespace Assets.Scripts.Cutscene
             AddTimer(frames, PauseFinish);
         }
         /// <summary>
-        /// Despite the parameter name, the count is in fixed steps, not seconds.
+        /// The count is in fixed steps, not seconds.
         /// </summary>
-        public static void Pause(int sec, Action act)
+        public static void Pause(int frames, Action act)
         {
-            AddTimer(sec, act);
+            AddTimer(frames, act);
         }
         private static void PauseFinish()
         {
