@@ -503,35 +503,35 @@ namespace Assets.Scripts.Char {
 			_danceTimerCnt++;
 
 			float distToPlayer = float.PositiveInfinity;
-			NpcBase npcnploft = null;
+			NpcBase watcher = null;
 			// After MASSACRE_TIMEOUT consecutive dance frames, the nearest nearby NPC that is
 			// standing or talking is drawn in as a watcher. The counter resets only when such an
 			// NPC is found; otherwise the check repeats every frame.
 			if (_danceTimerCnt >= MASSACRE_TIMEOUT) {
-				List<NpcBase> npclistnploft =
+				List<NpcBase> nearbyNpcs =
 				NpcController.GetNearbyNpcList(Npc, 80,
 					NpcStatusDataController.StatusE.CanBeSummonedByDance);
-				foreach (NpcBase npc in npclistnploft) {
+				foreach (NpcBase npc in nearbyNpcs) {
 					if(npc.GetNpcCompsData().AnimatorComp.CurrentClip != null) {
 						if (npc.GetNpcCompsData().AnimatorComp.CurrentClip.name == NpcBase.AnimationTypeE.Stand.ToString() ||
 						npc.GetNpcCompsData().AnimatorComp.CurrentClip.name ==NpcBase.AnimationTypeE.Talk.ToString()) {
 							float dist = Vector2.Distance(npc.GetReyCastPosition(), Npc.GetReyCastPosition());
 							if (dist < distToPlayer) {
 								distToPlayer = dist;
-								npcnploft = npc;
+								watcher = npc;
 							}
 						}
 					}
 				}
 
-				if (npcnploft != null) {
+				if (watcher != null) {
 					_danceTimerCnt = 0;
-					BehaviourController.LoadAndRunTree(npcnploft.BaseAiComp, BehaviourController.TreeBehE.DanceWatcherBeh);
-					NpcParamsData.IncreaseDanceWatchCnt(npcnploft);
+					BehaviourController.LoadAndRunTree(watcher.BaseAiComp, BehaviourController.TreeBehE.DanceWatcherBeh);
+					NpcParamsData.IncreaseDanceWatchCnt(watcher);
 					// The watcher is marked so it does not react to the dance again, and the tree
 					// gets its updated watch count.
-					npcnploft.StatusData.CanReactToDance = false;
-					npcnploft.BaseAiComp.BehaviourTree.SetVariableValue("SpotCnt", npcnploft.ParamsData.GetDanceWatchCnt());
+					watcher.StatusData.CanReactToDance = false;
+					watcher.BaseAiComp.BehaviourTree.SetVariableValue("SpotCnt", watcher.ParamsData.GetDanceWatchCnt());
 				}
 			}
 		}
@@ -661,13 +661,13 @@ namespace Assets.Scripts.Char {
 					// bottom edge up by 10 and the top edge down by 10.
 					Vector2 min = cameraPos + _mainCamera.ScreenExtents.min + new Vector2 (7, 10);
 					Vector2 max = cameraPos + _mainCamera.ScreenExtents.max + new Vector2 (7, -10);
-					float speedX = _deltaTranslate.x + hor;
-					float speedY = _deltaTranslate.y + vert;
-					if (hor > 0 && (speedX >= max.x) || (hor < 0 && (speedX <= min.x))) {
+					float nextX = _deltaTranslate.x + hor;
+					float nextY = _deltaTranslate.y + vert;
+					if (hor > 0 && (nextX >= max.x) || (hor < 0 && (nextX <= min.x))) {
 						hor = 0;
 					}
 
-					if (vert > 0 && (speedY >= max.y) || (vert < 0 && (speedY <= min.y))) {
+					if (vert > 0 && (nextY >= max.y) || (vert < 0 && (nextY <= min.y))) {
 						vert = 0;
 					}
 				}
