@@ -1113,15 +1113,15 @@ namespace Assets.Scripts.Npc
             _npcCompsData.NpcSpot.gameObject.SetActive(false);
         }
 
-        public void ShowVisionRayToTarget(GameObject targetVector)
+        public void ShowVisionRayToTarget(GameObject targetObj)
         {
-            if (targetVector == null)
+            if (targetObj == null)
             {
                 return;
             }
 
             _rayVisionCnt = 0;
-            _rayVisionTarget = targetVector;
+            _rayVisionTarget = targetObj;
             _showVisionRay = true;
 
             if (_npcCompsData.RayToDeadBody != null)
@@ -1522,8 +1522,8 @@ namespace Assets.Scripts.Npc
         {
             // Genders with no case, such as Creature, keep this one-entry empty array.
             var audio = new[] { String.Empty };
-            var rndInt = UnityEngine.Random.Range(0F, 1F);
-            if (rndInt < 0.2)
+            var rnd = UnityEngine.Random.Range(0F, 1F);
+            if (rnd < 0.2)
             {
                 return audio;
             }
@@ -1531,10 +1531,10 @@ namespace Assets.Scripts.Npc
             switch (StatusData.Gender)
             {
                 case NpcStatusData.GenderE.Male:
-                    audio = rndInt > 0.6 ? AudioController.Instance.S_MAN_SCREAM_11 : AudioController.Instance.S_MAN_SCREAM_15;
+                    audio = rnd > 0.6 ? AudioController.Instance.S_MAN_SCREAM_11 : AudioController.Instance.S_MAN_SCREAM_15;
                     break;
                 case NpcStatusData.GenderE.Female:
-                    audio = rndInt > 0.6 ? AudioController.Instance.S_WOMAN_SCREAM_1 : AudioController.Instance.S_WOMAN_SCREAM_3;
+                    audio = rnd > 0.6 ? AudioController.Instance.S_WOMAN_SCREAM_1 : AudioController.Instance.S_WOMAN_SCREAM_3;
                     break;
             }
 

@@ -126,7 +126,7 @@ namespace Assets.Scripts.Npc
         private NpcBase _carriedBody;
         private bool _underSurveillance;
         private bool _isTarget;
-        private NpcBase _isCarried;
+        private NpcBase _carryingNpc;
         private bool _playerInRange;
         private bool _showPickSign;
         private bool _isHandcuffs;
@@ -685,18 +685,18 @@ namespace Assets.Scripts.Npc
         }
 
         /// <summary>
-        /// Despite the name, this wraps _isCarried. It holds a character reference, and null means
+        /// Wraps _carryingNpc. It holds a character reference, and null means
         /// none. A change is detected by reference, so assigning a different object raises
         /// NeedUpdate.
         /// </summary>
         public NpcBase CarryingNpc
         {
-            get { return _isCarried; }
+            get { return _carryingNpc; }
             set
             {
-                if (_isCarried != value)
+                if (_carryingNpc != value)
                 {
-                    _isCarried = value;
+                    _carryingNpc = value;
                     NeedUpdate = true;
                 }
             }
