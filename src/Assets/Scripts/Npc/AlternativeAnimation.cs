@@ -180,8 +180,7 @@ namespace Assets.Scripts.Npc
                 return;
             }
 
-            tk2dSpriteAnimation tk2DSpriteAnimation = GO.GetComponent<tk2dSpriteAnimation>();
-            animations.Add(type, tk2DSpriteAnimation);
+            animations.Add(type, GO.GetComponent<tk2dSpriteAnimation>());
         }
 
         public bool HasAnimation(AnimationTypeE type)

@@ -93,9 +93,7 @@ namespace Assets.Scripts.Npc
 
         public static ExternalBehavior LoadTree(TreeBehE tree)
         {         
-            ExternalBehavior newBeh = BehaviourFarm.GetNew(tree);
-
-            return newBeh;
+            return BehaviourFarm.GetNew(tree);
         }
 
         public static void StopBehavior(BehaviorTree tree)

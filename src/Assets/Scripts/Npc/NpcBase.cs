@@ -552,8 +552,7 @@ namespace Assets.Scripts.Npc
 
         public void LaunchAnimation(int intAnimation)
         {
-            var animation = (AnimationTypeE)intAnimation;
-            LaunchAnimation(animation);
+            LaunchAnimation((AnimationTypeE)intAnimation);
         }
 
         public void SetCurrSpeed(NpcParamsData.SpeedE speedType, bool notSlow = false)
