@@ -230,7 +230,7 @@ namespace Assets.Scripts.SceneObjects
 		private tk2dSpriteAnimator _uObjTypeSignAnimation;
 		private tk2dSpriteAnimator _uObjSignAnimation;
 		protected tk2dSpriteAnimator animationHighLight;
-		protected tk2dSpriteAnimator awu;
+		protected tk2dSpriteAnimator animationNormal;
 		private tk2dTextMesh _uObjSignText;
 		private bool reqItemHighlighted;
 		private GameObject _signAnchor;
@@ -572,9 +572,9 @@ namespace Assets.Scripts.SceneObjects
 
 			// Starts the highlight animation on the normal animation's current frame, so swapping
 			// sprites does not visibly jump.
-			if (syncAnimHighLight && animationHighLight != null && awu != null && awu.CurrentClip != null)
+			if (syncAnimHighLight && animationHighLight != null && animationNormal != null && animationNormal.CurrentClip != null)
 			{
-				animationHighLight.PlayFromFrame(awu.CurrentFrame);
+				animationHighLight.PlayFromFrame(animationNormal.CurrentFrame);
 			}
 
 			if (animationHighLight != null)
@@ -582,9 +582,9 @@ namespace Assets.Scripts.SceneObjects
 				animationHighLight.Play();
 			}
 
-			if (stopNormalAnim && awu != null)
+			if (stopNormalAnim && animationNormal != null)
 			{
-				awu.StopAndResetFrame();
+				animationNormal.StopAndResetFrame();
 			}
 		}
 
@@ -607,19 +607,19 @@ namespace Assets.Scripts.SceneObjects
 			GameController.Instance.GetStatusBarConroller().HideIteractionSign();
 			// The reverse of the sync in ShowHighlight: the normal animation resumes from the
 			// highlight's frame.
-			if (syncAnimHighLight && animationHighLight != null && awu != null && awu.CurrentClip != null)
+			if (syncAnimHighLight && animationHighLight != null && animationNormal != null && animationNormal.CurrentClip != null)
 			{
-				awu.PlayFromFrame(animationHighLight.CurrentFrame);
+				animationNormal.PlayFromFrame(animationHighLight.CurrentFrame);
 			}
 
-			if (awu != null)
+			if (animationNormal != null)
 			{
-				awu.Play();
+				animationNormal.Play();
 			}
 
-			if (stopNormalAnim && awu != null)
+			if (stopNormalAnim && animationNormal != null)
 			{
-				awu.Play();
+				animationNormal.Play();
 			}
 		}
 
