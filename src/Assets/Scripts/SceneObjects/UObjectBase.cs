@@ -289,10 +289,10 @@ namespace Assets.Scripts.SceneObjects
 				InitAnchor();
 				GameObjectManager.GOManager.SetParent(_signAnchor, _uObjSign.gameObject);
 				GameObjectManager.GOManager.SetZ(_signAnchor, -4.0F);
-				var startGo = GameObjectManager.GOManager.GetChildByName(Clip, "Star");
-				if (startGo != null)
+				var starGo = GameObjectManager.GOManager.GetChildByName(Clip, "Star");
+				if (starGo != null)
 				{
-					Star = startGo.GetComponent<tk2dSpriteAnimator>();
+					Star = starGo.GetComponent<tk2dSpriteAnimator>();
 					// Random delay of 900 to 1800 ticks. Assuming FixedUpdate's default 50 Hz,
 					// that is 18 to 36 s. nullAfterComplete is false, so the timer keeps its
 					// callback after firing.
@@ -479,16 +479,16 @@ namespace Assets.Scripts.SceneObjects
 			requiredItemTid = tid;
 			RequiredItem = true;
 			var findItem = ItemTemplateList.Instance.GetItemByTid(tid);
-			var requiredItemServiceGo = GameObjectManager.GOManager.LoadFromResources("Items/ItemTemplate");
-			GameObjectManager.GOManager.SetParent(_signAnchor, requiredItemServiceGo);
+			var requiredItemClip = GameObjectManager.GOManager.LoadFromResources("Items/ItemTemplate");
+			GameObjectManager.GOManager.SetParent(_signAnchor, requiredItemClip);
 
-			var requiredItemServiceProvider = new InventoryItem();
-			requiredItemServiceProvider.Init(requiredItemServiceGo);
-			requiredItemServiceProvider.UpdateTemplate(findItem);
-			requiredItemServiceProvider.UpdateReload(findItem);
-			requiredItemServiceProvider.SetRequiredItemImage();
-			requiredItemGO = requiredItemServiceGo;
-			requiredItemHighLight = GameObjectManager.GOManager.GetChildByName(requiredItemServiceGo, "Required");
+			var requiredItemSlot = new InventoryItem();
+			requiredItemSlot.Init(requiredItemClip);
+			requiredItemSlot.UpdateTemplate(findItem);
+			requiredItemSlot.UpdateReload(findItem);
+			requiredItemSlot.SetRequiredItemImage();
+			requiredItemGO = requiredItemClip;
+			requiredItemHighLight = GameObjectManager.GOManager.GetChildByName(requiredItemClip, "Required");
 			requiredItemGO.SetActive(false);
 		}
 
@@ -870,9 +870,9 @@ namespace Assets.Scripts.SceneObjects
 
 		public static void AddSuspiciousUseUObject(int value)
 		{
-			foreach (var npcController in NpcController.GetSuspListNearPlayer())
+			foreach (var npc in NpcController.GetSuspListNearPlayer())
 			{
-				NpcController.ChangeSuspicionVal(npcController, value);
+				NpcController.ChangeSuspicionVal(npc, value);
 			}
 		}
 
@@ -1052,29 +1052,29 @@ namespace Assets.Scripts.SceneObjects
 		/// </summary>
 		public Vector3 GetRaycastPosition()
 		{
-			var physCastParent = Clip.transform.position;
+			var raycastPosition = Clip.transform.position;
 			if (BoxcolliderComp != null)
 			{
-				physCastParent += BoxcolliderComp.center*2.0F;
+				raycastPosition += BoxcolliderComp.center*2.0F;
 			}
 
 			if (_instAnchor != null)
 			{
-				physCastParent = _instAnchor.transform.position;
+				raycastPosition = _instAnchor.transform.position;
 			}
 
-			return physCastParent;
+			return raycastPosition;
 		}
 
 		public Vector2 GetInstPositionModificator()
 		{
-			var nullVec = Vector2.zero;
-			var anchorVec = GameObjectManager.GOManager.GetChildByName(Clip, "InstAnchor");
-			if (anchorVec != null)
+			var position = Vector2.zero;
+			var anchor = GameObjectManager.GOManager.GetChildByName(Clip, "InstAnchor");
+			if (anchor != null)
 			{
-				nullVec = anchorVec.transform.position;
+				position = anchor.transform.position;
 			}
-			return nullVec;
+			return position;
 		}
 
 		public bool IsControlledRemotely()
