@@ -445,8 +445,8 @@ namespace Assets.Scripts.SceneObjects
 				}
 			}
 
-			// Presumably stops the workshop input from acting on the same frame as the flip. The
-			// shown code only bears out that it is called last.
+			// The editor leaves this frame's input alone, so the input that asked for the flip does
+			// nothing more.
 			WorkshopInputController.SkipUpdateFrame();
 		}
 
