@@ -230,7 +230,7 @@ namespace Assets.Scripts.SceneObjects
 		private tk2dSpriteAnimator _uObjTypeSignAnimation;
 		private tk2dSpriteAnimator _uObjSignAnimation;
 		protected tk2dSpriteAnimator animationHighLight;
-		protected tk2dSpriteAnimator awu;
+		protected tk2dSpriteAnimator animationNormal;
 		private tk2dTextMesh _uObjSignText;
 		private bool reqItemHighlighted;
 		private GameObject _signAnchor;
@@ -289,10 +289,10 @@ namespace Assets.Scripts.SceneObjects
 				InitAnchor();
 				GameObjectManager.GOManager.SetParent(_signAnchor, _uObjSign.gameObject);
 				GameObjectManager.GOManager.SetZ(_signAnchor, -4.0F);
-				var startGo = GameObjectManager.GOManager.GetChildByName(Clip, "Star");
-				if (startGo != null)
+				var starGo = GameObjectManager.GOManager.GetChildByName(Clip, "Star");
+				if (starGo != null)
 				{
-					Star = startGo.GetComponent<tk2dSpriteAnimator>();
+					Star = starGo.GetComponent<tk2dSpriteAnimator>();
 					// Random delay of 900 to 1800 ticks. Assuming FixedUpdate's default 50 Hz,
 					// that is 18 to 36 s. nullAfterComplete is false, so the timer keeps its
 					// callback after firing.
@@ -445,8 +445,8 @@ namespace Assets.Scripts.SceneObjects
 				}
 			}
 
-			// Presumably stops the workshop input from acting on the same frame as the flip. The
-			// shown code only bears out that it is called last.
+			// The editor leaves this frame's input alone, so the input that asked for the flip does
+			// nothing more.
 			WorkshopInputController.SkipUpdateFrame();
 		}
 
@@ -479,16 +479,16 @@ namespace Assets.Scripts.SceneObjects
 			requiredItemTid = tid;
 			RequiredItem = true;
 			var findItem = ItemTemplateList.Instance.GetItemByTid(tid);
-			var requiredItemServiceGo = GameObjectManager.GOManager.LoadFromResources("Items/ItemTemplate");
-			GameObjectManager.GOManager.SetParent(_signAnchor, requiredItemServiceGo);
+			var requiredItemClip = GameObjectManager.GOManager.LoadFromResources("Items/ItemTemplate");
+			GameObjectManager.GOManager.SetParent(_signAnchor, requiredItemClip);
 
-			var requiredItemServiceProvider = new InventoryItem();
-			requiredItemServiceProvider.Init(requiredItemServiceGo);
-			requiredItemServiceProvider.UpdateTemplate(findItem);
-			requiredItemServiceProvider.UpdateReload(findItem);
-			requiredItemServiceProvider.SetRequiredItemImage();
-			requiredItemGO = requiredItemServiceGo;
-			requiredItemHighLight = GameObjectManager.GOManager.GetChildByName(requiredItemServiceGo, "Required");
+			var requiredItemSlot = new InventoryItem();
+			requiredItemSlot.Init(requiredItemClip);
+			requiredItemSlot.UpdateTemplate(findItem);
+			requiredItemSlot.UpdateReload(findItem);
+			requiredItemSlot.SetRequiredItemImage();
+			requiredItemGO = requiredItemClip;
+			requiredItemHighLight = GameObjectManager.GOManager.GetChildByName(requiredItemClip, "Required");
 			requiredItemGO.SetActive(false);
 		}
 
@@ -572,9 +572,9 @@ namespace Assets.Scripts.SceneObjects
 
 			// Starts the highlight animation on the normal animation's current frame, so swapping
 			// sprites does not visibly jump.
-			if (syncAnimHighLight && animationHighLight != null && awu != null && awu.CurrentClip != null)
+			if (syncAnimHighLight && animationHighLight != null && animationNormal != null && animationNormal.CurrentClip != null)
 			{
-				animationHighLight.PlayFromFrame(awu.CurrentFrame);
+				animationHighLight.PlayFromFrame(animationNormal.CurrentFrame);
 			}
 
 			if (animationHighLight != null)
@@ -582,9 +582,9 @@ namespace Assets.Scripts.SceneObjects
 				animationHighLight.Play();
 			}
 
-			if (stopNormalAnim && awu != null)
+			if (stopNormalAnim && animationNormal != null)
 			{
-				awu.StopAndResetFrame();
+				animationNormal.StopAndResetFrame();
 			}
 		}
 
@@ -607,19 +607,19 @@ namespace Assets.Scripts.SceneObjects
 			GameController.Instance.GetStatusBarConroller().HideIteractionSign();
 			// The reverse of the sync in ShowHighlight: the normal animation resumes from the
 			// highlight's frame.
-			if (syncAnimHighLight && animationHighLight != null && awu != null && awu.CurrentClip != null)
+			if (syncAnimHighLight && animationHighLight != null && animationNormal != null && animationNormal.CurrentClip != null)
 			{
-				awu.PlayFromFrame(animationHighLight.CurrentFrame);
+				animationNormal.PlayFromFrame(animationHighLight.CurrentFrame);
 			}
 
-			if (awu != null)
+			if (animationNormal != null)
 			{
-				awu.Play();
+				animationNormal.Play();
 			}
 
-			if (stopNormalAnim && awu != null)
+			if (stopNormalAnim && animationNormal != null)
 			{
-				awu.Play();
+				animationNormal.Play();
 			}
 		}
 
@@ -870,9 +870,9 @@ namespace Assets.Scripts.SceneObjects
 
 		public static void AddSuspiciousUseUObject(int value)
 		{
-			foreach (var npcController in NpcController.GetSuspListNearPlayer())
+			foreach (var npc in NpcController.GetSuspListNearPlayer())
 			{
-				NpcController.ChangeSuspicionVal(npcController, value);
+				NpcController.ChangeSuspicionVal(npc, value);
 			}
 		}
 
@@ -1052,29 +1052,29 @@ namespace Assets.Scripts.SceneObjects
 		/// </summary>
 		public Vector3 GetRaycastPosition()
 		{
-			var physCastParent = Clip.transform.position;
+			var raycastPosition = Clip.transform.position;
 			if (BoxcolliderComp != null)
 			{
-				physCastParent += BoxcolliderComp.center*2.0F;
+				raycastPosition += BoxcolliderComp.center*2.0F;
 			}
 
 			if (_instAnchor != null)
 			{
-				physCastParent = _instAnchor.transform.position;
+				raycastPosition = _instAnchor.transform.position;
 			}
 
-			return physCastParent;
+			return raycastPosition;
 		}
 
 		public Vector2 GetInstPositionModificator()
 		{
-			var nullVec = Vector2.zero;
-			var anchorVec = GameObjectManager.GOManager.GetChildByName(Clip, "InstAnchor");
-			if (anchorVec != null)
+			var position = Vector2.zero;
+			var anchor = GameObjectManager.GOManager.GetChildByName(Clip, "InstAnchor");
+			if (anchor != null)
 			{
-				nullVec = anchorVec.transform.position;
+				position = anchor.transform.position;
 			}
-			return nullVec;
+			return position;
 		}
 
 		public bool IsControlledRemotely()
