@@ -56,7 +56,7 @@ public class BehaviourFarm
         }
 
         // A copy keeps the cached template unchanged between runs.
-        beh = ExternalBehavior.Instantiate(beh) as ExternalBehavior;
+        beh = ExternalBehavior.Instantiate(beh);
 
         if(beh != null)
         {

@@ -85,18 +85,18 @@ public class NpcComps {
 
 		// Each NPC gets its own copy of every farm prefab, so effects on one guest never move
 		// another's.
-		this.BloodSpillEmmiter = GameObject.Instantiate(NpcCompsFarm.Instance.BloodSpillEmmiter) as ZennerelEmitter;
-		this.BloodSmashEmmiter = GameObject.Instantiate(NpcCompsFarm.Instance.BloodSmashEmmiter) as ZennerelEmitter;
-		this.DogFlare = GameObject.Instantiate(NpcCompsFarm.Instance.DogFlareEmmiter) as ZennerelEmitter;
-		this.SawSmokeEmmiter = GameObject.Instantiate(NpcCompsFarm.Instance.SawSmokeEmmiter) as ZennerelEmitter;
-		this.SawFlaresEmmiter = GameObject.Instantiate(NpcCompsFarm.Instance.SawFlaresEmmiter) as ZennerelEmitter;
-		this.BloodSpotEmmiter = GameObject.Instantiate(NpcCompsFarm.Instance.BloodSpotEmmiter) as ZennerelEmitter;
+		this.BloodSpillEmmiter = GameObject.Instantiate(NpcCompsFarm.Instance.BloodSpillEmmiter);
+		this.BloodSmashEmmiter = GameObject.Instantiate(NpcCompsFarm.Instance.BloodSmashEmmiter);
+		this.DogFlare = GameObject.Instantiate(NpcCompsFarm.Instance.DogFlareEmmiter);
+		this.SawSmokeEmmiter = GameObject.Instantiate(NpcCompsFarm.Instance.SawSmokeEmmiter);
+		this.SawFlaresEmmiter = GameObject.Instantiate(NpcCompsFarm.Instance.SawFlaresEmmiter);
+		this.BloodSpotEmmiter = GameObject.Instantiate(NpcCompsFarm.Instance.BloodSpotEmmiter);
 		
-		this.NpcSpot = GameObject.Instantiate(NpcCompsFarm.Instance.NpcSpot) as tk2dBaseSprite;
-		this.RayToDeadBody = GameObject.Instantiate(NpcCompsFarm.Instance.RayToDeadBody) as tk2dTiledSprite;
-		this.SwimmingPoolWater = GameObject.Instantiate(NpcCompsFarm.Instance.SwimmingPoolWater) as tk2dSprite;
+		this.NpcSpot = GameObject.Instantiate(NpcCompsFarm.Instance.NpcSpot);
+		this.RayToDeadBody = GameObject.Instantiate(NpcCompsFarm.Instance.RayToDeadBody);
+		this.SwimmingPoolWater = GameObject.Instantiate(NpcCompsFarm.Instance.SwimmingPoolWater);
 
-		this.WinStar = GameObject.Instantiate(NpcCompsFarm.Instance.WinStar) as GameObject;
+		this.WinStar = GameObject.Instantiate(NpcCompsFarm.Instance.WinStar);
 		// The star follows the face. It sits 25 units above the clip and 15 units toward the
 		// camera on z.
 		GOManager.SetParent(this.Face.gameObject, this.WinStar, true);
