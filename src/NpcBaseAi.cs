@@ -863,9 +863,8 @@ public class NpcBaseAi : MonoBehaviour
 				{
 					if (RaycastHelper.RaycastPingOneObject(Npc.GetReyCastPosition(), npc.GetReyCastPosition(), cArray[i].transform))
 					{
-						// d1 is the witness's distance to the body; the candidate nearest to the
-						// body wins, and it must be within 35 of the body.
-						float d1 = Vector2.Distance(body.GetReyCastPosition(), Npc.GetReyCastPosition());
+						// The candidate nearest to the body wins, and it must be within 35 of the
+						// body.
 						float d2 = Vector2.Distance(body.GetReyCastPosition(), npc.GetReyCastPosition());
 						if (d2 < savedDistanceToBody && d2 < 35 && !npc.StatusData.Invisible)
 						{
@@ -1781,7 +1780,7 @@ public class NpcBaseAi : MonoBehaviour
 			return;
 		}
 		// The spawn lands within -10 to 9 units of the NPC on each axis.
-		UObjectBase invisibleItemSpawner = UObjectsController.CreateUObj(
+		UObjectsController.CreateUObj(
 			new Vector2(Npc.GetNpcCompsData().Clip.transform.position.x + UnityEngine.Random.Range(-10, 10),
 				Npc.GetNpcCompsData().Clip.transform.position.y + UnityEngine.Random.Range(-10, 10)),
 			Npc, "ItemSpawnerTemplate",

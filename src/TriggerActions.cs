@@ -238,7 +238,7 @@ public class TriggerActions : MonoBehaviour {
     public static void RunRacerAction()
     {
         var spawners = new List<NpcAiController.NpcAiTypeE> { NpcAiController.NpcAiTypeE.Racer };
-        var veh = NpcVehicleController.Instance.DriveInNpcVehicleSub(NpcVehicleBaseAi.VehicleAiSubTypeE.Racer,
+        NpcVehicleController.Instance.DriveInNpcVehicleSub(NpcVehicleBaseAi.VehicleAiSubTypeE.Racer,
             spawners, string.Empty);
     }
 
@@ -247,7 +247,7 @@ public class TriggerActions : MonoBehaviour {
         var spawners = new List<NpcAiController.NpcAiTypeE> { NpcAiController.NpcAiTypeE.DealerSwat };
         // Dealer SWAT uses the SWAT vehicle sub-type but spawns DealerSwat NPCs, and no drive-out
         // condition is set.
-        var veh = NpcVehicleController.Instance.DriveInNpcVehicleSub(NpcVehicleBaseAi.VehicleAiSubTypeE.SWAT,
+        NpcVehicleController.Instance.DriveInNpcVehicleSub(NpcVehicleBaseAi.VehicleAiSubTypeE.SWAT,
             spawners, string.Empty);
     }
 
