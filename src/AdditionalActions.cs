@@ -100,12 +100,12 @@ public class ShowNpcDialog : Action
             Assets.Scripts.Controllers.Npc.NpcController.PlayCharDialog(npcAi.Npc, this._dialogFromTask, false, this.DialogFilter);
             return;
         }
-        // Random.Range with int bounds excludes the upper bound, so with 3 entries count is 0, 1
-        // or 2. With an empty list count is 0 and the check below skips playback.
-        var count = Random.Range(0, DialogDataList.Count); 
-        if (DialogDataList.Count > count)
+        // Random.Range with int bounds excludes the upper bound, so with 3 entries index is 0, 1
+        // or 2. With an empty list index is 0 and the check below skips playback.
+        var index = Random.Range(0, DialogDataList.Count); 
+        if (DialogDataList.Count > index)
         {
-            Assets.Scripts.Controllers.Npc.NpcController.PlayCharDialog(npcAi.Npc, Localisator.TranslateWithUrl(DialogDataList[count]), this.IsFlood, this.DialogFilter);
+            Assets.Scripts.Controllers.Npc.NpcController.PlayCharDialog(npcAi.Npc, Localisator.TranslateWithUrl(DialogDataList[index]), this.IsFlood, this.DialogFilter);
         }
     }
 }

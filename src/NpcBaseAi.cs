@@ -232,11 +232,11 @@ public class NpcBaseAi : MonoBehaviour
 		{
 			// Only a body carried by a player who can carry undetected is collected; such a body
 			// is skipped below even when it lies within the radius.
-			NpcBase playerBase = NpcController.GetPlayer(npcBase.PlayerId).StatusData.CarriedBody;
+			NpcBase carriedBody = NpcController.GetPlayer(npcBase.PlayerId).StatusData.CarriedBody;
 			bool isUndetected = NpcController.GetPlayer(npcBase.PlayerId).StatusData.CanCarryBodyUndetected;
 			if (isUndetected)
 			{
-				playersCarryBodyList.Add(playerBase);
+				playersCarryBodyList.Add(carriedBody);
 			}
 		}
 
@@ -492,7 +492,7 @@ public class NpcBaseAi : MonoBehaviour
 			}
 		}
 
-		int i = 0;
+		int delay = 0;
 		foreach (NpcBase npcBase in npcList)
 		{
 			// No one joins unless at least 3 were found. Range(1,4) gives 1 to 3, so each joins
@@ -501,15 +501,15 @@ public class NpcBaseAi : MonoBehaviour
 			{
 				// Delays grow by 15 for each one that joins, e.g. 15, 30, 45, so attacks come one
 				// after another.
-				i += 15;
-				DelayedAggression(npcBase, targetNpc, i);
+				delay += 15;
+				DelayedAggression(npcBase, targetNpc, delay);
 			}
 		}
 	}
 
-	private static void DelayedAggression(NpcBase srcNpc, NpcBase targetNpc, int cnt)
+	private static void DelayedAggression(NpcBase srcNpc, NpcBase targetNpc, int delay)
 	{
-		srcNpc.AddTimer(cnt, delegate
+		srcNpc.AddTimer(delay, delegate
 		{
 			List<NpcBaseAi> tList = new List<NpcBaseAi>();
 			tList.Add(targetNpc.BaseAiComp);
