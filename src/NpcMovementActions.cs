@@ -25,11 +25,11 @@ public class ShiftNpcSign : Action
         if (this._aiCompList == null)
             return;
 
-        foreach (NpcBaseAi aiSComp in this._aiCompList)
+        foreach (NpcBaseAi aiComp in this._aiCompList)
         {
-            if (aiSComp != null && aiSComp.Npc != null)
+            if (aiComp != null && aiComp.Npc != null)
             {
-                this.ProcessNpc(aiSComp.Npc);
+                this.ProcessNpc(aiComp.Npc);
             }
         }
     }
@@ -69,11 +69,11 @@ public class ShiftNpcCenter : Action
         if (this._aiCompList == null)
             return;
         
-        foreach (NpcBaseAi aiSComp in this._aiCompList)
+        foreach (NpcBaseAi aiComp in this._aiCompList)
         {
-            if (aiSComp != null && aiSComp.Npc != null)
+            if (aiComp != null && aiComp.Npc != null)
             {
-                this.ProcessNpc(aiSComp.Npc);
+                this.ProcessNpc(aiComp.Npc);
             }
         }
     }
@@ -135,10 +135,10 @@ public class SetNpcFlip : Action
             {
                 // ToTarget faces the first NPC in the target list. An empty or null target list, or
                 // a null first entry, leaves facing unchanged.
-                var tmpTar = (List<NpcBaseAi>)this.TargettoFlip.GetValue();
-                if (tmpTar != null && tmpTar.Count > 0 && tmpTar[0] != null && tmpTar[0].Npc != null)
+                var targetList = (List<NpcBaseAi>)this.TargettoFlip.GetValue();
+                if (targetList != null && targetList.Count > 0 && targetList[0] != null && targetList[0].Npc != null)
                 {
-                    npcAi.PointToTarget(tmpTar[0].Npc);
+                    npcAi.PointToTarget(targetList[0].Npc);
                 }
             }
             else if (FlipDirection == FlipTypeE.Random)
