@@ -48,8 +48,8 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
             this.GenerateItemPool();
             this.characterPool = new List<SaveGameCharacterData>();
             this.GenerateCharacterPool();
-            this.currentVersion = SaveVersionList.v5;
-            this.currentAssembleVesion = 10;
+            this.currentVersion = VERSION;
+            this.currentAssembleVesion = ASSEMBLE_VERSION;
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
         /// </summary>
         public void CheckForUpdates()
         {
-            if (this.currentVersion < SaveVersionList.v5)
+            if (this.currentVersion < VERSION)
             {
                 SaveGameController.Instance.CreateCopy();
                 this.UpdateSaveGameData();
@@ -394,7 +394,7 @@ namespace Assets.Scripts.Controllers.Game.SaveGame
         /// </summary>
         public bool NeedRewriteSavegameAndLoosAllProgress()
         {
-            if (this.currentAssembleVesion == 10)
+            if (this.currentAssembleVesion == ASSEMBLE_VERSION)
             {
                 return false;
             }
