@@ -129,14 +129,14 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
         };
 
 
-        public static void SetStat(string v, int nData)
+        public static void SetStat(string name, int nData)
         {
 	        // Find stat 	        
             foreach(KeyValuePair<GOGStatsAndAchievements.AchievementGOG, GOGAchievement_Save> ach in ach_file.g_achievements)
             {
                 // Matches on the enum member's name, case-sensitive, by scanning every record. A
                 // name with no record changes nothing and reports nothing.
-                if (ach.Key.ToString().Equals(v))
+                if (ach.Key.ToString().Equals(name))
                 {
                     ach.Value.progress = nData;
 
@@ -158,11 +158,11 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
         }
 
         // This is called whenever a user has got an achievement, more or less.
-        public static void SetAchievement(string v)
+        public static void SetAchievement(string name)
         {
             foreach (KeyValuePair<GOGStatsAndAchievements.AchievementGOG, GOGAchievement_Save> ach in ach_file.g_achievements)
             {
-                if (ach.Key.ToString().Equals(v))
+                if (ach.Key.ToString().Equals(name))
                 {
                     // Forces progress up to the goal so that progress and completed agree.
                     ach.Value.progress = ach.Value.maxCount;
@@ -172,11 +172,11 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
             }
         }
 
-        public static bool GetAchievement(string v,out bool completed)
+        public static bool GetAchievement(string name,out bool completed)
         {
             foreach (KeyValuePair<GOGStatsAndAchievements.AchievementGOG, GOGAchievement_Save> ach in ach_file.g_achievements)
             {
-                if (ach.Key.ToString().Equals(v))
+                if (ach.Key.ToString().Equals(name))
                 {
                     completed = ach.Value.completed;
                     // True for a record that exists, locked or not; an unknown name yields false
@@ -189,17 +189,17 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
             return completed;
         }
 
-        public static string GetAchievementDisplayAttribute(string v,string v2)
+        public static string GetAchievementDisplayAttribute(string name,string attribute)
         {
             foreach (KeyValuePair<GOGStatsAndAchievements.AchievementGOG, GOGAchievement_Save> ach in ach_file.g_achievements)
             {
-                if (ach.Key.ToString().Equals(v))
+                if (ach.Key.ToString().Equals(name))
                 {
                     // Only "name" and "desc" return a value. Any other attribute falls through to
-                    // String.Empty. A null v2 throws NullReferenceException once a record matches.
-                    if (v2.Equals("name"))                    
+                    // String.Empty. A null attribute throws NullReferenceException once a record matches.
+                    if (attribute.Equals("name"))                    
                         return ach.Value.name;                    
-                    else if (v2.Equals("desc"))                    
+                    else if (attribute.Equals("desc"))                    
                         return ach.Value.description;                    
                 }
             }
@@ -208,18 +208,18 @@ namespace Assets.Scripts.Controllers.Game.AchievementController.GOG
         }
 
 
-        public static void GetStat(string v, out int totalGames)
+        public static void GetStat(string name, out int value)
         {
             foreach (KeyValuePair<GOGStatsAndAchievements.AchievementGOG, GOGAchievement_Save> ach in ach_file.g_achievements)
             {
-                if (ach.Key.ToString().Equals(v))
+                if (ach.Key.ToString().Equals(name))
                 {
-                    totalGames = ach.Value.progress;
+                    value = ach.Value.progress;
                     return;
                 }
             }
             // An unknown name reports 0, the same as a record with no progress.
-            totalGames = 0;
+            value = 0;
         }
 
 
