@@ -50,24 +50,24 @@ namespace Assets.Scripts.Controllers.Game.Combo
             titleShadow.SetText(text);
         }
 
-        public void UpdateComboMult(int text)
+        public void UpdateComboMult(int count)
         {
             // Registered on every update; repeated registration depends on how FrameCreator
             // handles duplicates.
             FrameCreator.AddNormal(CheckHideComboMult, 0.25f);
             // A count that does not exceed the shown one is taken as a new streak. The old value
             // is moved to the "previous" display and the counter restarts at 1.
-            if (text > comboMultCount)
+            if (count > comboMultCount)
             {
-                comboMultCount = text;
+                comboMultCount = count;
             }
             else
             {
                 UpdatePrevComboMult();
-                comboMultCount = text = 1;
+                comboMultCount = count = 1;
             }
-            this.comboMult.SetText(text + "X");
-            this.comboMultShadow.SetText(text + "X");
+            this.comboMult.SetText(count + "X");
+            this.comboMultShadow.SetText(count + "X");
             Clip.SetActive(true);
             lastTime = Time.frameCount;
         }
