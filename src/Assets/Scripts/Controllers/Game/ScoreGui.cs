@@ -242,16 +242,16 @@ namespace Assets.Scripts.Controllers.Game {
             }
             // Score digits are filled from the right: score 42 writes '2' to digits[4] and '4' to
             // digits[3].
-            var tempStart = GameController.Instance.GetScore().ToString();
+            var scoreString = GameController.Instance.GetScore().ToString();
             SetNpcCount(GameController.Instance.GetKilled());
             var j = 4;
             // A score longer than five digits drives j below zero and throws
             // IndexOutOfRangeException.
-            for (var i = tempStart.Length - 1; i >= 0; i--) {
-                digits[j].SetSprite(tempStart[i]);
+            for (var i = scoreString.Length - 1; i >= 0; i--) {
+                digits[j].SetSprite(scoreString[i]);
                 j--;
             }
-            SetScore(tempStart);
+            SetScore(scoreString);
         }
 
         private static void SetScore(string count = "0000") {
