@@ -127,7 +127,7 @@ namespace Assets.Scripts.Controllers.Game {
         }
 
         /// <summary>
-        /// Установка генераторами NPC их стартового кол-ва 'modif' #npc_star31414
+        /// Установка генераторами NPC их стартового кол-ва 'modif'
         /// </summary>
         /// <param name="count">Предполагаемое кол-во заспавненных Npc.</param>
         public static void SetNpcStartCount(int count) {
