@@ -349,7 +349,7 @@ namespace Assets.Scripts.Controllers.Game {
         #region GET
         private string GetStatus(int killed, int all) {
             // Example: 7 of 10 killed gives 70%, which falls under key 60.
-            float percent = (float)killed / (float)all * 100f; //procent of killed
+            float percent = (float)killed / all * 100f; //procent of killed
             int mkey = 0;
             // Keeps the last key that is not above the percentage and stops at the first larger
             // one. Below every key, it falls back to 0.
