@@ -89,9 +89,9 @@ namespace Assets.Scripts.Controllers.Game
         /// </summary>
         public static bool IsAreaLocked(Areas area)
         {
-            foreach (LockedAreasE stackedArea in Enum.GetValues(typeof(LockedAreasE)))
+            foreach (LockedAreasE lockedArea in Enum.GetValues(typeof(LockedAreasE)))
             {
-                if (area.ToString() == stackedArea.ToString())
+                if (area.ToString() == lockedArea.ToString())
                 {
                     return true;
                 }
