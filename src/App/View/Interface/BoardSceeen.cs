@@ -80,15 +80,15 @@ namespace App.View.Interface
             this.ItemsTitle = new TKText(GOManager.GetChildByName(nameCont, "ItemsTitle"));
             this.ItemsTitleShadow = new TKText(GOManager.GetChildByName(nameCont, "ItemsTitleShadow"));
 
-            GameObject numCont = GOManager.GetChildByName(this.itemsContainer, "TitleContainer");
-            TKText numTitle = new TKText(GOManager.GetChildByName(numCont, "ItemsTitle"));
-            TKText numTitleShadow = new TKText(GOManager.GetChildByName(numCont, "ItemsTitleShadow"));
+            GameObject titleCont = GOManager.GetChildByName(this.itemsContainer, "TitleContainer");
+            TKText skinsTitle = new TKText(GOManager.GetChildByName(titleCont, "ItemsTitle"));
+            TKText skinsTitleShadow = new TKText(GOManager.GetChildByName(titleCont, "ItemsTitleShadow"));
 
             // The items panel starts hidden. It is opened only through SelectItemsMenu.
             this.itemsContainer.SetActive(false);
             string name = Lang.Transl("Skins").ToUpper();
-            numTitle.SetText(name);
-            numTitleShadow.SetText(name);
+            skinsTitle.SetText(name);
+            skinsTitleShadow.SetText(name);
 
             GameObject scoreCont = GOManager.GetChildByName(this._clip, "ScoreContainer");
             GameObject scoreTextCont = GOManager.GetChildByName(scoreCont, "ScoreTextContainer");
