@@ -51,8 +51,7 @@ public class SavePublishWindow : WindowBase
         _loadingWindow = GOManager.GetChildByName(DragContent.gameObject, "LoadingWindow");
         // The status label sits under a nested child that has the same name as the overlay itself.
         var statusLabelGo = GOManager.GetChildByName(_loadingWindow.gameObject, "LoadingWindow");
-        var statusLabelText = (new NGUITextLabel(GOManager.GetChildByName(statusLabelGo.gameObject, "LoadingLabel"), false));
-        statusLabelText.SetText(Lang.Transl("loading").ToUpper(), false, new Color());
+        new NGUITextLabel(GOManager.GetChildByName(statusLabelGo.gameObject, "LoadingLabel"), false).SetText(Lang.Transl("loading").ToUpper(), false, new Color());
         // The loading overlay stays hidden except between OnPublishing and OnFinishPublishing.
         GOManager.SetActive(_loadingWindow, false);
 
